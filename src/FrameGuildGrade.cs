@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using JData;
+using static JData;
 
 public class FrameGuildGrade : Frame
 {

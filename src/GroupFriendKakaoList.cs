@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using ContainerSys;
 using SceneSys;
 using UserInfo;
-using JData;
+using static JData;
 using JDefine;
 using ConstDefineData;
 

@@ -3,7 +3,7 @@ using UnityEngine;
 using ContainerSys;
 using SceneSys;
 using UserInfo;
-using JData;
+using static JData;
 using JDefine;
 using ConstDefineData;
 using System.Collections.Generic;

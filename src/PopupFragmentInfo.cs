@@ -18,7 +18,7 @@ public class PopupFragmentInfo : GUIPage
 
         UILabel uiInfo = Any.GetChild<UILabel>(transform, "StaticInfo");
         // The usable threshold is a fixed setting, so this text is set once at Awake.
-        uiInfo.text = Strings.GetSTR( "UI0920", JDict.JData.Settings.fragmentUsableCnt.ToString() );
+        uiInfo.text = Strings.GetSTR( "UI0920", JData.Settings.fragmentUsableCnt.ToString() );
 
         UnityEngine.Transform trBtn = transform.FindChild("btnUseLabel");
         m_btnUse = Any.GetChild<UIButtonMessage>(trBtn, "btnUse");
@@ -48,6 +48,6 @@ public class PopupFragmentInfo : GUIPage
 
         m_uiCount.text = Strings.GetSTR("UI0905", sCnt.ToString());
 
-        m_btnUse.ButtonEnable(sCnt >= JDict.JData.Settings.fragmentUsableCnt);
+        m_btnUse.ButtonEnable(sCnt >= JData.Settings.fragmentUsableCnt);
     }
 }

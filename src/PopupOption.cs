@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using LitJson;
 using JNetSys;
+using JClass;
 
 /// <summary>
 /// Options popup with four tabs; arrays are indexed by the EOptionTabType cast to int, which

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Resource;
 
-using Stat;
+using static Stat;
 
 using ContainerSys;
 

@@ -1,6 +1,6 @@
 using ContainerSys;
 using JClass;
-using JData;
+using static JData;
 using JDefine;
 using JNetSys;
 using SceneSys;

@@ -6,7 +6,7 @@ using JDefine;
 using ContainerSys;
 using SceneSys;
 using JNetSys;
-using JData;
+using static JData;
 
 
 namespace EventSys

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using JDefine;
 using JClass;
 using JDict;
-using JData;
+using static JData;
 using JNetSys;
 
 using ContainerSys;

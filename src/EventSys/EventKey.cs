@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Xml;
-using Stat;
+using static Stat;
 
 
 namespace EventSys

@@ -145,7 +145,7 @@ namespace JDict
 
 			byAttribute = (byte)jMonInfo.m_eMonAttribute;
 			// Out-of-range values still sit in byAttribute when false is returned.
-			if(byAttribute < (byte)JClass.EUnitAttr.eRED || byAttribute >= (byte)JClass.EUnitAttr.eMax)
+			if(byAttribute < (byte)JDict.EUnitAttr.eRED || byAttribute >= (byte)JDict.EUnitAttr.eMax)
 			{
 				return false;
 			}

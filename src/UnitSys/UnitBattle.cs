@@ -6,7 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using DictSys;
 using UtilSys;
-using JData;
+using static JData;
 using JClass;
 using JDict;
 using EffectSys;

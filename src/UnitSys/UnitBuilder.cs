@@ -7,7 +7,7 @@ using Core;
 using Event;
 using Resource;
 
-using Stat;
+using static Stat;
 
 using UObject = UnityEngine.Object;
 
