@@ -1,0 +1,181 @@
+// Stand-in for the Unity engine (UnityEngine): Object, Component, Behaviour, MonoBehaviour.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Object
+	{
+		static int s_nextId = 1;
+		internal readonly int m_id = s_nextId++;
+		internal bool m_destroyed;
+		internal string m_name = "";
+
+		public virtual string name
+		{
+			get { return m_name; }
+			set { m_name = value ?? ""; }
+		}
+
+		public int GetInstanceID() { return m_id; }
+
+		internal static bool Alive(Object o) { return !ReferenceEquals(o, null) && !o.m_destroyed; }
+
+		public static implicit operator bool(Object o) { return Alive(o); }
+
+		public static bool operator ==(Object a, Object b)
+		{
+			bool aNull = !Alive(a), bNull = !Alive(b);
+			if (aNull || bNull)
+				return aNull && bNull;
+			return ReferenceEquals(a, b);
+		}
+
+		public static bool operator !=(Object a, Object b) { return !(a == b); }
+
+		public override bool Equals(object o) { return o is Object ob ? this == ob : (o == null && !Alive(this)); }
+		public override int GetHashCode() { return m_id; }
+		public override string ToString() { return m_name + " (" + GetType().FullName + ")"; }
+
+		public static void Destroy(Object obj) { PlayerLoop.QueueDestroy(obj, 0f); }
+		public static void Destroy(Object obj, float t) { PlayerLoop.QueueDestroy(obj, t); }
+		public static void DestroyObject(Object obj) { PlayerLoop.QueueDestroy(obj, 0f); }
+		public static void DestroyObject(Object obj, float t) { PlayerLoop.QueueDestroy(obj, t); }
+		public static void DestroyImmediate(Object obj) { PlayerLoop.DestroyNow(obj); }
+
+		public static void DontDestroyOnLoad(Object obj)
+		{
+			GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
+			if (go != null)
+				go.transform.root.gameObject.m_keep = true;
+		}
+
+		public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null, null); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, null, position, rotation); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null, null); }
+
+		public static Object FindObjectOfType(Type type)
+		{
+			foreach (Object o in PlayerLoop.AllLive(type, false))
+				return o;
+			return null;
+		}
+
+		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+
+		public static Object[] FindObjectsOfType(Type type) { return new List<Object>(PlayerLoop.AllLive(type, false)).ToArray(); }
+
+		public static T[] FindObjectsOfType<T>() where T : Object
+		{
+			List<T> list = new List<T>();
+			foreach (Object o in PlayerLoop.AllLive(typeof(T), false))
+				list.Add((T)o);
+			return list.ToArray();
+		}
+	}
+
+	public class Component : Object
+	{
+		internal GameObject m_go;
+
+		public GameObject gameObject { get { return m_go; } }
+		public Transform transform { get { return m_go?.transform; } }
+		public override string name { get { return m_go?.name; } set { if (m_go != null) m_go.name = value; } }
+		public string tag { get { return m_go.tag; } set { m_go.tag = value; } }
+
+		public Animation animation { get { return m_go.GetComponent<Animation>(); } }
+		public Camera camera { get { return m_go.GetComponent<Camera>(); } }
+		public Collider collider { get { return m_go.GetComponent<Collider>(); } }
+		public Renderer renderer { get { return m_go.GetComponent<Renderer>(); } }
+		public AudioSource audio { get { return m_go.GetComponent<AudioSource>(); } }
+
+		public T GetComponent<T>() { return m_go.GetComponent<T>(); }
+		public Component GetComponent(Type type) { return m_go.GetComponent(type); }
+		public T GetComponentInChildren<T>() { return m_go.GetComponentInChildren<T>(); }
+		public T GetComponentInParent<T>() { return m_go.GetComponentInParent<T>(); }
+		public T[] GetComponents<T>() { return m_go.GetComponents<T>(); }
+		public T[] GetComponentsInChildren<T>() { return m_go.GetComponentsInChildren<T>(false); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_go.GetComponentsInChildren<T>(includeInactive); }
+
+		public bool CompareTag(string t) { return m_go.tag == t; }
+
+		public void SendMessage(string methodName) { m_go.SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, object value) { m_go.SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_go.SendMessage(methodName, value, options); }
+		public void SendMessage(string methodName, SendMessageOptions options) { m_go.SendMessage(methodName, null, options); }
+		public void BroadcastMessage(string methodName) { m_go.BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, object value) { m_go.BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { m_go.BroadcastMessage(methodName, value, options); }
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { m_go.BroadcastMessage(methodName, null, options); }
+	}
+
+	public class Behaviour : Component
+	{
+		internal bool m_enabled = true;
+		internal bool m_awoken, m_started, m_onEnabled;
+
+		public bool enabled
+		{
+			get { return m_enabled; }
+			set
+			{
+				if (m_enabled == value)
+					return;
+				m_enabled = value;
+				PlayerLoop.RefreshEnable(this);
+			}
+		}
+
+		public bool isActiveAndEnabled { get { return m_enabled && m_go != null && m_go.activeInHierarchy; } }
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		internal readonly List<Coroutine> m_routines = new List<Coroutine>();
+
+		public Coroutine StartCoroutine(IEnumerator routine) { return PlayerLoop.StartRoutine(this, routine, null); }
+
+		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			object r = Messages.Invoke(this, methodName, value, true);
+			return r is IEnumerator e ? PlayerLoop.StartRoutine(this, e, methodName) : null;
+		}
+
+		public void StopCoroutine(string methodName)
+		{
+			foreach (Coroutine c in m_routines)
+				if (c.m_method == methodName)
+					c.m_stopped = true;
+		}
+
+		public void StopCoroutine(IEnumerator routine)
+		{
+			foreach (Coroutine c in m_routines)
+				if (c.m_root == routine)
+					c.m_stopped = true;
+		}
+
+		public void StopCoroutine(Coroutine routine)
+		{
+			if (routine != null)
+				routine.m_stopped = true;
+		}
+
+		public void StopAllCoroutines()
+		{
+			foreach (Coroutine c in m_routines)
+				c.m_stopped = true;
+		}
+
+		public void Invoke(string methodName, float time) { PlayerLoop.AddInvoke(this, methodName, time, -1f); }
+		public void InvokeRepeating(string methodName, float time, float repeatRate) { PlayerLoop.AddInvoke(this, methodName, time, repeatRate); }
+		public void CancelInvoke() { PlayerLoop.CancelInvoke(this, null); }
+		public void CancelInvoke(string methodName) { PlayerLoop.CancelInvoke(this, methodName); }
+		public bool IsInvoking(string methodName) { return PlayerLoop.IsInvoking(this, methodName); }
+
+		public static void print(object message) { Debug.Log(message); }
+	}
+}
