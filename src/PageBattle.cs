@@ -456,7 +456,7 @@ public class PageBattle : GUIPage
 	string FindExternUserNick(int nIdx)
 	{
 		string strNick = string.Empty;
-		foreach (JCollegueInfo info in Info.m_listPVECollegueList)
+		foreach (JClass.JCollegueInfo info in Info.m_listPVECollegueList)
 		{
 			if (Info.m_listExternCollegeUnit[nIdx].m_nAccountUID == info.m_nAccountUID)
 			{

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 /// </summary>
 public class PopupGuildInfo : GUIPage
 {
+    public const string Name = "PopupGuildInfo";
 
     UILabel        m_uiGuildName;
     UILabel        m_uiMasterNick;

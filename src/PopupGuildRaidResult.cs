@@ -8,6 +8,7 @@ using UnityEngine;
 /// </summary>
 public class PopupGuildRaidResult : GUIPage
 {
+    public const string Name = "PopupGuildRaidResult";
     UILabel m_uiPlayTime;
     UILabel m_uiTotalDmg;
     UILabel m_uiCurDmg;

@@ -8,6 +8,7 @@ using LitJson;
 /// </summary>
 public class PopupMultipleReward : GUIPageTiny
 {
+	public const string Name = "PopupMultipleReward";
 	public struct AmountsMaterial
 	{
 		public AmountsMaterial(JClass.EMoneyType m, int a)

@@ -42,6 +42,7 @@ public class PopupPostList : GUIPage
         eReward = 0,
         eTime,
         eReverseTime,
+        eItem,
 
         eMax,
     };

@@ -8,6 +8,7 @@ using JClass;
 /// </summary>
 public class PopupWeeklyResult : GUIPage
 {
+    public const string Name = "PopupWeeklyResult";
     /// <summary>
     /// Stages advance by +1 in ChangeNextShow, so the order of the values matters; Skip falls
     /// outside that sequence.

@@ -79,6 +79,7 @@ public class Stat {
 	};
 	
 	public enum TargetFilter {
+		None = -1,
 		All = 0,
 		SameAttr,
 		Max
@@ -106,6 +107,11 @@ public class Stat {
 		Max
 	}
 	
+	public enum eBuff {
+		AtkX, AtkR, NorR, DmgX, DmgR, CriProbR, CriPoweR, NorCoolR, HPG, HPX, MaxHPX, AvoidR, Reflect, AbsorbR, Stern,
+		DurationUP, DeBuffReturn, Max
+	}
+	
 	public enum AutoTargeting : int {
 		None = -1,
 		Simple = 0,
@@ -116,6 +122,7 @@ public class Stat {
 		HighAtker,
 		Healer,
 		All,
+		Rand,
 		Max
 	};
 }

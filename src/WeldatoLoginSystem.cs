@@ -20,6 +20,12 @@ public class WeldatoLoginSystem : MonoBehaviour, WeldatoSolution.PrimaryBannerCa
     public const int LOGIN_TYPE_BAND = 6;
     public const int LOGIN_TYPE_GUEST = 7;
     public const int LOGIN_TYPE_GAMECENTER = 8;
+    public enum LOGIN_TYPE
+    {
+        FACEBOOK = LOGIN_TYPE_FACEBOOK,
+        GOOGLEPLUS = LOGIN_TYPE_GOOGLE,
+        NAVER = LOGIN_TYPE_NAVER,
+    }
 
     /// <summary>
     /// Set by the first instance to wake. Any later instance destroys its own GameObject, so only

@@ -197,7 +197,7 @@ namespace EventSys
 
         }
 
-        public void Run(Transform transUnit)
+        public void Run(Transform transUnit = null)
         {
             dicRunable.TryGetValue(key, out runable);
 

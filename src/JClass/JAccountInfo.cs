@@ -9,6 +9,11 @@ namespace JClass
   //서버에서 구조를 받아오고 이걸 돌려 쓰는 개념
   public class JAccountInfo
   {
+    public enum LOGIN_TYPE
+    {
+      NAVER_LOGIN = WeldatoLoginSystem.LOGIN_TYPE_NAVER,
+      KAKAO_LOGIN = WeldatoLoginSystem.LOGIN_TYPE_KAKAO,
+    }
     public int                                                                              m_nAccountUID;
     public string                                                                           m_strMail;
     public string                                                                           m_strNick;

@@ -30,7 +30,8 @@ namespace JDict
         eMG,
         ePR,
         eMON,
-        eBOSS
+        eBOSS,
+        eNM = ePR
     };
 
     /// <summary>
@@ -44,7 +45,8 @@ namespace JDict
         eWHITE,
         eBLACK,
         eNONE,
-        eMAX
+        eMAX,
+        eRed = eRED, eBlue = eBLUE, eGreen = eGREEN, eWhite = eWHITE, eBlack = eBLACK, eNone = eNONE, eMax = eMAX
     };
 
     /// <summary>
@@ -93,7 +95,8 @@ namespace JDict
         eDunTower,
 		eDunElite,
         eDunChallenge,
-        eMAX
+        eMAX,
+        eDunNormal = eDunAdv, eDunMain = eDunAdv, eDunNagnejang = eDunAdv
     };
 
     /// <summary>
@@ -123,6 +126,7 @@ namespace JDict
         eDUN_ELITE,
 
         eMAX,
+        eDUN_HARD = eDUN_DIFFICULT, eDUN_VERYHARD = eDUN_VERYDIFFICULT, eDUNME = eDUN_MASTER, MAX = eDUN_ELITE, eMax = eDUN_ELITE
     }
 
 	/// <summary>
@@ -569,7 +573,8 @@ namespace JClass
     {
         eBOSS_PLAY = 0,
         eBOSS_FINISH,
-        eBOSS_TIME_OUT
+        eBOSS_TIME_OUT,
+        eSummonWait = eBOSS_PLAY, eFinish = eBOSS_FINISH
     }
 
 	public enum EChatType
@@ -649,6 +654,9 @@ namespace JClass
         /// </summary>
         eMin = 44,
         eMax = 100,
+        eNum = eMin, eItem = eItemCoupon, eUnit = eUnitCoupon, eParts = eUnknownFragment, eMT_FragmentOfUnknown = eUnknownFragment,
+        eUnitCoupon_Devil = eUnitCounpon_1, eUnitCoupon_Priest = eUnitCounpon_4_6, eItemCoupon_Armor = eItemCounpon_1, eItemCoupon_Wand = eItemCounpon_4_6,
+        BOX_ITEM = eRandomBox, COUPON_TICKET = eUnitCoupon, COUPON_ITEM = eItemCoupon, COUPON_GOLD = eUnitCounpon_1, COUPON_EVOL_MAT_RANK7 = eItemCounpon_4_6, COUPON_UNIT_SELECT = eUnitSelector_4,
     };
     #endregion //MONEY
 
@@ -751,6 +759,7 @@ namespace JClass
         eEventAccrueConsumeUnit_3,
         eEventAccrueConsumeUnit_4,
         eEventAccrueConsumeUnit_5,
+        eEventNone = eNone,
     }
 
     #endregion

@@ -38,7 +38,7 @@ namespace JDict
 		
 		public JDictRewardFiexdInfo()
 		{
-			m_ePostType		= JClass.EPostType.eMax;
+			m_ePostType		= JDict.EPostType.eMax;
 			m_jDictRewardInfo= new JDictRewardBaseInfo();
 		}
 	}

@@ -943,5 +943,130 @@ namespace JNetSys
 
 			return JError.eFRET_OK;
 		}
+
+		protected JError OnUnitSlotExtend_ACK(JEvent jEvt)
+		{
+			byte byUnitLimitCount = 0;
+			int nCubic = 0;
+			jEvt.Read()
+				.Get(ref byUnitLimitCount)
+				.Get(ref nCubic);
+
+			Info.jAccountInfo.m_byUnitLimitCount = byUnitLimitCount;
+			GUIMgr.single.RefreshCubic(nCubic);
+			JPage.obj.PageParty_Refresh();
+
+			return JError.eFRET_OK;
+		}
+
+		protected JError OnItemSlotExtend_ACK(JEvent jEvt)
+		{
+			byte byItemLimitCount = 0;
+			int nCubic = 0;
+			jEvt.Read()
+				.Get(ref byItemLimitCount)
+				.Get(ref nCubic);
+
+			Info.jAccountInfo.m_byItemLimitCount = byItemLimitCount;
+			GUIMgr.single.RefreshCubic(nCubic);
+			PageItem pgItem = JPage.obj.GetPageComponent<PageItem>();
+			if (pgItem != null)
+			{
+				pgItem.OnFocus();
+			}
+
+			return JError.eFRET_OK;
+		}
+
+		protected JError OnRepresentUnitUpdate_ACK(JEvent jEvt)
+		{
+			long nUnitUID = -1;
+			jEvt.Read()
+				.Get(ref nUnitUID);
+
+			Info.jAccountInfo.m_nRepresentUnitUID = nUnitUID;
+			// The confirm came from PopupChangeRepresent, which is closed here.
+			JPage.obj.ClosePopup();
+			JPage.obj.PageParty_State(FramePartySlot.EState.eNormal);
+			JPage.obj.PageParty_Refresh();
+
+			return JError.eFRET_OK;
+		}
+
+		protected JError OnUnitReincarnation_ACK(JEvent jEvt)
+		{
+			long nUnitUID = -1;
+			JUnitInfo jUnitInfo = new JUnitInfo();
+			jEvt.Read()
+				.Get(ref nUnitUID)
+				.Get(ref jUnitInfo);
+
+			// The reborn unit replaces the old one and is announced like a new unit.
+			Info._selectedUnit = null;
+			Info.UnitRemove(nUnitUID);
+			Info.jAccountInfo.m_dictUnit.Add(jUnitInfo.m_nUnitUID, jUnitInfo);
+			short unitId = (short)jUnitInfo.m_sUnitID;
+			if (!Info.jAccountInfo.m_dictUnitBook.ContainsKey(unitId))
+			{
+				Info.jAccountInfo.m_dictUnitBook.Add(unitId, false);
+			}
+			Info.m_qUnitShowMsgBox.Clear();
+			Info.m_qUnitShowMsgBox.Enqueue(jUnitInfo);
+			JPage.obj.OpenPopup("PopupBuyUnit");
+			JPage.obj.PageParty_Refresh();
+
+			return JError.eFRET_OK;
+		}
+
+		protected JError OnUnitDecompose_ACK(JEvent jEvt)
+		{
+			long nUnitUID = -1;
+			List<JUnitInfo> listUnit = new List<JUnitInfo>();
+			jEvt.Read()
+				.Get(ref nUnitUID)
+				.Get(ref listUnit);
+
+			Info._selectedUnit = null;
+			Info.UnitRemove(nUnitUID);
+			foreach (JUnitInfo unitInfo in listUnit)
+			{
+				Info.jAccountInfo.m_dictUnit.Add(unitInfo.m_nUnitUID, unitInfo);
+				short unitId = (short)unitInfo.m_sUnitID;
+				if (!Info.jAccountInfo.m_dictUnitBook.ContainsKey(unitId))
+				{
+					Info.jAccountInfo.m_dictUnitBook.Add(unitId, false);
+				}
+			}
+
+			if (Info.puDecompose != null)
+			{
+				Info.puDecompose.CompleteDecompose(listUnit);
+			}
+
+			return JError.eFRET_OK;
+		}
+
+		protected JError OnItemDecompose_ACK(JEvent jEvt)
+		{
+			long nItemUID = -1;
+			List<JItemInfo> listItem = new List<JItemInfo>();
+			jEvt.Read()
+				.Get(ref nItemUID)
+				.Get(ref listItem);
+
+			Info._selectedItem = null;
+			Info.jAccountInfo.m_dictItem.Remove(nItemUID);
+			foreach (JItemInfo itemInfo in listItem)
+			{
+				Info.jAccountInfo.m_dictItem.Add(itemInfo.m_nItemUID, itemInfo);
+			}
+
+			if (Info.puDecompose != null)
+			{
+				Info.puDecompose.CompleteDecompose(listItem);
+			}
+
+			return JError.eFRET_OK;
+		}
 	}
 }

@@ -920,5 +920,124 @@ namespace JNetSys
             return JEvtSys.JError.eFRET_OK;
         }
 
+        protected JEvtSys.JError OnUnitSellByGrade_ACK(JEvtSys.JEvent jEvt)
+        {
+            List<long> listUnitUID = new List<long>();
+            int gold = 0;
+
+            jEvt.Read().Get(ref listUnitUID).Get(ref gold);
+            var addedGold = gold - (int)Info.jAccountInfo.m_nGold;
+            GUIMgr.single.RefreshGold(gold);
+
+            foreach (long llUnitUID in listUnitUID)
+            {
+                Info.UnitRemove(llUnitUID);
+            }
+            if (Info.pgUnitList != null)
+            {
+                Info.pgUnitList.ChangeStateNormal();
+            }
+
+            SceneSys.JPage.obj.MsgBoxConfirm(
+                Strings.GetSTR("UI0599", Strings.GetSTR("UI0015"), addedGold.ToString())
+            );
+
+            return JEvtSys.JError.eFRET_OK;
+        }
+
+        protected JEvtSys.JError OnItemSellByGrade_ACK(JEvtSys.JEvent jEvt)
+        {
+            List<long> listItemUID = new List<long>();
+            int gold = 0;
+
+            jEvt.Read().Get(ref listItemUID).Get(ref gold);
+            var addedGold = gold - (int)Info.jAccountInfo.m_nGold;
+            foreach (long llItemUID in listItemUID)
+            {
+                Info.jAccountInfo.m_dictItem.Remove(llItemUID);
+            }
+
+            GUIMgr.single.RefreshGold(gold);
+            PageItem pgItem = SceneSys.JPage.obj.GetPageComponent<PageItem>();
+            if (pgItem != null)
+            {
+                pgItem.ChangeStateNormal();
+            }
+
+            SceneSys.JPage.obj.MsgBoxConfirm(
+                Strings.GetSTR("UI0599", Strings.GetSTR("UI0013"), addedGold.ToString())
+            );
+
+            return JEvtSys.JError.eFRET_OK;
+        }
+
+        protected JEvtSys.JError OnDailyCubicPackageBuyStart_ACK(JEvtSys.JEvent jEvt) {
+            int nCubicProductValue = 0;
+
+            jEvt.Read()
+                .Get(ref nCubicProductValue);
+
+            // Same billing start as OnCubicChargeStart_ACK; JBillingMgr already knows the
+            // purchase is the daily package.
+            if (!JBillingMgr.Obj.IsInit())
+            {
+                Debug.LogWarning("OnDailyCubicPackageBuyStart_ACK Billing Not Init");
+                SceneSys.JPage.obj.MsgBoxConfirm(
+                    Strings.GetSTR("UI0340", "2")
+                );
+                return JEvtSys.JError.eFRET_FAILED;
+            }
+
+            if (!JBillingMgr.Obj.StartPurchase(nCubicProductValue.ToString()))
+            {
+                SceneSys.JPage.obj.MsgBoxConfirm(
+                   Strings.GetSTR("UI0340", "3")
+                );
+                return JEvtSys.JError.eFRET_FAILED;
+            }
+            return JEvtSys.JError.eFRET_OK;
+        }
+
+        protected JEvtSys.JError OnDailyCubicPackageBuyFinish_ACK(JEvtSys.JEvent jEvt) {
+            int nCubic = 0;
+            byte byRemainDay = 0;
+            jEvt.Read()
+                .Get(ref nCubic)
+                .Get(ref byRemainDay);
+
+            GUIMgr.single.RefreshCubic(nCubic);
+            RefreshDailyCubic(byRemainDay);
+            SceneSys.JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0341"));
+
+            return JEvtSys.JError.eFRET_OK;
+        }
+
+        protected JEvtSys.JError OnDailyCubicReceipt_ACK(JEvtSys.JEvent jEvt) {
+            int nCubic = 0;
+            byte byRemainDay = 0;
+            jEvt.Read()
+                .Get(ref nCubic)
+                .Get(ref byRemainDay);
+
+            GUIMgr.single.RefreshCubic(nCubic);
+            Info.jAccountInfo.m_bDailyCubicReceipt = true;
+            RefreshDailyCubic(byRemainDay);
+
+            return JEvtSys.JError.eFRET_OK;
+        }
+
+        protected void RefreshDailyCubic(byte byRemainDay)
+        {
+            Info.jAccountInfo.m_byRemainDay = byRemainDay;
+            if (Info.puDailyCubicInfo != null)
+            {
+                Info.puDailyCubicInfo.RefreshRemainDay();
+            }
+            if (Info.pgHome != null)
+            {
+                Info.pgHome.RefreshDailyCubicDay();
+            }
+        }
+
     }
 }

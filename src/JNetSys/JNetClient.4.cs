@@ -964,6 +964,343 @@ namespace JNetSys
             return JError.eFRET_OK;
         }
         #endregion
+        #region Account Etc ACK
+        protected JError OnWeldatoAccountCreate_ACK(JEvent jEvt)
+        {
+            string strMail = string.Empty;
+            string strPass = string.Empty;
+            jEvt.Read().Get(ref strMail).Get(ref strPass);
+
+            // The new account logs in at once, as a weldato login.
+            JPage.obj.ClosePopup();
+            WeldatoLoginSystem.Obj.m_nLastLoginType = 1;
+            PreAccountLogin_REQ(strMail, strPass, string.Empty, 0);
+
+            return JError.eFRET_OK;
+        }
+
+        protected JError OnWeldatoPasswordFind_ACK(JEvent jEvt)
+        {
+            return JError.eFRET_OK;
+        }
+
+        protected JError OnTutoUpdate_ACK(JEvent jEvt)
+        {
+            return JError.eFRET_OK;
+        }
+
+        protected JError OnTutoComplete_ACK(JEvent jEvt)
+        {
+            return JError.eFRET_OK;
+        }
+
+        protected JError OnDeviceConfirm_ACK(JEvent jEvt)
+        {
+            return JError.eFRET_OK;
+        }
+
+        protected JError OnStoryUpdate_ACK(JEvent jEvt)
+        {
+            int nStoryHistory = -1;
+            jEvt.Read().Get(ref nStoryHistory);
+
+            Info.jAccountInfo.m_nStoryHistory = nStoryHistory;
+            return JError.eFRET_OK;
+        }
+
+        protected JError OnChangeUserOption_ACK(JEvent jEvt)
+        {
+            bool bPushMsg = false;
+            jEvt.Read().Get(ref bPushMsg);
+
+            Info.jAccountInfo.m_bPushMsg = bPushMsg;
+            return JError.eFRET_OK;
+        }
+
+        protected JError OnKakaoReceiveOptionChange_ACK(JEvent jEvt)
+        {
+            bool bKakaoReceive = false;
+            jEvt.Read().Get(ref bKakaoReceive);
+
+            Info.jAccountInfo.m_bKakaoReceive = bKakaoReceive;
+            return JError.eFRET_OK;
+        }
+
+        protected JError OnReviewReward_ACK(JEvent jEvt)
+        {
+            int nCubic = 0;
+            jEvt.Read().Get(ref nCubic);
+
+            GUIMgr.single.RefreshCubic(nCubic);
+            return JError.eFRET_OK;
+        }
+
+        protected JError OnAccountUnregister_ACK(JEvent jEvt)
+        {
+            // The account is gone; the app starts over at the login screen.
+            WeldatoLoginSystem.Obj.AppRestart();
+            return JError.eFRET_OK;
+        }
+
+        protected JError OnSpeakerItemUse_ACK(JEvent jEvt)
+        {
+            short _sCurCount = 0;
+            jEvt.Read().Get(ref _sCurCount);
+
+            Info.jAccountInfo.m_sSpeakerItemNum = _sCurCount;
+            return JError.eFRET_OK;
+        }
+
+        protected JError OnEventList_ACK(JEvent jEvt)
+        {
+            List<JEventGoalInfo> listEvent = new List<JEventGoalInfo>();
+            jEvt.Read().Get(ref listEvent);
+
+            Info.m_listEventGoalInfo = listEvent;
+            Info.RefreshEventList();
+            return JError.eFRET_OK;
+        }
+
+        protected JError OnEventRewardReceipt_ACK(JEvent jEvt)
+        {
+            int nEventUID = -1;
+            List<JDropMoneyInfo> listReward = new List<JDropMoneyInfo>();
+            jEvt.Read().Get(ref nEventUID).Get(ref listReward);
+
+            // Each reward carries the account's new balance for its money type.
+            foreach (JDropMoneyInfo jReward in listReward)
+            {
+                Info.SetMoney((EMoneyType)jReward.m_byMoneyID, jReward.m_nCurValue);
+            }
+            Info.ReceiptEventReward(nEventUID);
+            return JError.eFRET_OK;
+        }
+        #endregion
+        #region Recommend Kakao ACK
+        protected JError OnRecommendUser_ACK(JEvent jEvt)
+        {
+            int nCubic = 0;
+            jEvt.Read().Get(ref nCubic);
+
+            GUIMgr.single.RefreshCubic(nCubic);
+            // Closes PopupRecommendUser, where the recommender was entered.
+            JPage.obj.ClosePopup();
+            return JError.eFRET_OK;
+        }
+
+        protected JError OnRecommendUserList_ACK(JEvent jEvt)
+        {
+            List<JFriendInfo> listFriendInfo = new List<JFriendInfo>();
+            jEvt.Read().Get(ref listFriendInfo);
+
+            if (Info.pgFriendList != null)
+            {
+                Info.pgFriendList.RefreshGameFriendList(listFriendInfo);
+            }
+            return JError.eFRET_OK;
+        }
+
+        protected JError OnKaKaoListGet_ACK(JEvent jEvt)
+        {
+            List<JFriendInfo> listFriendInfo = new List<JFriendInfo>();
+            Dictionary<int, string> dictKakaoFriend = new Dictionary<int, string>();
+            jEvt.Read().Get(ref listFriendInfo).Get(ref dictKakaoFriend);
+
+            // dictKakaoFriend maps a friend's account UID to the Kakao ID it was found by.
+            if (Info.pgFriendList != null)
+            {
+                Info.pgFriendList.SetKakaoDictInfo(dictKakaoFriend);
+                Info.pgFriendList.RefreshGameFriendList(listFriendInfo);
+            }
+            return JError.eFRET_OK;
+        }
+
+        protected JError OnInviteKakao_ACK(JEvent jEvt)
+        {
+            if (Info.pgFriendList != null)
+            {
+                Info.pgFriendList.AddKakaoInviteCnt();
+            }
+            return JError.eFRET_OK;
+        }
+
+        protected JError OnInviteKakaoCount_ACK(JEvent jEvt)
+        {
+            byte byInviteCnt = 0;
+            jEvt.Read().Get(ref byInviteCnt);
+
+            if (Info.pgFriendList != null)
+            {
+                Info.pgFriendList.RefreshKakaoInviteList(byInviteCnt);
+            }
+            return JError.eFRET_OK;
+        }
+        #endregion
+        #region Guild Buff ACK
+        protected JError OnGuildDonatePointBuy_ACK(JEvent jEvt)
+        {
+            int nGold = 0;
+            int nWeekPoint = 0;
+            int nTotalPoint = 0;
+            jEvt.Read().Get(ref nGold).Get(ref nWeekPoint).Get(ref nTotalPoint);
+
+            GUIMgr.single.RefreshGold(nGold);
+            if (Info.puDonateGold != null)
+            {
+                Info.puDonateGold.SetInfo(nWeekPoint, nTotalPoint);
+            }
+            // The guild page reloads to show the new guild points.
+            if (Info.pgGuild != null)
+            {
+                GuildList_REQ();
+            }
+            return JError.eFRET_OK;
+        }
+
+        protected JError OnGuildBuffBuy_ACK(JEvent jEvt)
+        {
+            string strGuildBuffID = string.Empty;
+            short sGuildBuffRemainTime = 0;
+            jEvt.Read().Get(ref strGuildBuffID).Get(ref sGuildBuffRemainTime);
+
+            Info.jAccountInfo.m_jGuildInfo.m_strGuildBuffID = strGuildBuffID;
+            Info.jAccountInfo.m_jGuildInfo.m_sGuildBuffRemainTime = sGuildBuffRemainTime;
+            if (Info.pgGuild != null)
+            {
+                GuildList_REQ();
+            }
+            return JError.eFRET_OK;
+        }
+
+        protected JError OnGuildBuffClear_ACK(JEvent jEvt)
+        {
+            Info.jAccountInfo.m_jGuildInfo.m_strGuildBuffID = string.Empty;
+            Info.jAccountInfo.m_jGuildInfo.m_sGuildBuffRemainTime = 0;
+            if (Info.pgGuild != null)
+            {
+                GuildList_REQ();
+            }
+            return JError.eFRET_OK;
+        }
+        #endregion
+        #region WorldBoss ACK
+        protected JError OnWorldBossList_ACK(JEvent jEvt)
+        {
+            bool bGenerate = false;
+            short sMonID = -1;
+            short sRemainTime = 0;
+            byte byPlayCount = 0;
+            int nRank = 0;
+            int nTotCount = 0;
+            float fPoint = 0;
+            jEvt.Read().Get(ref bGenerate).Get(ref sMonID).Get(ref sRemainTime).Get(ref byPlayCount).Get(ref nRank).Get(ref nTotCount).Get(ref fPoint);
+
+            Info.bEnableWorldBoss = bGenerate;
+            if (Info.pgPVEList != null)
+            {
+                Info.pgPVEList.SetWorldBossInfo(bGenerate, sMonID, sRemainTime, byPlayCount, nRank, nTotCount, fPoint);
+            }
+            return JError.eFRET_OK;
+        }
+
+        protected JError OnWorldBossRankList_ACK(JEvent jEvt)
+        {
+            List<JWorldBossRankInfo> listRank = new List<JWorldBossRankInfo>();
+            jEvt.Read().Get(ref listRank);
+
+            if (Info.pgPVEList != null)
+            {
+                Info.pgPVEList.SetListRank(listRank);
+            }
+            return JError.eFRET_OK;
+        }
+
+        protected JError OnWorldBossLastRankList_ACK(JEvent jEvt)
+        {
+            return OnWorldBossRankList_ACK(jEvt);
+        }
+
+        protected JError OnWorldBossStart_ACK(JEvent jEvt)
+        {
+            List<JCollegueUnitInfo> _listColleagueInfo = new List<JCollegueUnitInfo>();
+
+            jEvt.Read().Get(ref _listColleagueInfo);
+
+            Info.is_pvp = false;
+            Info.m_listExternCollegeUnit = _listColleagueInfo;
+
+            SceneSys.SceneMgr.single.OpenScene("Battle");
+
+            return JError.eFRET_OK;
+        }
+
+        protected JError OnWorldBossFinish_ACK(JEvent jEvt)
+        {
+            byte byPlayCnt = 0;
+            int nTotalDmg = 0;
+
+            jEvt.Read().Get(ref byPlayCnt).Get(ref nTotalDmg);
+
+            SceneSys.JPage.obj.CloseChatBox();
+            PopupWorldBossResult _result = (PopupWorldBossResult)SceneSys.JPage.obj.OpenPopup("PopupWorldBossResult");
+            if (_result)
+            {
+                WorldSys.World.single.resultPage = _result;
+                _result.gameObject.SetActive(false);
+                _result.SetInfo(byPlayCnt, nTotalDmg);
+            }
+
+            return JError.eFRET_OK;
+        }
+        #endregion
+        #region Tower ACK
+        protected JError OnTowerStart_ACK(JEvent jEvt)
+        {
+            short sFloorID = 0;
+            short sTowerCount = 0;
+            jEvt.Read().Get(ref sFloorID).Get(ref sTowerCount);
+
+            Info.m_sSelectTowerFloor = sFloorID;
+            Info.jAccountInfo.m_sTowerCount = sTowerCount;
+            Info.is_pvp = false;
+            SceneSys.SceneMgr.single.OpenScene("Battle");
+
+            return JError.eFRET_OK;
+        }
+
+        /// <summary>
+        /// Reply: success, floor, the tower floor reached, then the reward (money type, amount,
+        /// new balance, units, items, evolution stones). PopupTowerResult adds the rewards to the
+        /// account while it shows them.
+        /// </summary>
+        protected JError OnTowerFinish_ACK(JEvent jEvt)
+        {
+            bool bSuccess = false;
+            short sFloorID = 0;
+            short sTowerFloor = 0;
+            EMoneyType eMoneyType = EMoneyType.eMax;
+            int nRewardVal = 0;
+            int nCurValue = 0;
+            List<JUnitInfo> listUnit = new List<JUnitInfo>();
+            List<JItemInfo> listItem = new List<JItemInfo>();
+            List<JRewardEvlStone> listEvl = new List<JRewardEvlStone>();
+
+            jEvt.Read().Get(ref bSuccess).Get(ref sFloorID).Get(ref sTowerFloor).Get(ref eMoneyType).Get(ref nRewardVal).Get(ref nCurValue).Get(ref listUnit).Get(ref listItem).Get(ref listEvl);
+
+            Info.m_sCurTowerFloor = sTowerFloor;
+            SceneSys.JPage.obj.CloseChatBox();
+            PopupTowerResult _result = (PopupTowerResult)SceneSys.JPage.obj.OpenPopup("PopupTowerResult");
+            if (_result)
+            {
+                _result.SetDunName(sFloorID);
+                _result.SetSuccess(bSuccess);
+                _result.SetRewardInfo(sFloorID, eMoneyType, nRewardVal, nCurValue, listUnit, listItem, listEvl);
+                _result.StartShow();
+            }
+
+            return JError.eFRET_OK;
+        }
+        #endregion
         #endregion
     }
 }

@@ -374,6 +374,75 @@ namespace JNetSys
 			return JEvtSys.JError.eFRET_OK;
 		}
 
+		/// <summary>
+		/// Sweep (immediate finish) of a normal dungeon: dungeon, new gold and exp totals, level,
+		/// level-up flag, adventure compass, sweep tickets left, one drop per run, event bonus.
+		/// </summary>
+		protected JEvtSys.JError OnPVEImmediateFinish_ACK(JEvtSys.JEvent jEvt)
+		{
+			short sDunID = -1;
+			int nCurGold = 0, nCurExp = 0;
+			byte byDunLv = 0;
+			bool bLevelUp = false;
+			short sCurAdvCompass = 0;
+			short sSweep = 0;
+			List<JIntergrateDropInfo> listDrop = new List<JIntergrateDropInfo>();
+			bool bEventBonus = false;
+			jEvt.Read().Get(ref sDunID)
+			.Get(ref nCurGold)
+			.Get(ref nCurExp)
+			.Get(ref byDunLv)
+			.Get(ref bLevelUp)
+			.Get(ref sCurAdvCompass)
+			.Get(ref sSweep)
+			.Get(ref listDrop)
+			.Get(ref bEventBonus);
+
+			OnSweepResult(sDunID, nCurGold, nCurExp, byDunLv, bLevelUp, sCurAdvCompass, sSweep, listDrop, bEventBonus);
+			return JEvtSys.JError.eFRET_OK;
+		}
+
+		/// <summary>
+		/// Elite sweep: as the normal one without the level byte, plus the elite clears of the day.
+		/// </summary>
+		protected JEvtSys.JError OnEliteImmediateFinish_ACK(JEvtSys.JEvent jEvt)
+		{
+			short sDunID = -1;
+			int nCurGold = 0, nCurExp = 0;
+			bool bLevelUp = false;
+			short sCurAdvCompass = 0;
+			short sSweep = 0;
+			List<JIntergrateDropInfo> listDrop = new List<JIntergrateDropInfo>();
+			byte byEliteDunClearCount = 0;
+			jEvt.Read().Get(ref sDunID)
+			.Get(ref nCurGold)
+			.Get(ref nCurExp)
+			.Get(ref bLevelUp)
+			.Get(ref sCurAdvCompass)
+			.Get(ref sSweep)
+			.Get(ref listDrop)
+			.Get(ref byEliteDunClearCount);
+
+			Info.jAccountInfo.m_byEliteDunClearCount = byEliteDunClearCount;
+			if (Info.pgPVEList != null)
+				Info.pgPVEList.RefreshEliteClearCount();
+
+			OnSweepResult(sDunID, nCurGold, nCurExp, 5, bLevelUp, sCurAdvCompass, sSweep, listDrop, false);
+			return JEvtSys.JError.eFRET_OK;
+		}
+
+		protected void OnSweepResult(short sDunID, int nCurGold, int nCurExp, byte byDunLv, bool bLevelUp,
+			short sCurAdvCompass, short sSweep, List<JIntergrateDropInfo> listDrop, bool bEventBonus)
+		{
+			Info.bLvUpState = bLevelUp;
+			GUIMgr.single.RefreshKeyAdv(sCurAdvCompass);
+			Info.jAccountInfo.m_sSweep = sSweep;
+
+			// PopupSeveralSweep shows one row per run and adds each run's drops to the account.
+			PopupSeveralSweep popupSweep = (PopupSeveralSweep)SceneSys.JPage.obj.OpenPopup("PopupSeveralSweep");
+			popupSweep.SetInfo(nCurGold, nCurExp, sDunID, byDunLv, listDrop, bEventBonus);
+		}
+
 		public void AccountLogin_REQ(string strMail, string strPassword, string strFacebookID, byte byLoginType)
 		{
 			string strPushID = Info.GetMyPushID();

@@ -58,6 +58,7 @@ namespace JNetSys
  
             m_thLoop = new Thread(new ThreadStart(Loop));
             m_thLoop.Name = "JNetClient";
+            m_thLoop.IsBackground = true;
             m_thLoop.Start();
 
 		}

@@ -275,6 +275,7 @@ namespace SceneSys
 
     public class JTuto
     {
+        public enum TutoStep { eMin_inWorld = 2 }   // history bit of the in-battle tutorial (TutorialMgr.isCompleteUseSkill)
         private static TutorialMgr _interface;
 
         public static TutorialMgr obj

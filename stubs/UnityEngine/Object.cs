@@ -8,17 +8,23 @@ namespace UnityEngine
 	public class Object
 	{
 		static int s_nextId = 1;
-		internal readonly int m_id = s_nextId++;
+		internal int m_id = s_nextId++;
 		internal bool m_destroyed;
 		internal string m_name = "";
+
+		public Object()
+		{
+			if (!(this is GameObject) && !(this is Component))
+				PlayerLoop.s_assets.Add(new WeakReference<Object>(this));
+		}
+
+		internal static int NextId() { return s_nextId++; }
 
 		public virtual string name
 		{
 			get { return m_name; }
 			set { m_name = value ?? ""; }
 		}
-
-		public int GetInstanceID() { return m_id; }
 
 		internal static bool Alive(Object o) { return !ReferenceEquals(o, null) && !o.m_destroyed; }
 
@@ -36,13 +42,11 @@ namespace UnityEngine
 
 		public override bool Equals(object o) { return o is Object ob ? this == ob : (o == null && !Alive(this)); }
 		public override int GetHashCode() { return m_id; }
-		public override string ToString() { return m_name + " (" + GetType().FullName + ")"; }
+		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		public static void Destroy(Object obj) { PlayerLoop.QueueDestroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { PlayerLoop.QueueDestroy(obj, t); }
 		public static void DestroyObject(Object obj) { PlayerLoop.QueueDestroy(obj, 0f); }
-		public static void DestroyObject(Object obj, float t) { PlayerLoop.QueueDestroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { PlayerLoop.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object obj)
 		{
@@ -51,9 +55,7 @@ namespace UnityEngine
 				go.transform.root.gameObject.m_keep = true;
 		}
 
-		public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, null, position, rotation); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null, null); }
+		public static Object Instantiate(Object original) { return Cloner.Clone(original, null); }
 
 		public static Object FindObjectOfType(Type type)
 		{
@@ -63,16 +65,6 @@ namespace UnityEngine
 		}
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
-		public static Object[] FindObjectsOfType(Type type) { return new List<Object>(PlayerLoop.AllLive(type, false)).ToArray(); }
-
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			List<T> list = new List<T>();
-			foreach (Object o in PlayerLoop.AllLive(typeof(T), false))
-				list.Add((T)o);
-			return list.ToArray();
-		}
 	}
 
 	public class Component : Object
@@ -82,23 +74,18 @@ namespace UnityEngine
 		public GameObject gameObject { get { return m_go; } }
 		public Transform transform { get { return m_go?.transform; } }
 		public override string name { get { return m_go?.name; } set { if (m_go != null) m_go.name = value; } }
-		public string tag { get { return m_go.tag; } set { m_go.tag = value; } }
 
 		public Animation animation { get { return m_go.GetComponent<Animation>(); } }
 		public Camera camera { get { return m_go.GetComponent<Camera>(); } }
 		public Collider collider { get { return m_go.GetComponent<Collider>(); } }
 		public Renderer renderer { get { return m_go.GetComponent<Renderer>(); } }
-		public AudioSource audio { get { return m_go.GetComponent<AudioSource>(); } }
 
 		public T GetComponent<T>() { return m_go.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return m_go.GetComponent(type); }
 		public T GetComponentInChildren<T>() { return m_go.GetComponentInChildren<T>(); }
-		public T GetComponentInParent<T>() { return m_go.GetComponentInParent<T>(); }
 		public T[] GetComponents<T>() { return m_go.GetComponents<T>(); }
 		public T[] GetComponentsInChildren<T>() { return m_go.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_go.GetComponentsInChildren<T>(includeInactive); }
-
-		public bool CompareTag(string t) { return m_go.tag == t; }
 
 		public void SendMessage(string methodName) { m_go.SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { m_go.SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -127,7 +114,7 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isActiveAndEnabled { get { return m_enabled && m_go != null && m_go.activeInHierarchy; } }
+		internal bool isActiveAndEnabled { get { return m_enabled && m_go != null && m_go.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -169,12 +156,6 @@ namespace UnityEngine
 			foreach (Coroutine c in m_routines)
 				c.m_stopped = true;
 		}
-
-		public void Invoke(string methodName, float time) { PlayerLoop.AddInvoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { PlayerLoop.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { PlayerLoop.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { PlayerLoop.CancelInvoke(this, methodName); }
-		public bool IsInvoking(string methodName) { return PlayerLoop.IsInvoking(this, methodName); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}

@@ -1,0 +1,199 @@
+// Stand-in for the Unity engine (UnityEngine): GameObject with its components, messages and activation.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public sealed class GameObject : Object
+	{
+		internal readonly List<Component> m_components = new List<Component>();
+		internal Transform m_transform;
+		internal bool m_active = true;
+		internal bool m_keep;        // DontDestroyOnLoad
+		internal bool m_asset;       // prefab template: not in the scene, gets no messages
+		internal bool m_placeholder; // made from a placeholder prefab: missing children/components are created
+		string m_tag = "Untagged";
+
+		public GameObject() : this("New Game Object") { }
+
+		public GameObject(string name) : this(name, false, false) { }
+
+		public GameObject(string name, params Type[] components) : this(name, false, false)
+		{
+			foreach (Type t in components)
+				AddComponent(t);
+		}
+
+		internal GameObject(string name, bool asset, bool placeholder)
+		{
+			m_name = name ?? "";
+			m_asset = asset;
+			m_placeholder = placeholder;
+			m_transform = new Transform();
+			m_transform.m_go = this;
+			m_components.Add(m_transform);
+			if (!asset)
+				PlayerLoop.s_objects.Add(this);
+		}
+
+		public Transform transform { get { return m_transform; } }
+		public GameObject gameObject { get { return this; } }
+		public bool activeSelf { get { return m_active; } }
+		public bool activeInHierarchy { get { return m_active && !m_destroyed && (m_transform.m_parent == null || m_transform.m_parent.m_go.activeInHierarchy); } }
+		public int layer { get; set; }
+		public string tag { get { return m_tag; } set { m_tag = value; } }
+
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public Animation animation { get { return GetComponent<Animation>(); } }
+
+		public void SetActive(bool value)
+		{
+			if (m_active == value)
+				return;
+			m_active = value;
+			PlayerLoop.RefreshTree(this);
+		}
+
+		public Component AddComponent(Type type)
+		{
+			foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true))
+				foreach (Type req in ((RequireComponent)a).m_types)
+					if (req != null && FindComponent(req) == null)
+						AddComponent(req);
+			Component c = (Component)Activator.CreateInstance(type, true);
+			c.m_go = this;
+			m_components.Add(c);
+			if (c is MonoBehaviour mb && !m_asset)
+			{
+				PlayerLoop.s_behaviours.Add(mb);
+				PlayerLoop.Refresh(mb);
+			}
+			return c;
+		}
+
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+		internal Component FindComponent(Type type)
+		{
+			foreach (Component c in m_components)
+				if (type.IsInstanceOfType(c) && !c.m_destroyed)
+					return c;
+			return null;
+		}
+
+		internal static bool CanAdd(Type type)
+		{
+			return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Transform) && type != typeof(Component);
+		}
+
+		public Component GetComponent(Type type)
+		{
+			Component c = FindComponent(type);
+			if (c == null && m_placeholder && !m_destroyed && CanAdd(type))
+				c = AddComponent(type);
+			return c;
+		}
+
+		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+
+		public T[] GetComponents<T>()
+		{
+			List<T> list = new List<T>();
+			foreach (Component c in m_components)
+				if (c is T t && !c.m_destroyed)
+					list.Add(t);
+			return list.ToArray();
+		}
+
+		internal void Collect<T>(List<T> list, bool includeInactive)
+		{
+			if (!includeInactive && !activeInHierarchy)
+				return;
+			foreach (Component c in m_components)
+				if (c is T t && !c.m_destroyed)
+					list.Add(t);
+			foreach (Transform child in m_transform.m_children.ToArray())
+				child.m_go.Collect(list, includeInactive);
+		}
+
+		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		{
+			List<T> list = new List<T>();
+			Collect(list, includeInactive);
+			return list.ToArray();
+		}
+
+		public T GetComponentInChildren<T>()
+		{
+			List<T> list = new List<T>();
+			Collect(list, false);
+			if (list.Count == 0 && m_placeholder && CanAdd(typeof(T)))
+				return (T)(object)AddComponent(typeof(T));
+			return list.Count > 0 ? list[0] : default(T);
+		}
+
+		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		{
+			if (!Messages.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessage " + methodName + " has no receiver! (" + m_name + ")");
+		}
+
+		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
+
+		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
+		{
+			if (!Broadcast(methodName, value) && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("BroadcastMessage " + methodName + " has no receiver! (" + m_name + ")");
+		}
+
+		bool Broadcast(string methodName, object value)
+		{
+			if (!activeInHierarchy)
+				return false;
+			bool got = Messages.Send(this, methodName, value);
+			foreach (Transform child in m_transform.m_children.ToArray())
+				got |= child.m_go.Broadcast(methodName, value);
+			return got;
+		}
+
+		public static GameObject Find(string name)
+		{
+			if (name.Contains("/"))
+			{
+				string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
+				foreach (GameObject go in PlayerLoop.s_objects)
+					if (go.m_transform.m_parent == null && go.m_name == parts[0] && go.activeInHierarchy)
+					{
+						Transform t = parts.Length == 1 ? go.m_transform : go.m_transform.Lookup(parts[1], false);
+						if (t != null && t.m_go.activeInHierarchy)
+							return t.m_go;
+					}
+				return null;
+			}
+			foreach (GameObject go in PlayerLoop.s_objects)
+				if (go.m_name == name && go.activeInHierarchy)
+					return go;
+			return null;
+		}
+
+		public static GameObject FindGameObjectWithTag(string tag)
+		{
+			foreach (GameObject go in PlayerLoop.s_objects)
+				if (go.m_tag == tag && go.activeInHierarchy)
+					return go;
+			return null;
+		}
+	}
+
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+}
