@@ -26,6 +26,10 @@ public class PopupChatLargeBox : GUIPage
 			m_uiInput = Any.GetChild<UIInput>(trInput, "Input");
 			if (m_uiInput != null)
 				m_uiInput.onSubmit.Add(new EventDelegate(OnSubmit));
+
+			UIButtonMessage btnSend = Any.GetChild<UIButtonMessage>(trInput, "BtnSend");
+			if (btnSend != null)
+				btnSend.onClickCall = new EventDelegate(OnSubmit);
 		}
 		Transform trAlarm = transform.FindChild("NormalAlarm");
 		if (trAlarm != null)

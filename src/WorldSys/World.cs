@@ -1129,7 +1129,8 @@ namespace WorldSys
 
 		/// <summary>
 		/// Applies a buff of the buff table for its time (plus DurationUP entries); DeBuffReturn
-		/// takes the timed debuffs off the unit.
+		/// takes the timed debuffs off the unit. HPG is a rate of max HP per second; an HP buff
+		/// without time changes HP at once.
 		/// </summary>
 		public void ApplyBuffEffect(UnitBattle unit, JDictBuffEffectInfo effect)
 		{
@@ -1150,7 +1151,16 @@ namespace WorldSys
 							_remove_buff(b);
 					continue;
 				}
-				_add_buff(unit, e.m_nType, (float)e.m_fValue, Time.timeSinceLevelLoad + length);
+				float value = (float)e.m_fValue;
+				if (e.m_nType == (int)Stat.eBuff.HPG)
+					value *= (float)unit.hpMax;
+				if (length > 0f)
+					_add_buff(unit, e.m_nType, value, Time.timeSinceLevelLoad + length);
+				else if (e.m_nType == (int)Stat.eBuff.HPG || e.m_nType == (int)Stat.eBuff.HPX)
+				{
+					unit.ChangeHP(value);
+					_show_label(unit, (int)value, false);
+				}
 			}
 		}
 		#endregion

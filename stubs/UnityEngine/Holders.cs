@@ -80,7 +80,7 @@ namespace UnityEngine
 
 		public Shader shader { get; set; }
 		public int renderQueue { get; set; }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+		public Texture mainTexture { get { return Get<Texture>("_MainTex", null); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureScale { get { return Get("_MainTex_Scale", Vector2.one); } set { SetTextureScale("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return Get("_MainTex_Offset", Vector2.zero); } set { SetTextureOffset("_MainTex", value); } }
 
@@ -92,7 +92,6 @@ namespace UnityEngine
 		public void SetFloat(string name, float f) { m_props[name] = f; }
 		public void SetFloat(int id, float f) { SetFloat(Shader.PropertyName(id), f); }
 		public void SetTexture(string name, Texture t) { m_props[name] = t; }
-		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
 		public void SetTextureScale(string name, Vector2 scale) { m_props[name + "_Scale"] = scale; }
 		public void SetTextureOffset(string name, Vector2 offset) { m_props[name + "_Offset"] = offset; }
 	}
@@ -185,21 +184,11 @@ namespace UnityEngine
 
 	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
-	public struct Keyframe
-	{
-		public float time, value;
-		public Keyframe(float time, float value)
-		{
-			this.time = time;
-			this.value = value;
-		}
-	}
-
+	/// <summary>Keeps only where the curve ends in time.</summary>
 	public class AnimationCurve
 	{
-		public Keyframe[] keys { get; set; }
-		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) { return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd)); }
+		internal float m_end;
+		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) { return new AnimationCurve { m_end = Math.Max(timeStart, timeEnd) }; }
 	}
 
 	/// <summary>Keeps its curves only for the length (the end of the longest curve).</summary>
@@ -211,8 +200,7 @@ namespace UnityEngine
 
 		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
 		{
-			foreach (Keyframe k in curve.keys)
-				m_length = Math.Max(m_length, k.time);
+			m_length = Math.Max(m_length, curve.m_end);
 		}
 	}
 
@@ -320,7 +308,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>There is no Android here: calls are logged and return defaults.</summary>
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
 		protected readonly string m_class;
 
@@ -336,7 +324,6 @@ namespace UnityEngine
 		public void CallStatic(string methodName, params object[] args) { Note(m_class, methodName, args); }
 		public T CallStatic<T>(string methodName, params object[] args) { Note(m_class, methodName, args); return default(T); }
 		public T GetStatic<T>(string fieldName) { Note(m_class, fieldName, null); return default(T); }
-		public void Dispose() { }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject
