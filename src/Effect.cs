@@ -19,6 +19,13 @@ public class Effect : MonoBehaviour
 	/// </summary>
 	public void LinkChild(string parent, Transform child)
 	{
+		// An effect made by a unit belongs to the attack the unit is playing.
+		if (aniCreated == AniCat.None && transUnit != null)
+		{
+			UnitBuilder ub = transUnit.GetComponent<UnitBuilder>();
+			if (ub != null)
+				aniCreated = ub.catAni;
+		}
 		Transform trTo = transform;
 		if (!string.IsNullOrEmpty(parent))
 		{

@@ -190,7 +190,7 @@ public class FrameChallengePartySlot : Frame
         }
     }
 
-    public void SetHP(float hp, bool bShowDeath)
+    public void SetHP(float hp, bool bShowDeath = false)
     {
         if (this.m_uiHp != null)
         {

@@ -156,7 +156,7 @@ public class ShopProduct : Frame
 			}
 			else
 			{
-				int compassBuyPrice = JData.Shop.GetCompassBuyPrice(jDictInfo.m_strProductID, (int)b);
+				int compassBuyPrice = JData.Shop.GetCompassBuyPrice(jDictInfo.m_strProductID, b);
 				text = compassBuyPrice.ToString();
 			}
 		}
@@ -177,7 +177,7 @@ public class ShopProduct : Frame
 			}
 			else
 			{
-				text = JData.Shop.GetCompassBuyPrice(jDictInfo.m_strProductID, (int)b3).ToString();
+				text = JData.Shop.GetCompassBuyPrice(jDictInfo.m_strProductID, b3).ToString();
 			}
 		}
 		this.m_uiLabelCost.text = text;

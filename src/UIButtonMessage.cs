@@ -152,7 +152,7 @@ public class UIButtonMessage : MonoBehaviour
             w.alpha = v;
         }
     }
-	public void SetEventKey( string keyTo, string[] cmdsTo, float[] valsTo)
+	public void SetEventKey( string keyTo, string[] cmdsTo = null, float[] valsTo = null)
 	{
         // An empty key is ignored and leaves any existing event key as it was.
         if (keyTo.Length == 0) return;

@@ -17,6 +17,11 @@ public class UIPlane : MonoBehaviour
 	public bool do_not_create_event = false;
 	public Color color = Color.white;
 
+	public void SetFillAmount(float fAmount)
+	{
+		fill_amount = Mathf.Clamp01(fAmount);
+	}
+
 	public IEnumerator StartColorEvent(Color colFrom, Color colTo, float fDuration, FadeAlg eAlg)
 	{
 		if (do_not_create_event)

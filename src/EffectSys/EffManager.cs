@@ -168,7 +168,7 @@ namespace EffectSys
 				goChild.transform.parent = goEff.transform;
 				goChild.layer = goEff.layer;
 				goChild.AddComponent<MeshFilter>();
-				goChild.AddComponent<MeshRenderer>();
+				goChild.AddComponent<Renderer>();		// a MeshRenderer in Unity; the engine stand-in has the base class only
 
 				EffChild child = (EffChild)goChild.AddComponent(obj.childType);
 				child.inverse_x = (transUnit != null && transUnit.lossyScale.x < 0);

@@ -120,7 +120,7 @@ public class DispatcherGuildRaid : DispatcherPopup {
 				else
 				{
 					// Warns when the chosen friend has a big friend unit.
-					if ( Info.IsBigFriendUnit(key.values[0]) )																	// 한개라도 특공이면
+					if ( Info.IsBigFriendUnit((long)key.values[0]) )																	// 한개라도 특공이면
 						JPage.obj.MsgBoxConfirm( Strings.GetSTR("UI0947") );
 				}
 			}

@@ -133,7 +133,7 @@ namespace SceneSys
         // 타이밍을 체크하는 함수
 
         //cmds : 윈도우가 보여지는 시간이나 클릭된 버튼 등 체크할 조건
-        public void Check(ETutoCheck eCheckType, string cmds)
+        public void Check(ETutoCheck eCheckType, string cmds = null)
         {
             // Tutorial data can't be looked up until the dictionary singleton exists.
             if (!DictSys.DictUnity.exist_single)

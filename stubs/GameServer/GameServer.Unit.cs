@@ -276,7 +276,7 @@ partial class GameServer
 		int nGrade = m_acc.Grade(jMat1);
 		short sNewID = Account.PickItemID(Tables.Int(Account.ItemRow(jMat1.m_sItemID), "Type"), nGrade + 1, nGrade + 1);
 		EMoneyType eStone = EMoneyType.eRedStone + byStone;
-		if (sNewID == 0 || m_acc.Grade(Account.ItemRow(sNewID)) <= nGrade)
+		if (sNewID == 0 || Tables.Int(Account.ItemRow(sNewID), "Grade") <= nGrade)
 		{
 			return Fail("no item of the next grade");
 		}

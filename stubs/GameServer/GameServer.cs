@@ -104,7 +104,6 @@ partial class GameServer
 		RegisterDungeon();
 		RegisterShop();
 		RegisterSocial();
-		RegisterMisc();
 	}
 
 	void On(EEventID eReqID, Handler handler)

@@ -108,7 +108,7 @@ namespace UnityPlayer
 						break;
 					}
 				case "screen":
-					Screen();
+					PrintScreen();
 					return true;
 				default:
 					return Usage("key, click, type, escape, wait, screen, quit");
@@ -243,8 +243,6 @@ namespace UnityPlayer
 				go = FindObject(rest.Substring(0, cut));
 				if (go != null)
 					return cut;
-				if (cut == 0)
-					break;
 			}
 			return rest.Length;
 		}
@@ -261,7 +259,7 @@ namespace UnityPlayer
 
 		/// <summary>Prints the active objects that show a label, an input, a button or a page (the open page
 		/// and popups), with their text.</summary>
-		public static void Screen()
+		public static void PrintScreen()
 		{
 			GUIPage cur = SceneSys.SceneMgr.exist_single && SceneSys.SceneMgr.single.pageMgr != null ? SceneSys.JPage.obj.GetCurPage() : null;
 			Console.WriteLine("== screen: " + Application.loadedLevelName + (cur != null ? " (top: " + cur.name + ")" : ""));

@@ -1,0 +1,106 @@
+// Stand-in for the game's web files, plain HTTP/1.1 GET on 127.0.0.1: the version file the launcher
+// and CheckVersion read at BundleHelper.GetCorePath() (AppVer = Info.APPLICATION_VERSION, PackVolume,
+// PackPath, empty ServerOff, one game and one chat server at 127.0.0.1), the pack list
+// Pack_<vol>/Android_CRC.txt ("name,crc" lines) and the placeholder packs it names.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+class WebServer
+{
+	const int PACK_VOLUME = 1;
+	static readonly string[] s_arPack = { "base" };
+
+	readonly int m_nPort;
+	readonly Dictionary<string, byte[]> m_dictFile = new Dictionary<string, byte[]>();
+
+	public WebServer(int nPort, int nGamePort, int nChatPort)
+	{
+		m_nPort = nPort;
+		string strPackPath = "/pack/";
+		string strCore = new Uri(BundleHelper.GetCorePath()).AbsolutePath;
+		string[] arDir = strCore.Trim('/').Split('/');
+		string strVersionFile = strCore + arDir[arDir.Length - 1] + ".txt";
+		string strVersion = "AppVer<" + Info.APPLICATION_VERSION + ">PackVolume<" + PACK_VOLUME + ">PackPath<http://127.0.0.1:" + nPort + strPackPath
+			+ ">ServerOff<>NumServer<1>RecommendServer<1>Server<1:127.0.0.1:" + nGamePort + ">NumChatServer<1>ChatServer<1:127.0.0.1:" + nChatPort + ">";
+		m_dictFile[strVersionFile] = Encoding.UTF8.GetBytes(strVersion);
+
+		string strPackDir = strPackPath + "Pack_" + PACK_VOLUME + "/";
+		List<string> listCRC = new List<string>();
+		foreach (string strPack in s_arPack)
+		{
+			byte[] byPack = Encoding.UTF8.GetBytes("placeholder pack " + strPack + " of the stand-in web server");
+			m_dictFile[strPackDir + strPack] = byPack;
+			listCRC.Add(strPack + "," + Crc32(byPack));
+		}
+		m_dictFile[strPackDir + "Android_CRC.txt"] = Encoding.UTF8.GetBytes(string.Join("\n", listCRC));
+	}
+
+	static uint Crc32(byte[] byData)
+	{
+		uint uCrc = 0xFFFFFFFF;
+		foreach (byte by in byData)
+		{
+			uCrc ^= by;
+			for (int i = 0; i < 8; i++)
+			{
+				uCrc = (uCrc & 1) != 0 ? (uCrc >> 1) ^ 0xEDB88320 : uCrc >> 1;
+			}
+		}
+		return ~uCrc;
+	}
+
+	public void Start()
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, m_nPort);
+		listener.Start();
+		Thread th = new Thread(() =>
+		{
+			while (true)
+			{
+				TcpClient client = listener.AcceptTcpClient();
+				ThreadPool.QueueUserWorkItem(_ => Serve(client));
+			}
+		});
+		th.IsBackground = true;
+		th.Start();
+	}
+
+	void Serve(TcpClient client)
+	{
+		using (client)
+		{
+			try
+			{
+				NetworkStream stream = client.GetStream();
+				StreamReader reader = new StreamReader(stream, Encoding.ASCII);
+				string strRequest = reader.ReadLine() ?? string.Empty;
+				for (string strHeader = reader.ReadLine(); !string.IsNullOrEmpty(strHeader); strHeader = reader.ReadLine())
+				{
+				}
+				string[] arPart = strRequest.Split(' ');
+				string strPath = arPart.Length > 1 ? Uri.UnescapeDataString(arPart[1].Split('?')[0]) : string.Empty;
+				byte[] byBody = null;
+				bool bFound = arPart[0] == "GET" && m_dictFile.TryGetValue(strPath, out byBody);
+				if (!bFound)
+				{
+					byBody = Encoding.UTF8.GetBytes("not found");
+				}
+				string strHead = "HTTP/1.1 " + (bFound ? "200 OK" : "404 Not Found") + "\r\nContent-Type: " + (strPath.EndsWith(".txt") ? "text/plain; charset=utf-8" : "application/octet-stream")
+					+ "\r\nContent-Length: " + byBody.Length + "\r\nConnection: close\r\n\r\n";
+				byte[] byHead = Encoding.ASCII.GetBytes(strHead);
+				stream.Write(byHead, 0, byHead.Length);
+				stream.Write(byBody, 0, byBody.Length);
+				Program.Log("[http] " + strRequest + " -> " + (bFound ? 200 : 404));
+			}
+			catch (Exception e)
+			{
+				Program.Log("[http] failed: " + e.Message);
+			}
+		}
+	}
+}
