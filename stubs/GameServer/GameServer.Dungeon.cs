@@ -553,7 +553,7 @@ partial class GameServer
 				sMonID = (short)Tables.Int(row, "MonsterID");
 			}
 		}
-		ack.Put(true).Put(sMonID).Put((short)Tables.Static("WorldBossMaintainTime")).Put(m_acc.m_byWorldBossPlayCount)
+		ack.Put(true).Put(sMonID).Put((short)(Tables.Static("WorldBossMaintainTime") * 60)).Put(m_acc.m_byWorldBossPlayCount)
 			.Put(1).Put(1).Put(m_acc.m_fWorldBossPoint);
 		return JError.eFRET_OK;
 	}
