@@ -68,6 +68,7 @@ namespace EffectSys
 				dicTex[tex.name] = tex;
 
 			ready_ui = true;
+			LoadingState.SetGaugeRate(LoadingState.Category.Effect, 1f);
 		}
 
 		public static bool exist

@@ -76,6 +76,11 @@ namespace UnityEngine
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
+		static bool Serializable(Type t)
+		{
+			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsDefined(typeof(SerializableAttribute), false) || (t.IsValueType && t.Assembly == typeof(Object).Assembly);
+		}
+
 		/// <summary>As Unity's serializer does: a serialized string, array, list or [Serializable] class field is never null.</summary>
 		static void SerializedDefaults(Component c)
 		{
@@ -87,9 +92,9 @@ namespace UnityEngine
 					Type ft = f.FieldType;
 					if (ft == typeof(string))
 						f.SetValue(c, "");
-					else if (ft.IsArray && ft.GetArrayRank() == 1)
+					else if (ft.IsArray && ft.GetArrayRank() == 1 && Serializable(ft.GetElementType()))
 						f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
-					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>) && Serializable(ft.GetGenericArguments()[0]))
 						f.SetValue(c, Activator.CreateInstance(ft));
 					else if (ft.IsClass && !typeof(Object).IsAssignableFrom(ft) && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null)
 						f.SetValue(c, Activator.CreateInstance(ft));

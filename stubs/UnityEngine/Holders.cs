@@ -323,7 +323,12 @@ namespace UnityEngine
 		public T Call<T>(string methodName, params object[] args) { Note(m_class, methodName, args); return default(T); }
 		public void CallStatic(string methodName, params object[] args) { Note(m_class, methodName, args); }
 		public T CallStatic<T>(string methodName, params object[] args) { Note(m_class, methodName, args); return default(T); }
-		public T GetStatic<T>(string fieldName) { Note(m_class, fieldName, null); return default(T); }
+		// An object field (e.g. UnityPlayer.currentActivity) gives a stand-in object whose calls log too.
+		public T GetStatic<T>(string fieldName)
+		{
+			Note(m_class, fieldName, null);
+			return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(m_class + "." + fieldName) : default(T);
+		}
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject

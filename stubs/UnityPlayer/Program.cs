@@ -30,6 +30,7 @@ namespace UnityPlayer
 		{
 			Console.OutputEncoding = Encoding.UTF8;
 			TextReader input = Console.In;
+			bool echo = Console.IsInputRedirected || args.Length > 0;
 			if (args.Length > 0)
 			{
 				if (!File.Exists(args[0]))
@@ -40,6 +41,7 @@ namespace UnityPlayer
 				input = new StreamReader(args[0], Encoding.UTF8);
 			}
 
+			// The engine finds the scripts of the scene and prefab lists in the loaded assemblies.
 			typeof(BundleHelper).Assembly.GetTypes();
 			typeof(UILabel).Assembly.GetTypes();
 			PlayerLoop.Init(null);
@@ -52,8 +54,19 @@ namespace UnityPlayer
 				line = line.Trim();
 				if (line.Length == 0 || line.StartsWith("#"))
 					continue;
-				Console.WriteLine("> " + line);
-				if (!Run(line))
+				if (echo)
+					Console.WriteLine("> " + line);
+				bool go;
+				try
+				{
+					go = Run(line);
+				}
+				catch (Exception ex)
+				{
+					Debug.LogException(ex);
+					go = true;
+				}
+				if (!go)
 					break;
 			}
 			return 0;
@@ -104,7 +117,7 @@ namespace UnityPlayer
 						if (words.Length < 2 || !float.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float seconds))
 							return Usage("wait <seconds>");
 						for (int i = 0; i < (int)Math.Ceiling(seconds / PlayerLoop.FrameTime); i++)
-							Frame();
+							PlayerLoop.Frame();
 						break;
 					}
 				case "screen":
@@ -152,11 +165,6 @@ namespace UnityPlayer
 
 		// ---- frames
 
-		static void Frame()
-		{
-			PlayerLoop.Frame();
-		}
-
 		/// <summary>Runs frames until nothing is pending for QuietFrames frames in a row.</summary>
 		public static void Settle()
 		{
@@ -164,7 +172,7 @@ namespace UnityPlayer
 			string level = Application.loadedLevelName;
 			for (int n = 0; n < MaxFrames && quiet < QuietFrames && !PlayerLoop.quitRequested; n++)
 			{
-				Frame();
+				PlayerLoop.Frame();
 				bool busy = NetBusy() || Info.lockPacketSend || level != Application.loadedLevelName;
 				level = Application.loadedLevelName;
 				if (busy)
