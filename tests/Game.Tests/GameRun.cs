@@ -1,0 +1,83 @@
+// Runs the game as start.sh does: the stand-in servers (GameServer) and the player (UnityPlayer), each in
+// its own process, on free ports of 127.0.0.1 and with a data folder of its own. Play() runs the player
+// over a list of commands and returns what it printed; one GameRun keeps its server (and account) and
+// its data folder (PlayerPrefs) across several Play() calls, as a user's restarts would.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Threading;
+
+sealed class GameRun : IDisposable
+{
+	static readonly string s_binDir = AppContext.BaseDirectory;
+
+	readonly Process m_server;
+	readonly string m_dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+	readonly int m_nGamePort = FreePort(), m_nChatPort = FreePort(), m_nHttpPort = FreePort();
+	public string serverLog = "";
+
+	public GameRun()
+	{
+		Directory.CreateDirectory(m_dataDir);
+		m_server = Start("GameServer.dll", null);
+		m_server.OutputDataReceived += (s, e) => { lock (this) serverLog += e.Data + "\n"; };
+		m_server.BeginOutputReadLine();
+		foreach (int nPort in new[] { m_nGamePort, m_nChatPort, m_nHttpPort })
+			for (int i = 0; ; i++)
+			{
+				try { new TcpClient("127.0.0.1", nPort).Dispose(); break; }
+				catch (SocketException) when (i < 100) { Thread.Sleep(100); }
+			}
+	}
+
+	/// <summary>Starts the player, runs the commands (a "quit" is added) and returns its output.</summary>
+	public string Play(params string[] commands)
+	{
+		string strFile = Path.Combine(m_dataDir, "commands.txt");
+		File.WriteAllLines(strFile, commands);
+		File.AppendAllText(strFile, "quit\n");
+		Process player = Start("UnityPlayer.dll", strFile);
+		string strOut = player.StandardOutput.ReadToEndAsync().Result;
+		if (!player.WaitForExit(300000))
+			player.Kill(true);
+		return strOut;
+	}
+
+	Process Start(string strDll, string strArg)
+	{
+		ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(s_binDir, strDll) + "\"" + (strArg == null ? "" : " \"" + strArg + "\""));
+		info.RedirectStandardOutput = true;
+		info.RedirectStandardInput = true;
+		info.UseShellExecute = false;
+		info.Environment["GAME_RESOURCES"] = ResourcesDir();
+		info.Environment["GAME_DATA_DIR"] = m_dataDir;
+		info.Environment["GAME_SERVER_PORT"] = m_nGamePort.ToString();
+		info.Environment["GAME_CHAT_PORT"] = m_nChatPort.ToString();
+		info.Environment["GAME_HTTP_PORT"] = m_nHttpPort.ToString();
+		info.Environment["GAME_HOSTMAP"] = "203.0.113.10:80=127.0.0.1:" + m_nHttpPort + ",203.0.113.10:9995=127.0.0.1:" + m_nGamePort;
+		return Process.Start(info);
+	}
+
+	static int FreePort()
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int nPort = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		return nPort;
+	}
+
+	static string ResourcesDir([CallerFilePath] string strSource = "")
+	{
+		return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(strSource), "..", "..", "src", "Resources"));
+	}
+
+	public void Dispose()
+	{
+		try { m_server.Kill(true); m_server.WaitForExit(5000); } catch (InvalidOperationException) { }
+		try { Directory.Delete(m_dataDir, true); } catch (IOException) { }
+	}
+}
