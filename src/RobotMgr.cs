@@ -105,6 +105,7 @@ public class RobotMgr : MonoBehaviour
 		JNetSys.JNetRobot.InitGlobal(strServer, port, reliefTime * numRobots);
 		for (int i=0;i<numRobots;++i)
 			robot.Add(new JNetSys.JNetRobot(idStart + i));
+		_init_graph();
 	}
 		
 	void _init_graph()
@@ -234,6 +235,8 @@ public class RobotMgr : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
+		_update_graph();
+		_update_heavy();
 		for (int i=0;i<UnityEngine.Mathf.Min(1000, robot.Count);++i)
 		{
 			robot[idWorking].Update();

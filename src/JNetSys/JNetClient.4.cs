@@ -981,6 +981,10 @@ namespace JNetSys
 
         protected JError OnWeldatoPasswordFind_ACK(JEvent jEvt)
         {
+            // The server mails the password; the popup goes back to the login as its cancel does.
+            EventSys.EventKey ek = new EventSys.EventKey();
+            ek.key = "find_password_cancel";
+            ek.Run(null);
             return JError.eFRET_OK;
         }
 

@@ -1,4 +1,4 @@
-// Load-test robot for RobotMgr: one account per robot ("robot<id>"), JNetClient's frames and one
+// Load-test robot for RobotMgr: one guest account per robot ("robot<id>"), JNetClient's frames and one
 // TCP connection per request; logs in, then (stress mode) repeats PVE start / finish. The static
 // counters are what RobotMgr draws.
 using System;
@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
 using JEvtSys;
 using UtilSys;
@@ -26,6 +27,7 @@ namespace JNetSys
 		public static bool invalideRecvTime = false;
 		public static float numBattle = 0;
 		public static List<HeavyPacket> heavy = new List<HeavyPacket>();
+		public static int numSending = 0;
 
 		protected static IPEndPoint s_ipEndPoint;
 		protected static float s_fReliefTime;
@@ -101,7 +103,7 @@ namespace JNetSys
 			{
 			case EState.eWait:
 				m_eState = EState.eLogin;
-				Request(new JEvent(EEventID.eAccountLogin_REQ), jBuff => jBuff.Put(strMail).Put(strMail).Put(string.Empty).Put((byte)0)
+				Request(new JEvent(EEventID.eAccountLogin_REQ), jBuff => jBuff.Put(strMail).Put(strMail).Put(string.Empty).Put((byte)WeldatoLoginSystem.LOGIN_TYPE_GUEST)
 					.Put(string.Empty).Put(strMail).Put(string.Empty).Put(string.Empty).Put(string.Empty));
 				break;
 			case EState.eReady:
@@ -156,13 +158,15 @@ namespace JNetSys
 
 		/// <summary>
 		/// Sends one request on its own connection in the background and queues the reply for
-		/// Update; the time from connect to reply feeds the receive counters.
+		/// Update; the time from connect to reply feeds the receive counters. numSending counts the
+		/// requests whose reply is not queued yet.
 		/// </summary>
 		protected void Request(JEvent jEvt, Action<JEventBuff> fnWrite)
 		{
 			fnWrite(jEvt.Write());
 			int nAccountUID = m_nAccountUID;
 			short sAuthCode = m_sAuthCode;
+			Interlocked.Increment(ref numSending);
 			Task.Run(() =>
 			{
 				Stopwatch watch = Stopwatch.StartNew();
@@ -172,6 +176,7 @@ namespace JNetSys
 				{
 					UnityEngine.Debug.LogError("Robot " + m_nRobotID + " no reply to " + jEvt.m_eEventID.ToString());
 					m_eState = EState.eDone;
+					Interlocked.Decrement(ref numSending);
 					return;
 				}
 				lock (s_lockCount)
@@ -190,6 +195,7 @@ namespace JNetSys
 				{
 					m_queReceiveEvt.Enqueue(jReply);
 				}
+				Interlocked.Decrement(ref numSending);
 			});
 		}
 

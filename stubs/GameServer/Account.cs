@@ -1,4 +1,4 @@
-// Stand-in for the game server: the one account it keeps in memory (the game's JAccountInfo plus what
+// Stand-in for the game server: an account it keeps in memory (the game's JAccountInfo plus what
 // only the server knows: password, posts, guild, bosses, PVP record), and the money, unit, item and
 // reward bookkeeping the replies need. Ids, prices and rewards come from the game tables.
 using System;
@@ -64,6 +64,7 @@ class Account
 		j.m_byItemLimitCount = (byte)Tables.Static("ItemLimitCount");
 		j.m_sTowerCount = (short)Tables.Static("DayTowerCount");
 		j.m_sTowerFloor = 1;
+		j.m_sDunProgressID = (short)Tables.Int(Tables.Sheet("Chapter")[0], "DunID_1");
 		j.m_byEliteDunClearCount = 0;
 		j.m_dicFragmentCount[(byte)EMoneyType.eUnknownFragment] = 0;
 		for (EUnitAttr eAttr = EUnitAttr.eRED; eAttr <= EUnitAttr.eBLACK; eAttr++)

@@ -25,7 +25,7 @@ partial class GameServer
 			EEventID.eWeldatoPasswordFind_REQ, EEventID.eDeviceConfirm_REQ });
 
 		On(EEventID.eAccountNickCreate_REQ, AccountNickCreate);
-		On(EEventID.eAccountUnregister_REQ, (req, ack) => { m_acc = null; return JError.eFRET_OK; });
+		On(EEventID.eAccountUnregister_REQ, (req, ack) => { m_dictAcc.Remove(m_acc.m_strLoginID); m_acc = null; return JError.eFRET_OK; });
 		On(EEventID.eTutoUpdate_REQ, (req, ack) => { m_acc.m_jInfo.m_nTutoHistory = req.Get<long>(); return JError.eFRET_OK; });
 		On(EEventID.eTutoComplete_REQ, TutoComplete);
 		On(EEventID.eStoryUpdate_REQ, (req, ack) => { ack.Put(m_acc.m_jInfo.m_nStoryHistory = req.Get<int>()); return JError.eFRET_OK; });
@@ -62,7 +62,7 @@ partial class GameServer
 	/// <summary>
 	/// Id/password logins need the account made by WeldatoAccountCreate and its password; SDK
 	/// logins (Facebook by its id, the others by the player id) sign in to the account of that id
-	/// or make a new one, which replaces the account in memory.
+	/// or make a new one, which replaces an account of that id made by another login type.
 	/// </summary>
 	JError AccountLogin(NetFrame req, JEventBuff ack)
 	{
@@ -72,7 +72,7 @@ partial class GameServer
 		byte byLoginType = req.Get<byte>();
 		if (IsIdLogin(byLoginType))
 		{
-			if (m_acc == null || m_acc.m_strLoginID != strMail)
+			if (!m_dictAcc.TryGetValue(strMail, out m_acc))
 			{
 				return Fail("no account " + strMail);
 			}
@@ -88,9 +88,9 @@ partial class GameServer
 			{
 				return Fail("empty login id");
 			}
-			if (m_acc == null || m_acc.m_strLoginID != strID || m_acc.m_byLoginType != byLoginType)
+			if (!m_dictAcc.TryGetValue(strID, out m_acc) || m_acc.m_byLoginType != byLoginType)
 			{
-				m_acc = Account.Create(strID, string.Empty, byLoginType);
+				m_acc = m_dictAcc[strID] = Account.Create(strID, string.Empty, byLoginType);
 				m_acc.m_jInfo.m_strFacebookID = strFacebookID;
 				Program.Log("[game]   new account " + m_acc.m_jInfo.m_nAccountUID + " for " + strID);
 			}
@@ -110,11 +110,11 @@ partial class GameServer
 		{
 			return Fail("empty id or password");
 		}
-		if (m_acc != null && m_acc.m_strLoginID == strMail)
+		if (m_dictAcc.ContainsKey(strMail))
 		{
 			return Fail("id taken: " + strMail);
 		}
-		m_acc = Account.Create(strMail, strPass, WeldatoLoginSystem.LOGIN_TYPE_WELDATO);
+		m_acc = m_dictAcc[strMail] = Account.Create(strMail, strPass, WeldatoLoginSystem.LOGIN_TYPE_WELDATO);
 		Program.Log("[game]   new account " + m_acc.m_jInfo.m_nAccountUID + " for " + strMail);
 		ack.Put(strMail).Put(strPass);
 		return JError.eFRET_OK;
@@ -123,7 +123,7 @@ partial class GameServer
 	JError WeldatoPasswordFind(NetFrame req, JEventBuff ack)
 	{
 		string strMail = req.Get<string>();
-		return m_acc != null && m_acc.m_strLoginID == strMail ? JError.eFRET_OK : Fail("no account " + strMail);
+		return m_dictAcc.ContainsKey(strMail) ? JError.eFRET_OK : Fail("no account " + strMail);
 	}
 
 	JError AccountNickCreate(NetFrame req, JEventBuff ack)

@@ -2,7 +2,8 @@
 // length + JUtil.EncryptData(event id int16, account uid int32, auth code int16, payload)), one reply
 // per request (int16 length + encrypted(ack id int16, error int16, achievement dictionary, payload)).
 // Each request id has a handler (GameServer.*.cs, by topic) that reads the request payload and writes
-// the reply payload the client's ACK handler reads, from the request and the one account.
+// the reply payload the client's ACK handler reads, from the request and the sender's account (accounts
+// are kept by login id, a request's account is found by its uid).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -93,6 +94,7 @@ partial class GameServer
 	readonly Dictionary<EEventID, Handler> m_dictHandler = new Dictionary<EEventID, Handler>();
 	readonly HashSet<EEventID> m_setNoLogin = new HashSet<EEventID>();
 	readonly object m_lockAccount = new object();
+	readonly Dictionary<string, Account> m_dictAcc = new Dictionary<string, Account>();
 	Account m_acc;
 
 	public GameServer(int nPort, ChatServer chat)
@@ -172,7 +174,7 @@ partial class GameServer
 		lock (m_lockAccount)
 		{
 			if (!m_setNoLogin.Contains(req.m_eID)
-				&& (m_acc == null || req.m_nAccountUID != m_acc.m_jInfo.m_nAccountUID || req.m_sAuthCode != (short)m_acc.m_jInfo.m_sAuthCode))
+				&& ((m_acc = AccountOf(req.m_nAccountUID)) == null || req.m_sAuthCode != (short)m_acc.m_jInfo.m_sAuthCode))
 			{
 				return JError.eFRET_WRONG_AUTH_CODE;
 			}
@@ -186,6 +188,18 @@ partial class GameServer
 				return JError.eFRET_FAILED;
 			}
 		}
+	}
+
+	Account AccountOf(int nAccountUID)
+	{
+		foreach (Account acc in m_dictAcc.Values)
+		{
+			if (acc.m_jInfo.m_nAccountUID == nAccountUID)
+			{
+				return acc;
+			}
+		}
+		return null;
 	}
 
 	static JError Fail(string strWhy)

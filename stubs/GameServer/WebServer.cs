@@ -1,6 +1,7 @@
 // Stand-in for the game's web files, plain HTTP/1.1 GET on 127.0.0.1: the version file the launcher
-// and CheckVersion read at BundleHelper.GetCorePath() (AppVer = Info.APPLICATION_VERSION, PackVolume,
-// PackPath, empty ServerOff, one game and one chat server at 127.0.0.1), the pack list
+// and CheckVersion read at BundleHelper.GetCorePath() (AppVer: env GAME_APP_VER, else
+// Info.APPLICATION_VERSION; the store link; PackVolume, PackPath; ServerOff: env GAME_SERVER_OFF, else
+// empty; env GAME_WORLDS worlds (1), each with a game and a chat server at 127.0.0.1), the pack list
 // Pack_<vol>/Android_CRC.txt ("name,crc" lines) and the placeholder packs it names.
 using System;
 using System.Collections.Generic;
@@ -25,8 +26,21 @@ class WebServer
 		string strCore = new Uri(BundleHelper.GetCorePath()).AbsolutePath;
 		string[] arDir = strCore.Trim('/').Split('/');
 		string strVersionFile = strCore + arDir[arDir.Length - 1] + ".txt";
-		string strVersion = "AppVer<" + Info.APPLICATION_VERSION + ">PackVolume<" + PACK_VOLUME + ">PackPath<http://127.0.0.1:" + nPort + strPackPath
-			+ ">ServerOff<>NumServer<1>RecommendServer<1>Server<1:127.0.0.1:" + nGamePort + ">NumChatServer<1>ChatServer<1:127.0.0.1:" + nChatPort + ">";
+		string strAppVer = Environment.GetEnvironmentVariable("GAME_APP_VER");
+		string strWorlds = Environment.GetEnvironmentVariable("GAME_WORLDS");
+		int nWorlds = string.IsNullOrEmpty(strWorlds) ? 1 : int.Parse(strWorlds);
+		StringBuilder sbServer = new StringBuilder();
+		StringBuilder sbChat = new StringBuilder();
+		for (int i = 1; i <= nWorlds; i++)
+		{
+			sbServer.Append("Server<" + i + ":127.0.0.1:" + nGamePort + ">");
+			sbChat.Append("ChatServer<" + i + ":127.0.0.1:" + nChatPort + ">");
+		}
+		string strVersion = "AppVer<" + (string.IsNullOrEmpty(strAppVer) ? Info.APPLICATION_VERSION.ToString() : strAppVer)
+			+ ">Link_" + BundleHelper.GetStoreFullName() + "<" + BundleHelper.GetReviewPath()
+			+ ">PackVolume<" + PACK_VOLUME + ">PackPath<http://127.0.0.1:" + nPort + strPackPath
+			+ ">ServerOff<" + Environment.GetEnvironmentVariable("GAME_SERVER_OFF") + ">NumServer<" + nWorlds + ">RecommendServer<1>" + sbServer
+			+ "NumChatServer<" + nWorlds + ">" + sbChat;
 		m_dictFile[strVersionFile] = Encoding.UTF8.GetBytes(strVersion);
 
 		string strPackDir = strPackPath + "Pack_" + PACK_VOLUME + "/";

@@ -137,7 +137,13 @@ namespace UnityEngine
 		float m_startWidth, m_endWidth;
 
 		public void SetVertexCount(int count) { Array.Resize(ref m_points, count); }
-		public void SetPosition(int index, Vector3 position) { m_points[index] = position; }
+		// A placeholder prefab lacks the vertex count set in the editor: a position past the end adds it.
+		public void SetPosition(int index, Vector3 position)
+		{
+			if (index >= m_points.Length)
+				Array.Resize(ref m_points, index + 1);
+			m_points[index] = position;
+		}
 		public void SetWidth(float start, float end)
 		{
 			m_startWidth = start;

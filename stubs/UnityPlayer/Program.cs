@@ -4,6 +4,7 @@
 //   click <object path>                    press, release and click on that object (NGUI camera)
 //   type <object path> <text>              sets the text of that object's UIInput
 //   escape | wait <seconds> | screen | quit
+// "--scene <name>" before the command file opens that scene instead of the launcher (e.g. Robot).
 // Between commands it runs frames until things settle. The log goes to standard output.
 using System;
 using System.Collections;
@@ -25,10 +26,17 @@ namespace UnityPlayer
 
 		static FieldInfo[] s_netQueues;
 		static FieldInfo s_netSocket, s_netInstance;
+		static FieldInfo s_chatInstance, s_chatWait, s_chatReceive, s_chatSocket;
 
 		public static int Main(string[] args)
 		{
 			Console.OutputEncoding = Encoding.UTF8;
+			string firstScene = FirstScene;
+			if (args.Length >= 2 && args[0] == "--scene")
+			{
+				firstScene = args[1];
+				args = args[2..];
+			}
 			TextReader input = Console.In;
 			bool echo = Console.IsInputRedirected || args.Length > 0;
 			if (args.Length > 0)
@@ -45,7 +53,7 @@ namespace UnityPlayer
 			typeof(BundleHelper).Assembly.GetTypes();
 			typeof(UILabel).Assembly.GetTypes();
 			PlayerLoop.Init(null);
-			PlayerLoop.LoadFirstScene(FirstScene);
+			PlayerLoop.LoadFirstScene(firstScene);
 			Settle();
 
 			string line;
@@ -117,7 +125,12 @@ namespace UnityPlayer
 						if (words.Length < 2 || !float.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float seconds))
 							return Usage("wait <seconds>");
 						for (int i = 0; i < (int)Math.Ceiling(seconds / PlayerLoop.FrameTime); i++)
+						{
 							PlayerLoop.Frame();
+							// Load-test robots (Robot scene) talk to the server in real time: the clock waits for their replies.
+							for (int n = 0; n < 6000 && JNetSys.JNetRobot.numSending > 0; n++)
+								Thread.Sleep(5);
+						}
 						break;
 					}
 				case "screen":
@@ -173,7 +186,8 @@ namespace UnityPlayer
 			for (int n = 0; n < MaxFrames && quiet < QuietFrames && !PlayerLoop.quitRequested; n++)
 			{
 				PlayerLoop.Frame();
-				bool busy = NetBusy() || Info.lockPacketSend || level != Application.loadedLevelName;
+				bool chatBusy = ChatBusy(out bool chatOpen);
+				bool busy = NetBusy() || chatBusy || Info.lockPacketSend || level != Application.loadedLevelName;
 				level = Application.loadedLevelName;
 				if (busy)
 				{
@@ -181,7 +195,11 @@ namespace UnityPlayer
 					Thread.Sleep(5);
 				}
 				else
+				{
 					quiet++;
+					if (chatOpen)
+						Thread.Sleep(1);
+				}
 			}
 		}
 
@@ -203,6 +221,37 @@ namespace UnityPlayer
 				if (f.GetValue(net) is ICollection q && q.Count > 0)
 					return true;
 			return s_netSocket.GetValue(net) != null;
+		}
+
+		// The chat client keeps its connection open and its server answers in real time: busy while a
+		// chat request is queued or a reply is unread or not dispatched; while connected, quiet frames
+		// take real time too, so that the replies to what was just sent arrive within the settle.
+		static bool ChatBusy(out bool open)
+		{
+			if (s_chatInstance == null)
+			{
+				Type t = typeof(JNetSys.JChatNetClient);
+				const BindingFlags all = BindingFlags.Instance | BindingFlags.NonPublic;
+				s_chatInstance = t.GetField("m_jInstance", BindingFlags.Static | BindingFlags.NonPublic);
+				s_chatWait = t.GetField("m_queWait", all);
+				s_chatReceive = t.GetField("m_queReceiveEvt", all);
+				s_chatSocket = t.GetField("m_socClient", all);
+			}
+			object chat = s_chatInstance.GetValue(null);
+			System.Net.Sockets.Socket socket = chat == null ? null : s_chatSocket.GetValue(chat) as System.Net.Sockets.Socket;
+			open = socket != null;
+			if (chat == null)
+				return false;
+			if (((ICollection)s_chatWait.GetValue(chat)).Count > 0 || ((ICollection)s_chatReceive.GetValue(chat)).Count > 0)
+				return true;
+			try
+			{
+				return open && socket.Available > 0;
+			}
+			catch (ObjectDisposedException)
+			{
+				return false;
+			}
 		}
 
 		// ---- objects

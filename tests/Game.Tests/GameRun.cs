@@ -3,8 +3,10 @@
 // over a list of commands and returns what it printed; one GameRun keeps its server (and account) and
 // its data folder (PlayerPrefs) across several Play() calls, as a user's restarts would.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
@@ -19,10 +21,32 @@ sealed class GameRun : IDisposable
 	readonly int m_nGamePort = FreePort(), m_nChatPort = FreePort(), m_nHttpPort = FreePort();
 	public string serverLog = "";
 
-	public GameRun()
+	/// <summary>Player commands that take a NEW account from the title screen to Home with its page on top,
+	/// as a user does: the login panel, join (ToHomeMail / ToHomePass), the newbie tutorial battle played
+	/// out until it opens Intro, the nickname ToHomeNick, Home, escape to close the first notice popup.
+	/// One use per GameRun (the mail and nick are then taken). The saved login then auto-logs in on a
+	/// title touch in the next Play().</summary>
+	public static readonly string[] ToHome =
+	{
+		"click LoginKAKAO/BtnLogin",
+		"click LoginPanel/BtnJoin",
+		"type PopupWeldatoJoin/Email " + ToHomeMail,
+		"type PopupWeldatoJoin/Password " + ToHomePass,
+		"type PopupWeldatoJoin/RePassword " + ToHomePass,
+		"click PopupWeldatoJoin/BtnJoin",
+		"wait 60",
+		"type PageIntro/NickPanel/UserID/Input " + ToHomeNick,
+		"key create_nick",
+		"escape",
+	};
+	public const string ToHomeMail = "new@player.test", ToHomePass = "secret1", ToHomeNick = "Newbie";
+
+	/// <summary>Starts the servers; serverSettings ("GAME_SERVER_OFF=text", "GAME_APP_VER=120", "GAME_WORLDS=2")
+	/// set what the stand-in's version file says.</summary>
+	public GameRun(params string[] serverSettings)
 	{
 		Directory.CreateDirectory(m_dataDir);
-		m_server = Start("GameServer.dll", null);
+		m_server = Start("GameServer.dll", null, serverSettings);
 		m_server.OutputDataReceived += (s, e) => { lock (this) serverLog += e.Data + "\n"; };
 		m_server.BeginOutputReadLine();
 		foreach (int nPort in new[] { m_nGamePort, m_nChatPort, m_nHttpPort })
@@ -31,6 +55,11 @@ sealed class GameRun : IDisposable
 				try { new TcpClient("127.0.0.1", nPort).Dispose(); break; }
 				catch (SocketException) when (i < 100) { Thread.Sleep(100); }
 			}
+	}
+
+	public string Play(IEnumerable<string> commands)
+	{
+		return Play(commands.ToArray());
 	}
 
 	/// <summary>Starts the player, runs the commands (a "quit" is added) and returns its output.</summary>
@@ -46,7 +75,7 @@ sealed class GameRun : IDisposable
 		return strOut;
 	}
 
-	Process Start(string strDll, string strArg)
+	Process Start(string strDll, string strArg, params string[] settings)
 	{
 		ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(s_binDir, strDll) + "\"" + (strArg == null ? "" : " \"" + strArg + "\""));
 		info.RedirectStandardOutput = true;
@@ -58,6 +87,8 @@ sealed class GameRun : IDisposable
 		info.Environment["GAME_CHAT_PORT"] = m_nChatPort.ToString();
 		info.Environment["GAME_HTTP_PORT"] = m_nHttpPort.ToString();
 		info.Environment["GAME_HOSTMAP"] = "203.0.113.10:80=127.0.0.1:" + m_nHttpPort + ",203.0.113.10:9995=127.0.0.1:" + m_nGamePort;
+		foreach (string strSetting in settings)
+			info.Environment[strSetting.Substring(0, strSetting.IndexOf('='))] = strSetting.Substring(strSetting.IndexOf('=') + 1);
 		return Process.Start(info);
 	}
 

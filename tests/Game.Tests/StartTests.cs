@@ -13,4 +13,21 @@ public class StartTests
 			Assert.DoesNotContain("ERROR:", strOut);
 		}
 	}
+
+	// Issue 14: through the launcher and Login, an id/password login of an account that has a nickname
+	// opens Home with its default page and the account's labels.
+	[Fact]
+	public void A_login_reaches_Home_with_its_default_page_open()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Play(GameRun.ToHome);
+			string strOut = run.Play("click LoginKAKAO/BtnLogin", "type LoginPanel/UserID " + GameRun.ToHomeMail,
+				"type LoginPanel/Password " + GameRun.ToHomePass, "click LoginPanel/BtnLogin", "escape", "screen");
+			Assert.Contains("Download Pack finish", strOut);
+			Assert.Contains("[RECV] eAccountLogin_ACK", strOut);
+			Assert.Contains("== screen: Home (top: PageHome)", strOut);
+			Assert.Contains("Nickname  \"" + GameRun.ToHomeNick + "\"", strOut);
+		}
+	}
 }
