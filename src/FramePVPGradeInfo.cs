@@ -32,6 +32,6 @@ public class FramePVPGradeInfo : Frame
 		if (uiPoint != null)
 			uiPoint.text = jGrade.m_sMinPoint.ToString();
 		if (uiWinLose != null)
-			uiWinLose.text = "+" + jGrade.m_sWinPoint + " / -" + jGrade.m_sLosePoint;
+			uiWinLose.text = "+" + jGrade.m_sWinPoint + " / " + jGrade.m_sLosePoint;
 	}
 }

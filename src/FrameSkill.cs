@@ -49,8 +49,17 @@ public class FrameSkill : Frame
 		if (m_skill == null || uiCharge == null)
 			return;
 
+		m_skill.CalcCharge();
 		string strCharge = ((int)m_skill.charged).ToString();
 		if (uiCharge.text != strCharge)
+		{
 			uiCharge.text = strCharge;
+			// A charged skill is the target of the tutorial that teaches it.
+			if (m_skill.charged > 0)
+			{
+				SceneSys.JTuto.obj.setTutoBtn = transform;
+				SceneSys.JTuto.obj.Check(JDict.ETutoCheck.eSkillCool, name);
+			}
+		}
 	}
 }

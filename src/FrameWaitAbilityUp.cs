@@ -142,7 +142,12 @@ public class FrameWaitAbilityUp : Frame
 
 		GUIPage page = GetComponent<GUIPage>();
 		if (page != null)
+		{
+			// Materials the server used up leave the popup's unit list.
+			foreach (UnitInvenList list in page.GetComponentsInChildren<UnitInvenList>())
+				list.RefreshUnitInven();
 			page.OnFinishDirecting();
+		}
 
 		if (!string.IsNullOrEmpty(error))
 		{

@@ -16,6 +16,7 @@ public class GUIPageMgr : MonoBehaviour
 	private Dictionary<string, GUIPage> m_dicReuse = new Dictionary<string, GUIPage>();
 	private PopupWaiting m_puWaiting = null;
 	private bool m_bTutoReserved = false;
+	private bool m_bSceneChecked = true;
 
 	// Set by a popup that wants the chat box kept up while it is open; cleared by CloseChatBox.
 	[HideInInspector]
@@ -74,6 +75,7 @@ public class GUIPageMgr : MonoBehaviour
 		else if (m_puWaiting != null && m_listPopup.Contains(m_puWaiting) && m_puWaiting.timeToWait == 0)
 			m_puWaiting.StartFadeout();
 
+		m_bSceneChecked = false;
 		_check_tuto_reserve();
 	}
 
@@ -414,8 +416,15 @@ public class GUIPageMgr : MonoBehaviour
 		m_bTutoReserved = true;
 	}
 
+	// The scene-change tutorials start once the new scene's page is usable (the waiting popup gone).
 	private void _check_tuto_reserve()
 	{
+		if (!m_bSceneChecked && enableTutorial)
+		{
+			m_bSceneChecked = true;
+			SceneSys.JTuto.obj.Check(JDict.ETutoCheck.eSceneChange);
+		}
+
 		if (!m_bTutoReserved || !enableTutorial)
 			return;
 

@@ -60,6 +60,7 @@ public class GroupWorldBoss : MonoBehaviour
 	public void SetWorldBossInfo(bool bGenerate, short sMonID, short sRemainTime, byte byPlayCount, int nRank, int nTotCount, float fPoint)
 	{
 		m_sMonID = sMonID;
+		Info.sExternBossID = sMonID;
 		m_byPlayCnt = byPlayCount;
 		m_fEndTime = Time.timeSinceLevelLoad + sRemainTime;
 

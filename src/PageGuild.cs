@@ -48,6 +48,7 @@ public class PageGuild : GUIPage
 	private GameObject m_objGuildList;
 	private UILabel m_uiGuildName;
 	private UILabel m_uiUserCount;
+	private UILabel m_uiGuildPoint;
 	private UIInput m_uiIntro;
 	private UIButtonMessage m_uiBtnIntro;
 	private UIButtonMessage m_uiBtnLeave;
@@ -68,6 +69,7 @@ public class PageGuild : GUIPage
 		Transform trInfo = m_objGuildInfo.transform;
 		m_uiGuildName = Any.GetChild<UILabel>(trInfo, "GuildName");
 		m_uiUserCount = Any.GetChild<UILabel>(trInfo, "UserCount");
+		m_uiGuildPoint = Any.GetChild<UILabel>(trInfo, "GuildPoint");
 		m_uiIntro = Any.GetChild<UIInput>(trInfo, "Intro");
 		m_uiBtnIntro = Any.GetChild<UIButtonMessage>(trInfo, "BtnChangeIntro");
 		if (m_uiBtnIntro != null)
@@ -111,7 +113,7 @@ public class PageGuild : GUIPage
 
 		EInfoTabType eTab = m_eInfoTab;
 		if (eTab == EInfoTabType.eMax)
-			eTab = (Info.jAccountInfo.m_jGuildInfo.m_nGuildUID != -1) ? EInfoTabType.eGuildInfo : EInfoTabType.eGuildList;
+			eTab = (guildInfo.m_nGuildUID != -1) ? EInfoTabType.eGuildInfo : EInfoTabType.eGuildList;
 		ChangeGuildInfoTabType(eTab);
 	}
 
@@ -233,16 +235,23 @@ public class PageGuild : GUIPage
 			m_objRecommendEmpty.SetActive(bActive);
 	}
 
-	// Guild points and the player's donation points are not in the guild data the server sends
-	// (JGuildInfo / JGuildUserListInfo carry none).
+	// The guild's points to spend on buffs, as the last guild list gave them.
 	public int GetCurGuildPoint()
 	{
-		throw new System.NotImplementedException();
+		return m_guildInfo.m_nGuildPoint;
 	}
 
+	// The player's donation points this week and in total; left as they are when the player is no member.
 	public void GetMyDonatePoint(ref int nCur, ref int nMax)
 	{
-		throw new System.NotImplementedException();
+		foreach (JGuildUserListInfo jUser in m_guildInfo.m_listGuildUserList)
+		{
+			if (jUser.m_nAccountUID == Info.jAccountInfo.m_nAccountUID)
+			{
+				nCur = jUser.m_nWeekDonatePoint;
+				nMax = jUser.m_nTotalDonatePoint;
+			}
+		}
 	}
 
 	private void OnChangeIntro()
@@ -258,6 +267,8 @@ public class PageGuild : GUIPage
 				m_uiGuildName.text = m_guildInfo.m_strGuildName;
 			if (m_uiUserCount != null)
 				m_uiUserCount.text = m_guildInfo.m_listGuildUserList.Count + " / " + JData.Settings.GetGuildUserListMaxCount();
+			if (m_uiGuildPoint != null)
+				m_uiGuildPoint.text = m_guildInfo.m_nGuildPoint.ToString("N0") + " pt";
 			if (m_uiIntro != null)
 				m_uiIntro.value = m_guildInfo.m_strGuildIntro;
 

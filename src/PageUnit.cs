@@ -15,6 +15,8 @@ public class PageUnit : GUIPage
 	private UnitInvenList m_unitInvenList;
 	private UILabel m_uiPartyName;
 	private FramePartySlot.EState m_eState = FramePartySlot.EState.eNormal;
+	// The unit inventory size the list was built for; the list's slots are made again when it grows.
+	private int m_nInvenSize = -1;
 
 	// Board positions the selected unit can be put on while changing the party.
 	[HideInInspector]
@@ -51,6 +53,12 @@ public class PageUnit : GUIPage
 		base.OnFocus();
 
 		m_uiPartyName.text = Info.GetCurPartyStr();
+		if (m_nInvenSize != JData.MAX_UNIT_INVEN)
+		{
+			if (m_nInvenSize != -1)
+				m_unitInvenList.RemoveAllInven();
+			m_nInvenSize = JData.MAX_UNIT_INVEN;
+		}
 		m_unitInvenList.RefreshUnitInven();
 		m_unitLineup.SetParty();
 		ApplyState();

@@ -66,6 +66,7 @@ public class PopupAchieveResult : GUIPageTiny
 		string strReward = string.Empty;
 		if (jDict.m_dictStep.TryGetValue(elt.m_byStep, out jStep))
 		{
+			m_uiDesc.text = jDict.m_strAchieveDesc.Replace("_1_", jStep.m_nGoalValue.ToString());
 			strReward = jStep.m_strMoneyName1 + " x" + jStep.m_nMoneyValue1;
 			if (jStep.m_byMoneyType2 != (byte)JClass.EMoneyType.eNum)
 				strReward += "\n" + jStep.m_strMoneyName2 + " x" + jStep.m_nMoneyValue2;

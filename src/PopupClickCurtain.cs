@@ -3,9 +3,9 @@ using UnityEngine;
 /// <summary>
 /// Tutorial curtain: covers the screen except a hole over the button the tutorial step waits for
 /// (trTarget, also Info.trCurtainObj). Clicking that button advances the step and closes the
-/// curtain (UIButtonMessage); escape does nothing.
+/// curtain (UIButtonMessage); escape does nothing. The battle waits while it is up.
 /// </summary>
-public class PopupClickCurtain : GUIPage
+public class PopupClickCurtain : GUIPageBattleStop
 {
 	[HideInInspector]
 	public Transform trTarget;

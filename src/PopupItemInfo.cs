@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Detail of the item clicked in the item list (Info._selectedItemUID): name, grade, upgrade,
-/// its two effects and the unit that wears it.
+/// its two effects and the unit that wears it; buttons to equip or take it off, upgrade, evolve,
+/// over-limit, sell and break it down (DispatcherItem keys, the growth popups by name).
 /// </summary>
 public class PopupItemInfo : GUIPage
 {
@@ -12,6 +13,7 @@ public class PopupItemInfo : GUIPage
 	private UILabel m_uiEffect1;
 	private UILabel m_uiEffect2;
 	private UILabel m_uiEquip;
+	private UIButtonMessage m_btnEquip;
 
 	void Awake()
 	{
@@ -21,6 +23,12 @@ public class PopupItemInfo : GUIPage
 		m_uiEffect1 = Any.GetChild<UILabel>(transform, "Effect1");
 		m_uiEffect2 = Any.GetChild<UILabel>(transform, "Effect2");
 		m_uiEquip = Any.GetChild<UILabel>(transform, "Equip");
+		m_btnEquip = Any.GetChild<UIButtonMessage>(transform, "btnEquip");
+		Any.GetChild<UIButtonMessage>(transform, "btnUpgrade").SetEventKey("popup_open", new string[] { "PopupItemUpgrade" });
+		Any.GetChild<UIButtonMessage>(transform, "btnEvolution").SetEventKey("popup_open", new string[] { "PopupItemEvolution" });
+		Any.GetChild<UIButtonMessage>(transform, "btnOverlimit").SetEventKey("popup_open", new string[] { "PopupItemOverlimit" });
+		Any.GetChild<UIButtonMessage>(transform, "btnSell").SetEventKey("item_sell");
+		Any.GetChild<UIButtonMessage>(transform, "btnDecompose").SetEventKey("item_decompose");
 	}
 
 	public override void OnFocus()
@@ -57,6 +65,7 @@ public class PopupItemInfo : GUIPage
 				strEquip = jUnitDict.m_strName;
 		}
 		m_uiEquip.text = strEquip;
+		m_btnEquip.SetEventKey(jItem.m_nEquipUnitUID != -1 ? "item_unequip" : "item_equip");
 	}
 
 	// The effect with the item's own rolled value, scaled by grade and upgrade.

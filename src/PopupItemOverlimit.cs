@@ -1,23 +1,30 @@
 using UnityEngine;
 
 /// <summary>
-/// Item overlimit popup: the item selected in the item list (Info._selectedItemUID) in a slot; while it is
-/// open the item slots are in the eItemOverlimit state, in which they pick the materials.
+/// Item overlimit popup: the item selected in the item list (Info._selectedItemUID) and a material of
+/// the same item (Info.matItemUID) in two slots. While it is open the item slots of its list are in
+/// the eItemOverlimit state, in which they pick the material; btnOverlimit sends "item_overlimit".
 /// </summary>
 public class PopupItemOverlimit : GUIPage
 {
 	private FrameItemSlot m_frmTarget;
+	private FrameItemSlot m_frmMaterial;
+	private ItemInvenList m_itemInvenList;
+
+	public FrameWaitAbilityUp frmAbtUp;
 
 	void Awake()
 	{
 		Info.puItemOver = this;
 
-		GameObject goSlot = GUIMgr.single.Create(ContainerSys.GUIContainer.single.GetGUI("FrameItemSlot"));
-		goSlot.transform.parent = transform;
-		goSlot.transform.localScale = Vector3.one;
-		goSlot.transform.localPosition = Vector3.zero;
-		m_frmTarget = goSlot.GetComponent<FrameItemSlot>();
-		m_frmTarget.m_bColliderOff = true;
+		m_frmTarget = PopupItemUpgrade.ItemGrowthSlot(transform, "Target");
+		m_frmMaterial = PopupItemUpgrade.ItemGrowthSlot(transform, "Material");
+		m_itemInvenList = Any.GetChild<ItemInvenList>(transform, "ItemInvenList");
+		m_itemInvenList.eFilter = ItemInvenList.EFilterType.eOverlimit;
+		Any.GetChild<UIButtonMessage>(transform, "btnOverlimit").SetEventKey("item_overlimit");
+
+		frmAbtUp = GetComponent<FrameWaitAbilityUp>();
+		frmAbtUp.SetupCombine(FrameWaitAbilityUp.Mode.UnitOver, m_frmTarget.transform, m_frmMaterial.transform);
 	}
 
 	void OnDestroy()
@@ -31,13 +38,28 @@ public class PopupItemOverlimit : GUIPage
 		base.OnFocus();
 
 		Info.m_eItemSlotState = FrameItemSlot.EState.eItemOverlimit;
-		m_frmTarget.SetItem(Info._selectedItemUID);
+		Refresh();
 	}
 
 	public override void OnClose()
 	{
 		base.OnClose();
 
+		Info.matItemUID = -1;
 		Info.m_eItemSlotState = FrameItemSlot.EState.eNormal;
+	}
+
+	public override void OnFinishDirecting()
+	{
+		base.OnFinishDirecting();
+
+		Refresh();
+	}
+
+	public void Refresh()
+	{
+		m_frmTarget.SetItem(Info._selectedItemUID);
+		m_frmMaterial.SetItem(Info.matItemUID);
+		m_itemInvenList.RefreshAll();
 	}
 }

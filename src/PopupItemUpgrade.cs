@@ -1,23 +1,47 @@
 using UnityEngine;
 
 /// <summary>
-/// Item upgrade popup: the item selected in the item list (Info._selectedItemUID) in a slot; while it is
-/// open the item slots are in the eItemUpgrade state, in which they pick the materials.
+/// Item upgrade popup: the item selected in the item list (Info._selectedItemUID) and the material
+/// (Info.matItemUID) in two slots, the gold it costs and the bonus of earlier failures. While it is
+/// open the item slots of its list are in the eItemUpgrade state, in which they pick the material;
+/// btnUpgrade sends "item_upgrade".
 /// </summary>
 public class PopupItemUpgrade : GUIPage
 {
 	private FrameItemSlot m_frmTarget;
+	private FrameItemSlot m_frmMaterial;
+	private ItemInvenList m_itemInvenList;
+	private UILabel m_uiInfo;
+
+	public FrameWaitAbilityUp frmAbtUp;
 
 	void Awake()
 	{
 		Info.puItemUpg = this;
 
+		m_frmTarget = ItemGrowthSlot(transform, "Target");
+		m_frmMaterial = ItemGrowthSlot(transform, "Material");
+		m_itemInvenList = Any.GetChild<ItemInvenList>(transform, "ItemInvenList");
+		m_itemInvenList.eFilter = ItemInvenList.EFilterType.eUpgrade;
+		m_uiInfo = Any.GetChild<UILabel>(transform, "InfoLabel");
+		Any.GetChild<UIButtonMessage>(transform, "btnUpgrade").SetEventKey("item_upgrade");
+
+		frmAbtUp = GetComponent<FrameWaitAbilityUp>();
+		frmAbtUp.SetupCombine(FrameWaitAbilityUp.Mode.UnitUpg, m_frmTarget.transform, m_frmMaterial.transform);
+	}
+
+	/// <summary>A slot of a growth popup that only shows an item (no click, no "equipped" mark).</summary>
+	public static FrameItemSlot ItemGrowthSlot(Transform trParent, string strName)
+	{
 		GameObject goSlot = GUIMgr.single.Create(ContainerSys.GUIContainer.single.GetGUI("FrameItemSlot"));
-		goSlot.transform.parent = transform;
+		goSlot.name = strName;
+		goSlot.transform.parent = trParent;
 		goSlot.transform.localScale = Vector3.one;
 		goSlot.transform.localPosition = Vector3.zero;
-		m_frmTarget = goSlot.GetComponent<FrameItemSlot>();
-		m_frmTarget.m_bColliderOff = true;
+		FrameItemSlot frmSlot = goSlot.GetComponent<FrameItemSlot>();
+		frmSlot.m_bColliderOff = true;
+		frmSlot.DisableEquip();
+		return frmSlot;
 	}
 
 	void OnDestroy()
@@ -31,13 +55,43 @@ public class PopupItemUpgrade : GUIPage
 		base.OnFocus();
 
 		Info.m_eItemSlotState = FrameItemSlot.EState.eItemUpgrade;
-		m_frmTarget.SetItem(Info._selectedItemUID);
+		Refresh();
 	}
 
 	public override void OnClose()
 	{
 		base.OnClose();
 
+		Info.matItemUID = -1;
 		Info.m_eItemSlotState = FrameItemSlot.EState.eNormal;
+	}
+
+	public override void OnFinishDirecting()
+	{
+		base.OnFinishDirecting();
+
+		Refresh();
+	}
+
+	public void Refresh()
+	{
+		m_frmTarget.SetItem(Info._selectedItemUID);
+		m_frmMaterial.SetItem(Info.matItemUID);
+		m_itemInvenList.RefreshAll();
+
+		JClass.JItemInfo jItem;
+		float fFailBonus = Info.ItemGetInfo(Info._selectedItemUID, out jItem) ? (float)jItem.m_fUpgFailBonus : 0f;
+		m_uiInfo.text = Strings.GetSTR("UI0207") + " " + NeedGold().ToString() + "G [00ff00]" + Strings.GetSTR("UI0060") + " " + (fFailBonus * 100.0f).ToString("##0.#") + "%[-]";
+	}
+
+	// Items are upgraded for the gold of a unit of their grade.
+	public int NeedGold()
+	{
+		JClass.JItemInfo jItem;
+		if (!Info.ItemGetInfo(Info._selectedItemUID, out jItem))
+			return 0;
+
+		JDict.JDictItemInfo jDict = JData.Item.GetItemInfo((short)jItem.m_sItemID);
+		return jDict == null ? 0 : JData.Unit.GetUnitUpgradeUseGold(jDict.m_byGrade, (byte)jItem.m_byUpgLv);
 	}
 }

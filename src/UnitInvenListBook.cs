@@ -1,9 +1,9 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// List of the book page: one FrameBookUnitSlot per unit in the account's book
-/// (Info.jAccountInfo.m_dictUnitBook, the flag marks a unit that reached max level once).
+/// List of the book page: one FrameBookUnitSlot per public unit of the unit table. Units the
+/// account has owned (Info.jAccountInfo.m_dictUnitBook; the flag marks one that reached max level)
+/// show bright with their name, the others dark with "?".
 /// </summary>
 public class UnitInvenListBook : MonoBehaviour
 {
@@ -14,7 +14,7 @@ public class UnitInvenListBook : MonoBehaviour
 	[HideInInspector]
 	public short sCurUnitID = -1;
 
-	private List<FrameBookUnitSlot> m_listSlot = new List<FrameBookUnitSlot>();
+	private System.Collections.Generic.List<FrameBookUnitSlot> m_listSlot = new System.Collections.Generic.List<FrameBookUnitSlot>();
 
 	public void RefreshList()
 	{
@@ -23,20 +23,26 @@ public class UnitInvenListBook : MonoBehaviour
 		m_listSlot.Clear();
 
 		int nIdx = 0;
-		foreach (KeyValuePair<short, bool> pair in Info.jAccountInfo.m_dictUnitBook)
+		foreach (JDict.JDictUnitInfo jDict in JData.Unit.m_dicUnit.Values)
 		{
-			JDict.JDictUnitInfo jDict = JData.GetUnitInfo(pair.Key);
-			if (jDict == null)
+			if (!jDict.m_bPublic)
 				continue;
 
-			GameObject goSlot = new GameObject("{index:" + nIdx + "}");
+			bool bMaxLv;
+			bool bOwned = Info.jAccountInfo.m_dictUnitBook.TryGetValue(jDict.m_sUnitID, out bMaxLv);
+
+			GameObject goSlot = GUIMgr.single.Create(ContainerSys.GUIContainer.single.GetGUI("FrameBookUnitSlot"));
+			goSlot.name = "{index:" + nIdx + "}";
 			goSlot.transform.parent = transform;
 			goSlot.transform.localPosition = new Vector3((nIdx % ALIGN_AMOUNT) * SLOT_GAP, -(nIdx / ALIGN_AMOUNT) * SLOT_GAP, 0f);
 			goSlot.transform.localScale = Vector3.one;
 
-			FrameBookUnitSlot slot = goSlot.AddComponent<FrameBookUnitSlot>();
-			slot.SetUnit(pair.Key, pair.Value, nIdx, jDict.m_eAttribute);
-			goSlot.AddComponent<UIButtonMessage>().onClickCall = new EventDelegate(slot.OnSelected);
+			// SetUnit tints the face and grade after the slot's colour.
+			goSlot.GetComponent<UISprite>().color = bOwned ? Color.white : Color.grey;
+			FrameBookUnitSlot slot = goSlot.GetComponent<FrameBookUnitSlot>();
+			slot.SetUnit(jDict.m_sUnitID, bOwned && bMaxLv, nIdx, jDict.m_eAttribute);
+			Any.GetChild<UILabel>(goSlot.transform, "name").text = bOwned ? jDict.m_strName : "?";
+			goSlot.GetComponent<UIButtonMessage>().onClickCall = new EventDelegate(slot.OnSelected);
 			m_listSlot.Add(slot);
 			++nIdx;
 		}

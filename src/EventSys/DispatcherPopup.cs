@@ -57,6 +57,7 @@ namespace EventSys
             EventKey.RegisterRunable("help_open_popup", EventHelpOpenPopup);
             EventKey.RegisterRunable("help_change_category", EventHelpChangeCategory);
             EventKey.RegisterRunable("help_change_section", EventHelpChangeSection);
+            EventKey.RegisterRunable("get_achieve_reward", (t, k) => JNetSys.JNetClient.Obj.AchieveGetReward_REQ(short.Parse(k.cmds[0])));
         }
 
         /// <summary>
@@ -99,6 +100,7 @@ namespace EventSys
             EventKey.UnregisterRunable("help_open_popup");
             EventKey.UnregisterRunable("help_change_category");
             EventKey.UnregisterRunable("help_change_section");
+            EventKey.UnregisterRunable("get_achieve_reward");
         }
 
         /// <summary>

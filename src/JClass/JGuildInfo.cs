@@ -19,6 +19,7 @@ namespace JClass
 		public byte		m_byGuildGrade			= 0;
 		public string	m_strGuildIntro			= string.Empty;
 		public List<JGuildUserListInfo>	m_listGuildUserList	= new List<JGuildUserListInfo>();
+		public int		m_nGuildPoint			= 0;		// donated points not yet spent on guild buffs
 	}
 
 	//길드 목록(추천, 가입 요청)
@@ -41,6 +42,8 @@ namespace JClass
 		public int		m_nAccountExp			= 0;
 		public short	m_sUnitID				= CDefine.__INVALID_ID;
 		public short	m_sLastConnectTime		= 0;
+		public int		m_nWeekDonatePoint		= 0;		// points the member donated this week
+		public int		m_nTotalDonatePoint		= 0;
 	}
 
 	//섬멸전 길드 순위

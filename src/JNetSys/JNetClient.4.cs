@@ -576,6 +576,7 @@ namespace JNetSys
             // Guild chat history is cleared before joining, so messages from an earlier guild do
             // not carry over.
             Info.bJoinGuild = true;
+            Info.jAccountInfo.m_jGuildInfo.m_nGuildUID = _guildInfo.m_nGuildUID;
             Info.listGuildChatContent.Clear();
             Info.strGuildEventMsg = Strings.GetSTR("UI0542", _guildInfo.m_strGuildName);
 

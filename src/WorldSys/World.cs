@@ -171,6 +171,9 @@ namespace WorldSys
 			{
 				notifiedLoad = true;
 				Info.pgBattle.CompleteLoad();
+				_build_char_slots();
+				if (Info.m_eCurDunType == EDunType.eDunAdv && !tutoBattle && !Info.is_pvp)
+					SceneSys.JStory.obj.Check(ETutoCheck.ePVEBattle, Info.m_sCurSelectedDunID, Info.m_eCurSelectedDunDiff);
 			}
 
 			_clean_lists();
@@ -238,11 +241,7 @@ namespace WorldSys
 				_build_dungeon(EDunType.eDunNormal, Info.m_sCurSelectedDunID, JData.Dungeon.GetDunLvInfo(Info.m_sCurSelectedDunID, Info.m_eCurSelectedDunDiff));
 				break;
 			case EDunType.eDunElite:
-				{
-					JDictDungeonInfo info;
-					JDictDunLvInfo lv = JData.Dungeon.GetDungeon(Info.m_sCurSelectedEliteDunID, out info) ? info.m_jDunEliteLvInfo : null;
-					_build_dungeon(EDunType.eDunNormal, Info.m_sCurSelectedEliteDunID, lv);
-				}
+				_build_dungeon(EDunType.eDunNormal, Info.m_sCurSelectedEliteDunID, JData.Dungeon.GetDunLvInfo(Info.m_sCurSelectedEliteDunID, EDunLv.eDUN_ELITE));
 				break;
 			case EDunType.eDunDim:
 				_build_dungeon(EDunType.eDunDim, Info.m_sCurSelectedWeeklyDunID, JData.Dungeon.GetDunLvInfo(Info.m_sCurSelectedWeeklyDunID, Info.m_eCurSelectedDunDiff));
@@ -291,7 +290,8 @@ namespace WorldSys
 
 		void _build_leader_skill()
 		{
-			m_arLeaderSkillAdjust = new AdjustLeaderSkill[3 + Info.m_listExternCollegeUnit.Count];
+			// Raid units take slot 3 + the current helper's index, which reaches the helper count once all are used.
+			m_arLeaderSkillAdjust = new AdjustLeaderSkill[4 + Info.m_listExternCollegeUnit.Count];
 			JUnitInfo leader;
 			if (Info.UnitGetInfo(Info.GetLeaderUID(Info.m_byteSelectedParty), out leader) && leader != null)
 				m_arLeaderSkillAdjust[0] = new AdjustLeaderSkill(JData.GetLeaderSkillInfo((short)leader.m_sLeaderSkillID));
@@ -334,6 +334,27 @@ namespace WorldSys
 					continue;
 				int p = kv.Value.m_byUnitPosition;
 				_add_unit(ju, du, null, true, active_x + p % 3 - (du.fillWidth - 1), p / 3);
+			}
+		}
+
+		/// <summary>
+		/// A battle portrait (FrameCharSlot) per unit of the party, with its two skill buttons: they
+		/// send "use_skill" and, once charged, are tutorial curtain targets ("skill1", "skill2").
+		/// </summary>
+		void _build_char_slots()
+		{
+			GameObject prefab = GUIContainer.single.GetGUI("FrameCharSlot");
+			if (prefab == null)
+				return;
+			foreach (UnitBattle u in listFriendly)
+			{
+				if (u == null || u.joinFromExtern)
+					continue;
+				FrameCharSlot slot = GUIMgr.single.Create(prefab, u.gameObject).GetComponent<FrameCharSlot>();
+				slot.uiActSkillBtn1 = Any.GetChild<FrameSkill>(slot.transform, "skill1");
+				slot.uiActSkillBtn2 = Any.GetChild<FrameSkill>(slot.transform, "skill2");
+				Info.pgBattle.AddSkillBtn(slot.uiActSkillBtn1.transform);
+				Info.pgBattle.AddSkillBtn(slot.uiActSkillBtn2.transform);
 			}
 		}
 
@@ -1076,7 +1097,7 @@ namespace WorldSys
 			if (tutoBattle)
 			{
 				_set_state(StateBattle.WaittingResult);
-				SceneSys.SceneMgr.single.OpenScene("Intro");
+				Info.pgBattle.PVEClearTuto();
 				return;
 			}
 			if (resultPage == null)

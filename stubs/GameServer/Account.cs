@@ -21,15 +21,18 @@ class Account
 	public Dictionary<long, JBossListInfo> m_dictBoss = new Dictionary<long, JBossListInfo>();
 	public Dictionary<long, short> m_dictBossDun = new Dictionary<long, short>();
 	public Dictionary<long, float> m_dictBossDamage = new Dictionary<long, float>();
+	public Dictionary<long, DateTime> m_dictBossEnd = new Dictionary<long, DateTime>();
 	public List<long> m_listBossReward = new List<long>();
 	public int m_nBossRenewCount;
 	public short m_sPVPPoint;
 	public short m_sPVPWin;
 	public short m_sPVPLose;
+	public short m_sPVPLead;
 	public int m_nRankingPoint;
 	public Dictionary<int, int> m_dictGoalValue = new Dictionary<int, int>();
 	public Dictionary<short, byte> m_dictAchieveRewardStep = new Dictionary<short, byte>();
 	public HashSet<int> m_setEventReceipt = new HashSet<int>();
+	public Dictionary<EMoneyType, int> m_dictSpent = new Dictionary<EMoneyType, int>();
 	public short m_sPlayDunID = -1;
 	public byte m_byPlayDunLv;
 	public short m_sPlayFloor = -1;
@@ -42,6 +45,8 @@ class Account
 	public int m_nPayAuthNum;
 	public string m_strPayProduct = string.Empty;
 	public DateTime m_dtLastDailyCubic = DateTime.MinValue;
+	public DateTime m_dtLastAttend = DateTime.MinValue;
+	public DateTime m_dtLastLogin = DateTime.Now;
 	public string m_strNoticeSeen = string.Empty;
 
 	public static Account Create(string strLoginID, string strPassword, byte byLoginType)
@@ -65,6 +70,7 @@ class Account
 		j.m_sTowerCount = (short)Tables.Static("DayTowerCount");
 		j.m_sTowerFloor = 1;
 		j.m_sDunProgressID = (short)Tables.Int(Tables.Sheet("Chapter")[0], "DunID_1");
+		j.m_sDunEliteProgressID = j.m_sDunProgressID;
 		j.m_byEliteDunClearCount = 0;
 		j.m_dicFragmentCount[(byte)EMoneyType.eUnknownFragment] = 0;
 		for (EUnitAttr eAttr = EUnitAttr.eRED; eAttr <= EUnitAttr.eBLACK; eAttr++)
@@ -88,6 +94,15 @@ class Account
 			j.m_dictDequeUnit[0][jUnit.m_nUnitUID] = jDeque;
 		}
 		j.m_nRepresentUnitUID = acc.Leader(0);
+		// GAME_START_UNITS: more units for a new account, outside the parties ("unitID[:exp[:upgLv[:overLimit]]],...").
+		foreach (string strUnit in (Environment.GetEnvironmentVariable("GAME_START_UNITS") ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+		{
+			int[] arValue = Array.ConvertAll((strUnit + ":0:0:0").Split(':'), int.Parse);
+			JUnitInfo jUnit = acc.NewUnit((short)arValue[0]);
+			jUnit.m_nUnitExp = arValue[1];
+			jUnit.m_byUpgLv = arValue[2];
+			jUnit.m_byOverLimit = arValue[3];
+		}
 		return acc;
 	}
 
@@ -241,6 +256,9 @@ class Account
 			return false;
 		}
 		Add(eType, -nPrice);
+		int nSpent;
+		m_dictSpent.TryGetValue(eType, out nSpent);
+		m_dictSpent[eType] = nSpent + nPrice;
 		return true;
 	}
 
@@ -427,6 +445,24 @@ class Account
 		int nCur;
 		m_dictGoalValue.TryGetValue(nGoalType, out nCur);
 		m_dictGoalValue[nGoalType] = nCur + nValue;
+	}
+
+	/// <summary>Per achievement of xls.Achieve, the last step whose goal the account's count has reached (none: absent).</summary>
+	public Dictionary<short, byte> AchieveSteps()
+	{
+		Dictionary<short, byte> dictStep = new Dictionary<short, byte>();
+		foreach (Dictionary<string, string> row in Tables.Sheet("Achieve"))
+		{
+			int nValue;
+			byte byStep;
+			short sID = (short)Tables.Int(row, "AchieveID");
+			if (m_dictGoalValue.TryGetValue(Tables.Int(row, "GoalType"), out nValue) && nValue >= Tables.Int(row, "GoalValue")
+				&& (!dictStep.TryGetValue(sID, out byStep) || byStep < Tables.Int(row, "Step")))
+			{
+				dictStep[sID] = (byte)Tables.Int(row, "Step");
+			}
+		}
+		return dictStep;
 	}
 
 	public long Leader(byte byParty)

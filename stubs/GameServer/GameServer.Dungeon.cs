@@ -1,8 +1,8 @@
 // Stand-in for the game server: battles. Adventure and elite dungeons (start, finish, sweep), weekly
 // dungeons, tower, challenge dungeons, summoned bosses, world boss and PVP. Costs, gold, exp and
 // reward boxes come from xls.Dungeon, DungeonExtend, WeeklyDungeon, TowerDungeon, Chapter,
-// MonsterGroup, Monster, PVP and StaticInfo. There are no other players: helpers lists are empty and
-// the PVP opponent is the account's own party.
+// MonsterGroup, Monster, PVP and StaticInfo. Helpers are the built-in guide (uid 0) and the account's
+// friends; the PVP opponent is the account's own party.
 using System;
 using System.Collections.Generic;
 using JClass;
@@ -21,7 +21,7 @@ partial class GameServer
 		On(EEventID.eEliteFinish_REQ, (req, ack) => PVEFinish(req, ack, true));
 		On(EEventID.ePVEImmediateFinish_REQ, (req, ack) => PVEImmediateFinish(req, ack, false));
 		On(EEventID.eEliteImmediateFinish_REQ, (req, ack) => PVEImmediateFinish(req, ack, true));
-		On(EEventID.eColleagueList_REQ, (req, ack) => { req.Get<byte>(); ack.Put(new List<JCollegueInfo>()); return JError.eFRET_OK; });
+		On(EEventID.eColleagueList_REQ, ColleagueList);
 		On(EEventID.eDIMList_REQ, DIMList);
 		On(EEventID.eDIMStart_REQ, DIMStart);
 		On(EEventID.eDIMFinish_REQ, DIMFinish);
@@ -110,6 +110,55 @@ partial class GameServer
 		}
 	}
 
+	/// <summary>The unit a helper brings: the built-in guide's (uid 0) is the first default unit, a friend's is their leader.</summary>
+	JCollegueUnitInfo Helper(int nUID)
+	{
+		JCollegueUnitInfo jHelper = new JCollegueUnitInfo();
+		jHelper.m_nAccountUID = nUID;
+		JUnitInfo jUnit = null;
+		Account acc = AccountOf(nUID);
+		if (nUID == 0)
+		{
+			jUnit = new JUnitInfo();
+			jUnit.m_sUnitID = (short)Tables.Static("DefaultUnitID_1");
+		}
+		else if (acc != null && Friends(m_acc).m_setFriend.Contains(nUID))
+		{
+			acc.m_jInfo.m_dictUnit.TryGetValue(acc.Leader(0), out jUnit);
+		}
+		if (jUnit != null)
+		{
+			foreach (System.Reflection.FieldInfo field in typeof(JUnitInfo).GetFields())
+			{
+				field.SetValue(jHelper, field.GetValue(jUnit));
+			}
+		}
+		return jHelper;
+	}
+
+	/// <summary>Helpers to pick: the guide and the friends.</summary>
+	JError ColleagueList(NetFrame req, JEventBuff ack)
+	{
+		req.Get<byte>();
+		List<int> listUID = Others(acc => Friends(m_acc).m_setFriend.Contains(Uid(acc)));
+		listUID.Insert(0, 0);
+		List<JCollegueInfo> listColleague = new List<JCollegueInfo>();
+		foreach (int nUID in listUID)
+		{
+			JCollegueUnitInfo jHelper = Helper(nUID);
+			JCollegueInfo jColleague = new JCollegueInfo();
+			jColleague.m_nAccountUID = nUID;
+			jColleague.m_strNick = nUID == 0 ? string.Empty : AccountOf(nUID).m_jInfo.m_strNick;
+			jColleague.m_sLeaderUnitID = (short)jHelper.m_sUnitID;
+			jColleague.m_nUnitExp = jHelper.m_nUnitExp;
+			jColleague.m_byUnitUpgLv = jHelper.m_byUpgLv;
+			jColleague.m_sLeaderSkillID = jHelper.m_sLeaderSkillID;
+			listColleague.Add(jColleague);
+		}
+		ack.Put(listColleague);
+		return JError.eFRET_OK;
+	}
+
 	JError PVEStart(NetFrame req, JEventBuff ack, bool bElite)
 	{
 		short sDunID = req.Get<short>();
@@ -126,9 +175,7 @@ partial class GameServer
 		}
 		m_acc.m_sPlayDunID = sDunID;
 		m_acc.m_byPlayDunLv = byLv;
-		JCollegueUnitInfo jHelper = new JCollegueUnitInfo();
-		jHelper.m_nAccountUID = nTarget;
-		ack.Put((short)m_acc.m_jInfo.m_sAdvCompass).Put(jHelper).Put(m_acc.m_jInfo.m_nAdvRemainTime);
+		ack.Put((short)m_acc.m_jInfo.m_sAdvCompass).Put(Helper(nTarget)).Put(m_acc.m_jInfo.m_nAdvRemainTime);
 		return JError.eFRET_OK;
 	}
 
@@ -137,7 +184,7 @@ partial class GameServer
 		short sDunID = req.Get<short>();
 		bool bSuccess = req.Get<bool>();
 		byte byLv = bElite ? ELITE_LV : req.Get<byte>();
-		bool bSweep = req.Get<bool>();
+		req.Get<bool>();
 		if (m_acc.m_sPlayDunID != sDunID || m_acc.m_byPlayDunLv != byLv)
 		{
 			return Fail("dungeon " + sDunID + " was not started");
@@ -152,26 +199,24 @@ partial class GameServer
 		bool bLevelUp = ClearReward(Dungeon(sDunID), byLv, out drop);
 		Progress(sDunID, byLv);
 		JAccountInfo j = m_acc.m_jInfo;
-		if (bSweep)
+		// a cleared dungeon level can be swept from then on
+		List<byte> listLv;
+		if (!j.m_dictDunState.TryGetValue(sDunID, out listLv))
 		{
-			List<byte> listLv;
-			if (!j.m_dictDunState.TryGetValue(sDunID, out listLv))
-			{
-				j.m_dictDunState[sDunID] = listLv = new List<byte>();
-			}
-			if (!listLv.Contains(byLv))
-			{
-				listLv.Add(byLv);
-			}
+			j.m_dictDunState[sDunID] = listLv = new List<byte>();
+		}
+		if (!listLv.Contains(byLv))
+		{
+			listLv.Add(byLv);
 		}
 		if (bElite)
 		{
 			j.m_byEliteDunClearCount++;
-			ack.Put(Gold).Put(j.m_nExp).Put(bLevelUp).Put((short)j.m_sAdvCompass).Put(bSweep).Put(j.m_byEliteDunClearCount).Put(drop);
+			ack.Put(Gold).Put(j.m_nExp).Put(bLevelUp).Put((short)j.m_sAdvCompass).Put(true).Put(j.m_byEliteDunClearCount).Put(drop);
 		}
 		else
 		{
-			ack.Put(Gold).Put(j.m_nExp).Put(byLv).Put(bLevelUp).Put((short)j.m_sAdvCompass).Put(bSweep).Put(drop).Put(false).Put(new List<JUnitInfo>());
+			ack.Put(Gold).Put(j.m_nExp).Put(byLv).Put(bLevelUp).Put((short)j.m_sAdvCompass).Put(true).Put(drop).Put(false).Put(new List<JUnitInfo>());
 		}
 		return JError.eFRET_OK;
 	}
@@ -247,9 +292,7 @@ partial class GameServer
 		}
 		m_acc.m_sPlayDunID = sDunID;
 		m_acc.m_byPlayDunLv = byLv;
-		JCollegueUnitInfo jHelper = new JCollegueUnitInfo();
-		jHelper.m_nAccountUID = nTarget;
-		ack.Put((short)m_acc.m_jInfo.m_sDIMCompass).Put(jHelper);
+		ack.Put((short)m_acc.m_jInfo.m_sDIMCompass).Put(Helper(nTarget));
 		return JError.eFRET_OK;
 	}
 
@@ -294,7 +337,10 @@ partial class GameServer
 		return JError.eFRET_OK;
 	}
 
-	/// <summary>A cleared floor gives its RewardType/RewardVal and opens the next floor.</summary>
+	/// <summary>
+	/// A floor cleared for the first time gives its RewardType/RewardVal and opens the next floor
+	/// (past the last one the climb is over); a floor cleared again gives its SubRewardType/SubRewardVal.
+	/// </summary>
 	JError TowerFinish(NetFrame req, JEventBuff ack)
 	{
 		bool bSuccess = req.Get<bool>();
@@ -312,10 +358,11 @@ partial class GameServer
 		JIntergrateDropInfo drop = new JIntergrateDropInfo();
 		if (bSuccess)
 		{
-			eType = (EMoneyType)Tables.Int(row, "RewardType");
-			nValue = Tables.Int(row, "RewardVal");
+			string strReward = sFloor < j.m_sTowerFloor ? "SubReward" : "Reward";
+			eType = (EMoneyType)Tables.Int(row, strReward + "Type");
+			nValue = Tables.Int(row, strReward + "Val");
 			nCur = m_acc.Give(eType, nValue, drop);
-			if (sFloor == j.m_sTowerFloor && Tables.Row("TowerDungeon", "Floor", sFloor + 1) != null)
+			if (sFloor == j.m_sTowerFloor)
 			{
 				j.m_sTowerFloor++;
 			}
@@ -326,8 +373,8 @@ partial class GameServer
 	}
 
 	/// <summary>
-	/// Choosing a challenge level starts the challenge over: every DungeonExtend dungeon gets its
-	/// monster group (up to five, HP from xls.Monster times HPRate of the level), no unit is hurt yet.
+	/// Choosing a challenge level starts the challenge over at the first DungeonExtend dungeon; no
+	/// unit is hurt yet.
 	/// </summary>
 	JError DunChallengeLvSelect(NetFrame req, JEventBuff ack)
 	{
@@ -341,24 +388,27 @@ partial class GameServer
 		m_acc.m_jInfo.m_bDunChallSelect = true;
 		m_acc.m_dictChallUnit.Clear();
 		m_acc.m_dictChallMon.Clear();
-		foreach (Dictionary<string, string> rowDun in listDun)
-		{
-			JChallengeMonInfo jMon = new JChallengeMonInfo();
-			jMon.m_sDunID = (short)Tables.Int(rowDun, "DungeonID");
-			jMon.m_byDunLv = byLv;
-			Dictionary<string, string> rowGroup = Tables.Row("MonsterGroup", "GroupID", Tables.Str(rowDun, "MonGroup"));
-			for (int i = 1; i <= (int)EDunBattle.eSLOT_MAX; i++)
-			{
-				short sMonID = (short)Tables.Int(rowGroup, "Mon" + i, -1);
-				int nHP = (int)(Tables.Int(Tables.Row("Monster", "MonsterID", sMonID), "HP") * Tables.Float(rowDun, "HPRate_" + byLv, 1));
-				typeof(JChallengeMonInfo).GetField("m_sMonID" + i).SetValue(jMon, sMonID);
-				typeof(JChallengeMonInfo).GetField("m_byMonPos" + i).SetValue(jMon, (byte)(i - 1));
-				typeof(JChallengeMonInfo).GetField("m_nMonCurHP" + i).SetValue(jMon, sMonID > 0 ? nHP : 0);
-			}
-			m_acc.m_dictChallMon[jMon.m_sDunID] = jMon;
-		}
+		AddChallenge(listDun[0], byLv);
 		ack.Put(byLv);
 		return JError.eFRET_OK;
+	}
+
+	/// <summary>Opens a challenge dungeon: its monster group (up to five, HP from xls.Monster times HPRate of the level).</summary>
+	void AddChallenge(Dictionary<string, string> rowDun, byte byLv)
+	{
+		JChallengeMonInfo jMon = new JChallengeMonInfo();
+		jMon.m_sDunID = (short)Tables.Int(rowDun, "DungeonID");
+		jMon.m_byDunLv = byLv;
+		Dictionary<string, string> rowGroup = Tables.Row("MonsterGroup", "GroupID", Tables.Str(rowDun, "MonGroup"));
+		for (int i = 1; i <= (int)EDunBattle.eSLOT_MAX; i++)
+		{
+			short sMonID = (short)Tables.Int(rowGroup, "Mon" + i, -1);
+			int nHP = (int)(Tables.Int(Tables.Row("Monster", "MonsterID", sMonID), "HP") * Tables.Float(rowDun, "HPRate_" + byLv, 1));
+			typeof(JChallengeMonInfo).GetField("m_sMonID" + i).SetValue(jMon, sMonID);
+			typeof(JChallengeMonInfo).GetField("m_byMonPos" + i).SetValue(jMon, (byte)(i - 1));
+			typeof(JChallengeMonInfo).GetField("m_nMonCurHP" + i).SetValue(jMon, sMonID > 0 ? nHP : 0);
+		}
+		m_acc.m_dictChallMon[jMon.m_sDunID] = jMon;
 	}
 
 	JChallengeMonInfo CurrentChallenge()
@@ -384,7 +434,10 @@ partial class GameServer
 		return JError.eFRET_OK;
 	}
 
-	/// <summary>Keeps the units' and monsters' state the client reports; the dungeon is done when no monster has HP left.</summary>
+	/// <summary>
+	/// Keeps the units' and monsters' state the client reports; the dungeon is done when no monster
+	/// has HP left, and then the next DungeonExtend dungeon opens.
+	/// </summary>
 	JError DunChallengeFinish(NetFrame req, JEventBuff ack)
 	{
 		Dictionary<long, JChallengeUnitInfo> dictUnit = req.Get<Dictionary<long, JChallengeUnitInfo>>();
@@ -402,6 +455,12 @@ partial class GameServer
 		jMon.m_bReward = false;
 		jMon.m_bFinish = jMon.m_nMonCurHP1 <= 0 && jMon.m_nMonCurHP2 <= 0 && jMon.m_nMonCurHP3 <= 0 && jMon.m_nMonCurHP4 <= 0 && jMon.m_nMonCurHP5 <= 0;
 		m_acc.m_dictChallMon[jMon.m_sDunID] = jMon;
+		List<Dictionary<string, string>> listDun = Tables.Sheet("DungeonExtend");
+		int nNext = listDun.IndexOf(Tables.Row("DungeonExtend", "DungeonID", jMon.m_sDunID)) + 1;
+		if (jMon.m_bFinish && nNext < listDun.Count)
+		{
+			AddChallenge(listDun[nNext], jMon.m_byDunLv);
+		}
 		ack.Put(m_acc.m_dictChallUnit).Put(jMon);
 		return JError.eFRET_OK;
 	}
@@ -431,13 +490,28 @@ partial class GameServer
 			jDamage.m_nAccountUID = m_acc.m_jInfo.m_nAccountUID;
 			jDamage.m_strNick = m_acc.m_jInfo.m_strNick;
 			jDamage.m_fDamage = fDamage;
-			dict[0] = jDamage;
+			dict[1] = jDamage;
 		}
 		return dict;
 	}
 
+	/// <summary>The seconds a boss has left; a boss still up whose time is over has escaped.</summary>
+	void BossTime(JBossListInfo jBoss)
+	{
+		DateTime dtEnd = m_acc.m_dictBossEnd[jBoss.m_nBossUID];
+		jBoss.m_nRemainTime = Math.Max(0, (int)(dtEnd - DateTime.Now).TotalSeconds);
+		if (jBoss.m_byState == (byte)EBossState.eBOSS_PLAY && DateTime.Now >= dtEnd)
+		{
+			jBoss.m_byState = (byte)EBossState.eBOSS_TIME_OUT;
+		}
+	}
+
 	JError BossGetList(NetFrame req, JEventBuff ack)
 	{
+		foreach (JBossListInfo jBoss in m_acc.m_dictBoss.Values)
+		{
+			BossTime(jBoss);
+		}
 		ack.Put(m_acc.m_dictBoss).Put(m_acc.m_listBossReward).Put(m_acc.m_nBossRenewCount).Put(Tables.Static("Boss_Renew_Time"));
 		return JError.eFRET_OK;
 	}
@@ -458,6 +532,7 @@ partial class GameServer
 		jBoss.m_nRemainTime = Tables.Static("Boss_Exist_Time");
 		m_acc.m_dictBoss[jBoss.m_nBossUID] = jBoss;
 		m_acc.m_dictBossDun[jBoss.m_nBossUID] = (short)Tables.Int(row, "DungeonID");
+		m_acc.m_dictBossEnd[jBoss.m_nBossUID] = DateTime.Now.AddSeconds(jBoss.m_nRemainTime);
 		ack.Put(jBoss).Put(m_acc.m_listBossReward);
 		return JError.eFRET_OK;
 	}
@@ -478,24 +553,30 @@ partial class GameServer
 		return JError.eFRET_OK;
 	}
 
-	/// <summary>Adds the reported damage; the boss dies at its monster HP times HPRate_0 of its dungeon.</summary>
+	/// <summary>
+	/// Adds the reported damage; the boss dies at its monster HP times HPRate_0 of its dungeon. Once its
+	/// time is over the boss has escaped and damage no longer counts.
+	/// </summary>
 	JError BossDamageUpdate(NetFrame req, JEventBuff ack)
 	{
 		long nBossUID = req.Get<long>();
 		float fDamage = req.Get<float>();
-		EBossPlay ePlay = (EBossPlay)req.Get<byte>();
+		req.Get<byte>();
 		JBossListInfo jBoss;
 		if (!m_acc.m_dictBoss.TryGetValue(nBossUID, out jBoss) || jBoss.m_byState != (byte)EBossState.eBOSS_PLAY)
 		{
 			return Fail("boss " + nBossUID + " is not fought");
 		}
+		bool bExpire = DateTime.Now >= m_acc.m_dictBossEnd[nBossUID];
 		float fTotal;
 		m_acc.m_dictBossDamage.TryGetValue(nBossUID, out fTotal);
-		m_acc.m_dictBossDamage[nBossUID] = fTotal += fDamage;
+		if (!bExpire)
+		{
+			m_acc.m_dictBossDamage[nBossUID] = fTotal += fDamage;
+		}
 		float fHP = Tables.Int(Tables.Row("Monster", "MonsterID", (short)jBoss.m_sMonsterID), "HP")
 			* Tables.Float(Dungeon(m_acc.m_dictBossDun[nBossUID]), "HPRate_0", 1);
-		bool bDie = fTotal >= fHP;
-		bool bExpire = !bDie && ePlay == EBossPlay.eBP_TIME_OUT;
+		bool bDie = !bExpire && fTotal >= fHP;
 		if (bDie)
 		{
 			jBoss.m_byState = (byte)EBossState.eBOSS_FINISH;
@@ -518,6 +599,7 @@ partial class GameServer
 		m_acc.m_nBossRenewCount++;
 		foreach (long nBossUID in new List<long>(m_acc.m_dictBoss.Keys))
 		{
+			BossTime(m_acc.m_dictBoss[nBossUID]);
 			if (m_acc.m_dictBoss[nBossUID].m_byState == (byte)EBossState.eBOSS_TIME_OUT)
 			{
 				m_acc.m_dictBoss.Remove(nBossUID);
@@ -553,23 +635,30 @@ partial class GameServer
 				sMonID = (short)Tables.Int(row, "MonsterID");
 			}
 		}
+		List<JWorldBossRankInfo> listRank = WorldBossRank();
+		JWorldBossRankInfo jMine = listRank.Find(r => r.m_nAccountUID == m_acc.m_jInfo.m_nAccountUID);
 		ack.Put(true).Put(sMonID).Put((short)(Tables.Static("WorldBossMaintainTime") * 60)).Put(m_acc.m_byWorldBossPlayCount)
-			.Put(1).Put(1).Put(m_acc.m_fWorldBossPoint);
+			.Put(jMine == null ? 0 : jMine.m_nRank).Put(listRank.Count).Put(m_acc.m_fWorldBossPoint);
 		return JError.eFRET_OK;
 	}
 
+	/// <summary>The players who hit the world boss, by total damage.</summary>
 	List<JWorldBossRankInfo> WorldBossRank()
 	{
+		List<Account> listAcc = new List<Account>(m_dictAcc.Values);
+		listAcc.RemoveAll(acc => acc.m_fWorldBossPoint <= 0);
+		listAcc.Sort((a, b) => b.m_fWorldBossPoint.CompareTo(a.m_fWorldBossPoint));
 		List<JWorldBossRankInfo> listRank = new List<JWorldBossRankInfo>();
-		if (m_acc.m_fWorldBossPoint > 0)
+		foreach (Account acc in listAcc)
 		{
 			JWorldBossRankInfo jRank = new JWorldBossRankInfo();
-			jRank.m_nRank = 1;
-			jRank.m_nAccountUID = m_acc.m_jInfo.m_nAccountUID;
-			jRank.m_strNick = m_acc.m_jInfo.m_strNick;
-			JUnitInfo jLeader = Unit(m_acc.Leader(0));
+			jRank.m_nRank = listRank.Count + 1;
+			jRank.m_nAccountUID = acc.m_jInfo.m_nAccountUID;
+			jRank.m_strNick = acc.m_jInfo.m_strNick;
+			JUnitInfo jLeader;
+			acc.m_jInfo.m_dictUnit.TryGetValue(acc.Leader(0), out jLeader);
 			jRank.m_sLeaderUnitID = jLeader == null ? CDefine.__INVALID_ID : (short)jLeader.m_sUnitID;
-			jRank.m_nTotalDamage = (int)m_acc.m_fWorldBossPoint;
+			jRank.m_nTotalDamage = (int)acc.m_fWorldBossPoint;
 			listRank.Add(jRank);
 		}
 		return listRank;
@@ -577,13 +666,13 @@ partial class GameServer
 
 	JError WorldBossStart(NetFrame req, JEventBuff ack)
 	{
-		req.Get<List<int>>();
+		List<int> listUID = req.Get<List<int>>();
 		if (m_acc.m_byWorldBossPlayCount >= Tables.Static("WorldBossMaxJoinCount"))
 		{
 			return Fail("no world boss tries left");
 		}
 		m_acc.m_byWorldBossPlayCount++;
-		ack.Put(new List<JCollegueUnitInfo>());
+		ack.Put(listUID.ConvertAll(Helper));
 		return JError.eFRET_OK;
 	}
 
@@ -607,13 +696,14 @@ partial class GameServer
 		return rowGrade;
 	}
 
-	/// <summary>Point and grade, and the wins and losses since the last check.</summary>
+	/// <summary>Point and grade, and the wins, losses and point change since the last check.</summary>
 	JError PVPCheckLastPoint(NetFrame req, JEventBuff ack)
 	{
-		ack.Put(m_acc.m_sPVPPoint).Put((byte)Tables.Int(PVPGrade(), "Grade", 1)).Put(m_acc.m_sPVPWin).Put(m_acc.m_sPVPLose).Put((short)0)
+		ack.Put(m_acc.m_sPVPPoint).Put((byte)Tables.Int(PVPGrade(), "Grade", 1)).Put(m_acc.m_sPVPWin).Put(m_acc.m_sPVPLose).Put(m_acc.m_sPVPLead)
 			.Put(m_acc.m_nRankingPoint);
 		m_acc.m_sPVPWin = 0;
 		m_acc.m_sPVPLose = 0;
+		m_acc.m_sPVPLead = 0;
 		return JError.eFRET_OK;
 	}
 
@@ -679,15 +769,21 @@ partial class GameServer
 		return JError.eFRET_OK;
 	}
 
-	/// <summary>Point change by the grade's WinPoint/LosePoint (xls.PVP); GetPVPExp account exp.</summary>
+	/// <summary>
+	/// Point change by the grade's WinPoint/LosePoint (xls.PVP), gold of the old points times
+	/// WinGoldRate/LoseGoldRate, GetPVPExp account exp. The client hands the reply to
+	/// PopupPVPResult.SetInfo(gold total, new points, points earned, exp total).
+	/// </summary>
 	JError PVPFinish(NetFrame req, JEventBuff ack)
 	{
 		bool bWin = req.Get<bool>();
 		Dictionary<string, string> rowGrade = PVPGrade();
 		int nEarned = Tables.Int(rowGrade, bWin ? "WinPoint" : "LosePoint");
 		short sOld = m_acc.m_sPVPPoint;
+		m_acc.Add(EMoneyType.eGold, (int)(sOld * Tables.Float(rowGrade, bWin ? "WinGoldRate" : "LoseGoldRate")));
 		m_acc.m_sPVPPoint = (short)Math.Max(0, sOld + nEarned);
 		m_acc.m_nRankingPoint += m_acc.m_sPVPPoint - sOld;
+		m_acc.m_sPVPLead += (short)(m_acc.m_sPVPPoint - sOld);
 		if (bWin)
 		{
 			m_acc.m_sPVPWin++;
@@ -698,9 +794,8 @@ partial class GameServer
 		}
 		m_acc.AddGoal(9, 1);
 		bool bLevelUp = m_acc.AddExp(Tables.Static("GetPVPExp"));
-		JUnitInfo jLeader = Unit(m_acc.Leader(0));
-		ack.Put(0).Put(m_acc.m_sPVPPoint - sOld).Put(m_acc.m_sPVPPoint).Put(jLeader == null ? CDefine.__INVALID_ID : (short)jLeader.m_sUnitID)
-			.Put(m_acc.m_nRankingPoint).Put(bLevelUp).Put((short)m_acc.m_jInfo.m_sAdvCompass);
+		ack.Put(0).Put(Gold).Put((short)(m_acc.m_sPVPPoint - sOld)).Put(m_acc.m_sPVPPoint).Put(m_acc.m_jInfo.m_nExp).Put(bLevelUp)
+			.Put((short)m_acc.m_jInfo.m_sAdvCompass);
 		return JError.eFRET_OK;
 	}
 }

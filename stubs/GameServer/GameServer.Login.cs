@@ -11,8 +11,10 @@ partial class GameServer
 {
 	const byte WORLD_UID = 1;
 	static readonly HashSet<string> s_setNick = new HashSet<string>();
+	static readonly DateTime s_dtStart = DateTime.Now;
 	readonly string m_strNotice = "NumNotice<1>Filter<" + BundleHelper.GetStoreFullName() + ">Category<0>Date<" + DateTime.Now.ToString("yyyy.MM.dd")
-		+ ">Title<Stand-in server>Contents<Stand-in game server started " + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + ".>NumBanner<0>";
+		+ ">Title<Stand-in server>Contents<Stand-in game server started " + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + ".>NumBanner<1>Filter<"
+		+ BundleHelper.GetStoreFullName() + ">Img<" + new Uri(new Uri(BundleHelper.GetCorePath()), "/banner/1.png") + ">Link<Gold spender event>Contents<Spend 1000 gold, get 10 cubic.>";
 
 	void RegisterLogin()
 	{
@@ -40,8 +42,46 @@ partial class GameServer
 		On(EEventID.eNewNoticeGet_REQ, (req, ack) => { ack.Put(m_acc.m_strNoticeSeen = m_strNotice); return JError.eFRET_OK; });
 		On(EEventID.eAchieveList_REQ, AchieveList);
 		On(EEventID.eAchieveGetReward_REQ, AchieveGetReward);
-		On(EEventID.eEventList_REQ, (req, ack) => { ack.Put(new List<JEventGoalInfo>()); return JError.eFRET_OK; });
-		On(EEventID.eEventRewardReceipt_REQ, (req, ack) => Fail("no event " + req.Get<int>()));
+		On(EEventID.eEventList_REQ, (req, ack) => { ack.Put(Events()); return JError.eFRET_OK; });
+		On(EEventID.eEventRewardReceipt_REQ, EventRewardReceipt);
+	}
+
+	/// <summary>
+	/// The goal events the server runs (the stand-in runs one, for 30 days from its start): spend gold
+	/// for a cubic reward; progress is the gold the account has paid.
+	/// </summary>
+	List<JEventGoalInfo> Events()
+	{
+		JEventGoalInfo jEvent = new JEventGoalInfo();
+		jEvent.m_nEventUID = 1;
+		jEvent.m_byGoalType = (byte)EEventGoalType.eEventAccrueConsumeGold;
+		jEvent.m_fGoalValue = 1000;
+		jEvent.m_strTitle = "Gold spender";
+		jEvent.m_dtStart = s_dtStart.Date;
+		jEvent.m_dtFinish = jEvent.m_dtStart.AddDays(30);
+		jEvent.m_byRewardType1 = (byte)EMoneyType.eCubic;
+		jEvent.m_nRewardValue1 = 10;
+		jEvent.m_byRewardType2 = jEvent.m_byRewardType3 = 100;
+		int nSpent;
+		m_acc.m_dictSpent.TryGetValue(EMoneyType.eGold, out nSpent);
+		jEvent.m_fMyGoalValue = nSpent;
+		jEvent.m_bReward = m_acc.m_setEventReceipt.Contains(jEvent.m_nEventUID);
+		return new List<JEventGoalInfo> { jEvent };
+	}
+
+	JError EventRewardReceipt(NetFrame req, JEventBuff ack)
+	{
+		int nEventUID = req.Get<int>();
+		JEventGoalInfo jEvent = Events().Find(e => e.m_nEventUID == nEventUID);
+		if (jEvent == null || jEvent.m_bReward || jEvent.m_fMyGoalValue < jEvent.m_fGoalValue)
+		{
+			return Fail("event " + nEventUID + " unknown, not reached or already received");
+		}
+		m_acc.m_setEventReceipt.Add(nEventUID);
+		JIntergrateDropInfo drop = new JIntergrateDropInfo();
+		m_acc.Give((EMoneyType)jEvent.m_byRewardType1, jEvent.m_nRewardValue1, drop);
+		ack.Put(nEventUID).Put(drop.m_listDropMoney);
+		return JError.eFRET_OK;
 	}
 
 	static bool IsIdLogin(byte byLoginType)
@@ -97,9 +137,34 @@ partial class GameServer
 		}
 		JAccountInfo j = m_acc.m_jInfo;
 		j.m_sAuthCode = (short)(1 + Tables.Rand(short.MaxValue - 1));
-		j.m_jGuildInfo.m_nGuildUID = m_acc.m_jGuild == null ? CDefine.__INVALID_UID : m_acc.m_jGuild.m_nGuildUID;
+		GuildDynamic(m_acc);
+		Attend();
+		m_acc.m_dtLastLogin = DateTime.Now;
 		ack.Put(j).Put(j.m_strNick.Length > 0);
 		return JError.eFRET_OK;
+	}
+
+	/// <summary>
+	/// The first login of a day counts an attendance day of the ten-day calendar and posts that day's
+	/// xls.RewardAttend reward; the lobby shows the calendar for it unless the login goes to the intro
+	/// (no nick yet).
+	/// </summary>
+	void Attend()
+	{
+		JAccountInfo j = m_acc.m_jInfo;
+		j.m_bAttendView = false;
+		if (m_acc.m_dtLastAttend == DateTime.Today)
+		{
+			return;
+		}
+		m_acc.m_dtLastAttend = DateTime.Today;
+		j.m_byAttendDay = (byte)(j.m_byAttendDay % 10 + 1);
+		j.m_bAttendView = j.m_strNick.Length > 0;
+		Dictionary<string, string> row = Tables.Row("RewardAttend", "AttendDay", j.m_byAttendDay);
+		if (row != null)
+		{
+			m_acc.AddPost(EPostType.eAttend, string.Empty, (EMoneyType)Tables.Int(row, "Reward"), Tables.Int(row, "Value"));
+		}
 	}
 
 	JError WeldatoAccountCreate(NetFrame req, JEventBuff ack)
@@ -199,6 +264,7 @@ partial class GameServer
 	JError DynamicDataUpdate(NetFrame req, JEventBuff ack)
 	{
 		JAccountInfo j = m_acc.m_jInfo;
+		GuildDynamic(m_acc);
 		ack.Put((short)j.m_sAdvCompass).Put(j.m_nFastBattleRemainTime).Put(j.m_jGuildInfo).Put(j.m_nAdvRemainTime).Put(j.m_listSaleInfo);
 		return JError.eFRET_OK;
 	}
@@ -214,11 +280,13 @@ partial class GameServer
 
 	/// <summary>
 	/// Achievement progress by goal type: the server counts adventure gold (0), unit upgrades (2) and
-	/// PVP battles (9); steps already rewarded come from the account.
+	/// PVP battles (9); steps already rewarded come from the account. The step is the one in progress
+	/// (after the last reached or rewarded one, at most the last step).
 	/// </summary>
 	JError AchieveList(NetFrame req, JEventBuff ack)
 	{
 		Dictionary<short, JAchieveInfo> dictList = new Dictionary<short, JAchieveInfo>();
+		Dictionary<short, byte> dictDone = m_acc.AchieveSteps();
 		foreach (Dictionary<string, string> row in Tables.Sheet("Achieve"))
 		{
 			short sID = (short)Tables.Int(row, "AchieveID");
@@ -231,7 +299,9 @@ partial class GameServer
 			m_acc.m_dictAchieveRewardStep.TryGetValue(sID, out byRewardStep);
 			m_acc.m_dictGoalValue.TryGetValue(Tables.Int(row, "GoalType"), out jInfo.m_nCurValue);
 			jInfo.m_byRewardStep = byRewardStep;
-			jInfo.m_byStep = (byte)Math.Min(byRewardStep + 1, Tables.Rows("Achieve", "AchieveID", sID).Count);
+			byte byDone;
+			dictDone.TryGetValue(sID, out byDone);
+			jInfo.m_byStep = (byte)Math.Min(Math.Max(byDone, byRewardStep) + 1, Tables.Rows("Achieve", "AchieveID", sID).Count);
 			dictList[sID] = jInfo;
 		}
 		ack.Put(dictList);

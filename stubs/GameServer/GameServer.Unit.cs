@@ -77,6 +77,10 @@ partial class GameServer
 		}
 		int nMaxLv = Tables.Int(UnitGrade(m_acc.Grade(jBase)), "MaxLv", 1);
 		int nLevel = Account.Level("UnitLevel", "UnitLevel", jBase.m_nUnitExp, nMaxLv);
+		if (nLevel >= nMaxLv)
+		{
+			return Fail("unit at max level");
+		}
 		int nCost = Tables.Int(Tables.Row("UnitLevel", "UnitLevel", nLevel), "ComposeReqGold") * listMat.Count;
 		if (!m_acc.Pay(EMoneyType.eGold, nCost))
 		{
@@ -104,27 +108,45 @@ partial class GameServer
 		return JError.eFRET_OK;
 	}
 
+	/// <summary>
+	/// Two copies of a unit with a GrowupUnitID grow into that unit; two other units of one grade and
+	/// attribute evolve into a unit of the next grade (of that attribute if the table has one). Stones
+	/// of the attribute pay the grade's StoneCount.
+	/// </summary>
 	JError UnitEvolution(NetFrame req, JEventBuff ack)
 	{
 		long nMat1 = req.Get<long>();
 		long nMat2 = req.Get<long>();
 		JUnitInfo jMat1 = Unit(nMat1);
 		JUnitInfo jMat2 = Unit(nMat2);
-		Dictionary<string, string> row = jMat1 == null ? null : Account.UnitRow(jMat1.m_sUnitID);
-		short sGrowID = (short)Tables.Int(row, "GrowupUnitID", -1);
-		if (jMat2 == null || nMat1 == nMat2 || (short)jMat1.m_sUnitID != (short)jMat2.m_sUnitID || sGrowID <= 0)
+		if (jMat1 == null || jMat2 == null || nMat1 == nMat2)
 		{
 			return Fail("units cannot evolve");
 		}
+		Dictionary<string, string> row = Account.UnitRow(jMat1.m_sUnitID);
 		EUnitAttr eAttr = Account.Attr(row);
+		int nGrade = m_acc.Grade(jMat1);
+		short sNewID = -1;
+		if ((short)jMat1.m_sUnitID == (short)jMat2.m_sUnitID)
+		{
+			sNewID = (short)Tables.Int(row, "GrowupUnitID", -1);
+		}
+		else if (m_acc.Grade(jMat2) == nGrade && Account.Attr(Account.UnitRow(jMat2.m_sUnitID)) == eAttr)
+		{
+			sNewID = Account.PickUnitID(eAttr, nGrade + 1, nGrade + 1);
+		}
+		if (sNewID <= 0)
+		{
+			return Fail("no unit to evolve into");
+		}
 		EMoneyType eStone = EMoneyType.eRedStone + (int)eAttr;
-		if (!m_acc.Pay(eStone, Tables.Int(UnitGrade(m_acc.Grade(jMat1)), "StoneCount")))
+		if (!m_acc.Pay(eStone, Tables.Int(UnitGrade(nGrade), "StoneCount")))
 		{
 			return Fail("not enough evolution stones");
 		}
 		m_acc.RemoveUnit(nMat1);
 		m_acc.RemoveUnit(nMat2);
-		JUnitInfo jNew = m_acc.NewUnit(sGrowID);
+		JUnitInfo jNew = m_acc.NewUnit(sNewID);
 		ack.Put(jNew).Put(nMat1).Put(nMat2).Put((byte)eAttr).Put(m_acc.Get(eStone));
 		return JError.eFRET_OK;
 	}
@@ -134,7 +156,7 @@ partial class GameServer
 		long nBaseUID = req.Get<long>();
 		long nMatUID = req.Get<long>();
 		JUnitInfo jBase = Unit(nBaseUID);
-		if (jBase == null || Unit(nMatUID) == null || nBaseUID == nMatUID || m_acc.InParty(nMatUID)
+		if (jBase == null || Unit(nMatUID) == null || nBaseUID == nMatUID || m_acc.InParty(nMatUID) || (short)Unit(nMatUID).m_sUnitID != (short)jBase.m_sUnitID
 			|| jBase.m_byOverLimit >= Tables.Int(UnitGrade(m_acc.Grade(jBase)), "OverLimitCount"))
 		{
 			return Fail("unit cannot go over its limit");
@@ -158,7 +180,7 @@ partial class GameServer
 			return Fail("unit cannot be upgraded");
 		}
 		Dictionary<string, string> rowGrade = UnitGrade(m_acc.Grade(jBase));
-		if (!m_acc.Pay(EMoneyType.eGold, Tables.Int(rowGrade, "UpgGold")))
+		if (!m_acc.Pay(EMoneyType.eGold, Tables.Int(rowGrade, "UpgGold") * (jBase.m_byUpgLv + 1)))
 		{
 			return Fail("not enough gold");
 		}
@@ -196,15 +218,16 @@ partial class GameServer
 		return JError.eFRET_OK;
 	}
 
+	/// <summary>Sells every unit of grade 1 up to the grade asked for, as PopupSellByGrade offers.</summary>
 	JError UnitSellByGrade(NetFrame req, JEventBuff ack)
 	{
 		byte byGrade = req.Get<byte>();
 		List<long> listSold = new List<long>();
 		foreach (JUnitInfo jUnit in new List<JUnitInfo>(m_acc.m_jInfo.m_dictUnit.Values))
 		{
-			if (m_acc.Grade(jUnit) == byGrade && CanPart(jUnit.m_nUnitUID))
+			if (m_acc.Grade(jUnit) <= byGrade && CanPart(jUnit.m_nUnitUID))
 			{
-				m_acc.Add(EMoneyType.eGold, Tables.Int(UnitGrade(byGrade), "SellGold"));
+				m_acc.Add(EMoneyType.eGold, Tables.Int(UnitGrade(m_acc.Grade(jUnit)), "SellGold"));
 				m_acc.RemoveUnit(jUnit.m_nUnitUID);
 				listSold.Add(jUnit.m_nUnitUID);
 			}
@@ -295,7 +318,7 @@ partial class GameServer
 		long nBaseUID = req.Get<long>();
 		long nMatUID = req.Get<long>();
 		JItemInfo jBase = Item(nBaseUID);
-		if (jBase == null || Item(nMatUID) == null || nBaseUID == nMatUID
+		if (jBase == null || Item(nMatUID) == null || nBaseUID == nMatUID || (short)Item(nMatUID).m_sItemID != (short)jBase.m_sItemID
 			|| jBase.m_byOverLimit >= Tables.Int(Tables.Row("ItemGrade", "Grade", m_acc.Grade(jBase)), "OverLimitCount"))
 		{
 			return Fail("item cannot go over its limit");
@@ -306,20 +329,21 @@ partial class GameServer
 		return JError.eFRET_OK;
 	}
 
-	/// <summary>Items use the unit grade table for gold and rates (ItemGrade has no such columns).</summary>
+	/// <summary>Items use the unit grade table for gold (UpgGold per step, as the client's
+	/// GetUnitUpgradeUseGold) and rates (ItemGrade has no such columns).</summary>
 	JError ItemUpgrade(NetFrame req, JEventBuff ack)
 	{
 		long nBaseUID = req.Get<long>();
 		long nMatUID = req.Get<long>();
 		JItemInfo jBase = Item(nBaseUID);
 		JItemInfo jMat = Item(nMatUID);
-		if (jBase == null || jMat == null || nBaseUID == nMatUID
+		if (jBase == null || jMat == null || nBaseUID == nMatUID || jMat.m_nEquipUnitUID != CDefine.__INVALID_UID
 			|| jBase.m_byUpgLv >= Tables.Int(Tables.Row("UpgradeLimit", "OverLimit", (int)jBase.m_byOverLimit), "MaxUpgLv"))
 		{
 			return Fail("item cannot be upgraded");
 		}
 		Dictionary<string, string> rowGrade = UnitGrade(m_acc.Grade(jBase));
-		if (!m_acc.Pay(EMoneyType.eGold, Tables.Int(rowGrade, "UpgGold")))
+		if (!m_acc.Pay(EMoneyType.eGold, Tables.Int(rowGrade, "UpgGold") * (jBase.m_byUpgLv + 1)))
 		{
 			return Fail("not enough gold");
 		}
@@ -464,7 +488,8 @@ partial class GameServer
 		long nUnitUID = req.Get<long>();
 		byte byParty = req.Get<byte>();
 		byte byPos = req.Get<byte>();
-		if (Unit(nUnitUID) == null || byParty >= CDefine.__MAX_LINEUP_CNT || byPos >= JConstant.MAX_POS_SIZE)
+		// party 5 is the challenge party (Info.m_byChallengeParty)
+		if (Unit(nUnitUID) == null || (byParty >= CDefine.__MAX_LINEUP_CNT && byParty != 5) || byPos >= JConstant.MAX_POS_SIZE)
 		{
 			return Fail("bad party place");
 		}
@@ -577,14 +602,19 @@ partial class GameServer
 		return JError.eFRET_OK;
 	}
 
+	/// <summary>Adds LimitExtendStep slots, up to LimitExtendSlot (the most slots, as the client's lists read it).</summary>
 	JError SlotExtend(JEventBuff ack, string strKind)
 	{
+		JAccountInfo j = m_acc.m_jInfo;
+		int nSlot = Tables.Static(strKind + "LimitExtendStep");
+		if ((strKind == "Unit" ? j.m_byUnitLimitCount : j.m_byItemLimitCount) + nSlot > Tables.Static(strKind + "LimitExtendSlot"))
+		{
+			return Fail("slots at their maximum");
+		}
 		if (!m_acc.Pay(EMoneyType.eCubic, Tables.Static(strKind + "LimitExtendCubic")))
 		{
 			return Fail("not enough cubic");
 		}
-		JAccountInfo j = m_acc.m_jInfo;
-		int nSlot = Tables.Static(strKind + "LimitExtendSlot");
 		byte byCount = strKind == "Unit" ? (j.m_byUnitLimitCount += (byte)nSlot) : (j.m_byItemLimitCount += (byte)nSlot);
 		ack.Put(byCount).Put(Cubic);
 		return JError.eFRET_OK;

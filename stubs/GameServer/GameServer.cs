@@ -69,10 +69,10 @@ class NetFrame
 		return byBuff;
 	}
 
-	public static void WriteReply(Stream stream, EEventID eAckID, JError eError, JEventBuff jPayload)
+	public static void WriteReply(Stream stream, EEventID eAckID, JError eError, JEventBuff jPayload, Dictionary<short, byte> dictAchCom = null)
 	{
 		JEventBuff jBuff = new JEventBuff();
-		jBuff.Put((short)eAckID).Put((short)eError).Put(new Dictionary<short, byte>()).Put(jPayload.m_listBuff);
+		jBuff.Put((short)eAckID).Put((short)eError).Put(dictAchCom ?? new Dictionary<short, byte>()).Put(jPayload.m_listBuff);
 		byte[] byBody = JUtil.EncryptData(jBuff.m_listBuff.ToArray());
 		if (byBody.Length + 2 > short.MaxValue)
 		{
@@ -143,7 +143,8 @@ partial class GameServer
 				}
 				EEventID eAckID = JEventAck.GetAckID(req.m_eID);
 				JEventBuff ack = new JEventBuff();
-				JError eError = Answer(req, ack);
+				Dictionary<short, byte> dictAchCom = new Dictionary<short, byte>();
+				JError eError = Answer(req, ack, dictAchCom);
 				if (eAckID == EEventID.eDefault)
 				{
 					Program.Log("[game] " + req.m_eID + " uid " + req.m_nAccountUID + ": no reply id, not answered");
@@ -153,7 +154,7 @@ partial class GameServer
 				{
 					ack = new JEventBuff();
 				}
-				NetFrame.WriteReply(stream, eAckID, eError, ack);
+				NetFrame.WriteReply(stream, eAckID, eError, ack, dictAchCom);
 				Program.Log("[game] " + req.m_eID + " uid " + req.m_nAccountUID + " -> " + eAckID + " " + eError + " (" + ack.m_listBuff.Count + " bytes)");
 			}
 			catch (Exception e)
@@ -163,7 +164,8 @@ partial class GameServer
 		}
 	}
 
-	JError Answer(NetFrame req, JEventBuff ack)
+	/// <summary>Runs the request's handler; dictAchCom gets the achievement steps (id, step) that the request completed.</summary>
+	JError Answer(NetFrame req, JEventBuff ack, Dictionary<short, byte> dictAchCom)
 	{
 		Handler handler;
 		if (!m_dictHandler.TryGetValue(req.m_eID, out handler))
@@ -180,7 +182,20 @@ partial class GameServer
 			}
 			try
 			{
-				return handler(req, ack);
+				Dictionary<short, byte> dictBefore = m_setNoLogin.Contains(req.m_eID) ? null : m_acc.AchieveSteps();
+				JError eError = handler(req, ack);
+				if (dictBefore != null && m_acc != null && eError == JError.eFRET_OK)
+				{
+					foreach (KeyValuePair<short, byte> pair in m_acc.AchieveSteps())
+					{
+						byte byBefore;
+						if (!dictBefore.TryGetValue(pair.Key, out byBefore) || byBefore < pair.Value)
+						{
+							dictAchCom[pair.Key] = pair.Value;
+						}
+					}
+				}
+				return eError;
 			}
 			catch (Exception e)
 			{

@@ -79,8 +79,14 @@ static class Tables
 		return float.TryParse(Str(row, strCol), NumberStyles.Float, CultureInfo.InvariantCulture, out fValue) ? fValue : fDefault;
 	}
 
+	/// <summary>A StaticInfo value; env GAME_STATIC_&lt;column&gt; overrides it on this server.</summary>
 	public static int Static(string strCol)
 	{
+		string strSet = Environment.GetEnvironmentVariable("GAME_STATIC_" + strCol);
+		if (!string.IsNullOrEmpty(strSet))
+		{
+			return int.Parse(strSet, CultureInfo.InvariantCulture);
+		}
 		List<Dictionary<string, string>> listRow = Sheet("StaticInfo");
 		return listRow.Count > 0 ? Int(listRow[0], strCol) : 0;
 	}

@@ -64,6 +64,8 @@ namespace UnityEngine
 						AddComponent(req);
 			Component c = (Component)Activator.CreateInstance(type, true);
 			SerializedDefaults(c);
+			if (m_placeholder)
+				Loader.ScriptDefaults(c);
 			c.m_go = this;
 			m_components.Add(c);
 			if (c is MonoBehaviour mb && !m_asset)

@@ -325,7 +325,16 @@ namespace UnityEngine
 			Debug.Log("AndroidJava " + cls + "." + method + "(" + string.Join(", ", args ?? new object[0]) + ") - no Android here");
 		}
 
-		public void Call(string methodName, params object[] args) { Note(m_class, methodName, args); }
+		public void Call(string methodName, params object[] args)
+		{
+			Note(m_class, methodName, args);
+			// The game's activity restarts the app on AppRestart: the player ends and starts again.
+			if (methodName == "AppRestart")
+			{
+				PlayerLoop.restartRequested = true;
+				Application.Quit();
+			}
+		}
 		public T Call<T>(string methodName, params object[] args) { Note(m_class, methodName, args); return default(T); }
 		public void CallStatic(string methodName, params object[] args) { Note(m_class, methodName, args); }
 		public T CallStatic<T>(string methodName, params object[] args) { Note(m_class, methodName, args); return default(T); }

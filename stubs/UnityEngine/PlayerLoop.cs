@@ -24,6 +24,9 @@ namespace UnityEngine
 		/// <summary>True once the game called Application.Quit.</summary>
 		public static bool quitRequested { get; internal set; }
 
+		/// <summary>True once the game asked its Android activity to restart the app (AppRestart): the player starts again.</summary>
+		public static bool restartRequested { get; internal set; }
+
 		/// <summary>resourcesDir: the game's Resources folder (null: GAME_RESOURCES or found from the current dir).</summary>
 		public static void Init(string resourcesDir)
 		{
@@ -475,6 +478,15 @@ namespace UnityEngine
 				IList n = (IList)Activator.CreateInstance(v.GetType());
 				foreach (object e in list)
 					n.Add(Map(e, map));
+				return n;
+			}
+			// A [Serializable] class of the game or its libraries is copied too, its references mapped (e.g. an EventDelegate's target).
+			if (v != null && v.GetType().IsClass && v.GetType().IsDefined(typeof(SerializableAttribute), false) && !(v.GetType().Namespace ?? "").StartsWith("System"))
+			{
+				object n = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
+				foreach (FieldInfo f in v.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+					if (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false))
+						f.SetValue(n, Map(f.GetValue(v), map));
 				return n;
 			}
 			return v;

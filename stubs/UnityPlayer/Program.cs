@@ -77,7 +77,25 @@ namespace UnityPlayer
 				if (!go)
 					break;
 			}
-			return 0;
+			return PlayerLoop.restartRequested ? Restart(input) : 0;
+		}
+
+		/// <summary>The app restarts: a new player process (from the launcher) takes the rest of the commands.</summary>
+		static int Restart(TextReader input)
+		{
+			Console.WriteLine("== app restart");
+			System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("dotnet", "\"" + typeof(Program).Assembly.Location + "\"");
+			info.UseShellExecute = false;
+			info.RedirectStandardInput = true;
+			using (System.Diagnostics.Process player = System.Diagnostics.Process.Start(info))
+			{
+				string line;
+				while ((line = input.ReadLine()) != null)
+					player.StandardInput.WriteLine(line);
+				player.StandardInput.Close();
+				player.WaitForExit();
+				return player.ExitCode;
+			}
 		}
 
 		/// <summary>Runs one command line; false on quit.</summary>
@@ -127,8 +145,9 @@ namespace UnityPlayer
 						for (int i = 0; i < (int)Math.Ceiling(seconds / PlayerLoop.FrameTime); i++)
 						{
 							PlayerLoop.Frame();
-							// Load-test robots (Robot scene) talk to the server in real time: the clock waits for their replies.
-							for (int n = 0; n < 6000 && JNetSys.JNetRobot.numSending > 0; n++)
+							// Load-test robots (Robot scene) and a request sent meanwhile (e.g. a battle's finish) talk to the
+							// server in real time: the clock waits for their replies.
+							for (int n = 0; n < 6000 && (JNetSys.JNetRobot.numSending > 0 || NetInFlight()); n++)
 								Thread.Sleep(5);
 						}
 						break;
@@ -221,6 +240,15 @@ namespace UnityPlayer
 				if (f.GetValue(net) is ICollection q && q.Count > 0)
 					return true;
 			return s_netSocket.GetValue(net) != null;
+		}
+
+		// A request of the game's network client is queued or in flight (its reply not received yet).
+		static bool NetInFlight()
+		{
+			NetBusy();
+			object net = s_netInstance.GetValue(null);
+			return net != null && (((ICollection)s_netQueues[0].GetValue(net)).Count > 0 || ((ICollection)s_netQueues[1].GetValue(net)).Count > 0
+				|| s_netSocket.GetValue(net) != null);
 		}
 
 		// The chat client keeps its connection open and its server answers in real time: busy while a

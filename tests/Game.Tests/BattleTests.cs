@@ -31,6 +31,7 @@ public class BattleTests
 		Info.m_eCurDunType = EDunType.eDunAdv;
 		Info.m_sCurSelectedDunID = 1;
 		Info.m_eCurSelectedDunDiff = EDunLv.eDUN_EASY;
+		Info.jAccountInfo.m_nStoryHistory = 1;	// the story of dungeon 1 was seen: no talk pauses the battle
 		PlayerLoop.LoadFirstScene("Battle");
 		World w = World.single;
 		Assert.True(RunUntil(() => w.state == StateBattle.Battle, 5f));

@@ -22,8 +22,8 @@ sealed class GameRun : IDisposable
 	public string serverLog = "";
 
 	/// <summary>Player commands that take a NEW account from the title screen to Home with its page on top,
-	/// as a user does: the login panel, join (ToHomeMail / ToHomePass), the newbie tutorial battle played
-	/// out until it opens Intro, the nickname ToHomeNick, Home, escape to close the first notice popup.
+	/// as a user does: the login panel, join (ToHomeMail / ToHomePass), the newbie tutorial battle with its
+	/// guided skill use, the nickname ToHomeNick, Home with its tutorial talk and tip, and the first notice.
 	/// One use per GameRun (the mail and nick are then taken). The saved login then auto-logs in on a
 	/// title touch in the next Play().</summary>
 	public static readonly string[] ToHome =
@@ -34,12 +34,24 @@ sealed class GameRun : IDisposable
 		"type PopupWeldatoJoin/Password " + ToHomePass,
 		"type PopupWeldatoJoin/RePassword " + ToHomePass,
 		"click PopupWeldatoJoin/BtnJoin",
-		"wait 60",
+		"wait 15",				// a skill charges: the tutorial's talk pauses the battle
+		"escape",				// the talk gives way to the curtain over the charged skill
+		"click hna1/skill1",	// the guided skill use
+		"wait 60",				// the battle is won: the last talk of the newbie battle
+		"escape",				// -> Intro
 		"type PageIntro/NickPanel/UserID/Input " + ToHomeNick,
-		"key create_nick",
-		"escape",
+		"key create_nick",		// Home: the first Home tutorial's talk
+		"escape",				// -> tip popup
+		"escape",				// the tutorial ends; the first notice opens
+		"escape",				// the notice closes
 	};
 	public const string ToHomeMail = "new@player.test", ToHomePass = "secret1", ToHomeNick = "Newbie";
+
+	/// <summary>ToHome for another new account (a second user of the same server).</summary>
+	public static string[] ToHomeAs(string strMail, string strNick)
+	{
+		return ToHome.Select(s => s.Replace(ToHomeMail, strMail).Replace(ToHomeNick, strNick)).ToArray();
+	}
 
 	/// <summary>Starts the servers; serverSettings ("GAME_SERVER_OFF=text", "GAME_APP_VER=120", "GAME_WORLDS=2")
 	/// set what the stand-in's version file says.</summary>

@@ -13,7 +13,7 @@ public class IntroTests
 			string[] toIntro = GameRun.ToHome.TakeWhile(s => !s.StartsWith("type PageIntro")).ToArray();
 			string strOut = run.Play(toIntro.Concat(new[] { "screen", "key create_nick", "screen", "click btnClose",
 				"type PageIntro/NickPanel/UserID/Input xAdminx", "key create_nick", "screen", "click btnClose",
-				"escape", "screen", "key skip_intro_confirm", "type PageIntro/NickPanel/UserID/Input Hero", "key create_nick", "escape", "screen" }));
+				"escape", "screen", "key skip_intro_confirm", "type PageIntro/NickPanel/UserID/Input Hero", "key create_nick", "escape", "escape", "escape", "screen" }));
 			Assert.Contains("== screen: Intro (top: PageIntro)", strOut);
 			Assert.Contains("label  \"Nicknames are 1 to 12 characters.\"", strOut);
 			Assert.Contains("label  \"That word cannot be used.\"", strOut);

@@ -1,0 +1,57 @@
+// Issue 20: unit management in the UnitList scene (DispatcherUnit against the stand-in server) and Info's unit rules.
+using System.Linq;
+using JClass;
+using Xunit;
+
+public class UnitTests
+{
+	[Fact]
+	public void Level_up_uses_the_material_and_refusals_send_nothing()
+	{
+		// A grade 6 unit at upgrade 3 (its next upgrade costs more gold than a new account has) and a grade 1 unit.
+		using (GameRun run = new GameRun("GAME_START_UNITS=311:0:3,101"))
+		{
+			const string strList = "PopupUnit{0}/UnitInvenList/UIDragScrollView/UIScrollView/FramePartySlot";
+			string strOut = run.Play(GameRun.ToHome.Concat(new[] { "key page_open UnitList",
+				"click UIScrollView/FramePartySlot", "key popup_open PopupUnitUpgrade", "click " + string.Format(strList, "Upgrade"),
+				"key unit_upgrade", "screen", "escape", "escape", "escape",
+				"click PartyList/UnitLineup/slot2", "key popup_open PopupUnitLevelup", "key unit_levelup", "screen", "escape",
+				"click " + string.Format(strList, "Levelup"), "key unit_levelup", "wait 2", "escape", "escape", "screen" }));
+			Assert.Contains("label  \"Not enough gold. Go to the shop?\"", strOut);
+			Assert.Contains("label  \"Please choose units to use as material.\"", strOut);
+			Assert.DoesNotContain("eUnitUpgrade_REQ", strOut);
+			Assert.Single(strOut.Split("[SEND]eUnitGainExp_REQ").Skip(1));
+			// The leader (slot 2) took the grade 6 unit's 300 exp: level 4; the material is gone from the list.
+			string strScreen = strOut.Substring(strOut.LastIndexOf("== screen: UnitList (top: PageUnit)"));
+			Assert.Contains("slot2  [key unit_slot_clicked popup_open PopupUnitInfo | 2 ", strScreen);
+			Assert.Contains("name  \"Ari\"\n              level  \"Lv 4\"", strScreen);
+			Assert.DoesNotContain("Finn", strScreen);
+		}
+	}
+
+	static long AddUnit(short sUnitID, int nExp, byte byUpgLv, byte byOverLimit)
+	{
+		JUnitInfo jUnit = new JUnitInfo { m_nUnitUID = 2000 + Info.jAccountInfo.m_dictUnit.Count, m_sUnitID = sUnitID, m_nUnitExp = nExp, m_byUpgLv = byUpgLv, m_byOverLimit = byOverLimit };
+		Info.jAccountInfo.m_dictUnit.Add(jUnit.m_nUnitUID, jUnit);
+		return jUnit.m_nUnitUID;
+	}
+
+	[Fact]
+	public void Level_from_exp_max_level_by_grade_and_the_growth_checks()
+	{
+		PageStackTests.StartGame();
+		// xls.UnitLevel: a level ends at its RequireExp; xls.UnitGrade: grade 1 stops at level 10, grade 6 at 35.
+		Assert.Equal(new[] { 1, 1, 2, 9, 10, 10, 11 }, new[] { JData.UnitGetLevel((byte)1, 0), JData.UnitGetLevel((byte)1, 29), JData.UnitGetLevel((byte)1, 30),
+			JData.UnitGetLevel((byte)1, 2429), JData.UnitGetLevel((byte)1, 2430), JData.UnitGetLevel((byte)1, 99999), JData.UnitGetLevel((byte)2, 3000) });
+		Assert.Equal(new byte[] { 10, 35, 1 }, new[] { JData.Unit.GetMaxUnitLv(1), JData.Unit.GetMaxUnitLv(6), JData.Unit.GetMaxUnitLv(9) });
+
+		int nAll = EChkFlag.Levelup | EChkFlag.Upgrade | EChkFlag.Evolution | EChkFlag.Overlimit;
+		long nNew = AddUnit(101, 0, 4, 0), nTop = AddUnit(101, 2430, 5, 0), nOver = AddUnit(103, 0, 5, 1), nLast = AddUnit(311, 99999, 10, 3);
+		Assert.Equal(EChkFlag.Levelup | EChkFlag.Upgrade, Info.UnitCheckEnable(nNew, nAll));
+		Assert.Equal(EChkFlag.Evolution, Info.UnitCheckEnable(nTop, nAll));
+		Assert.Equal(EChkFlag.Levelup | EChkFlag.Upgrade, Info.UnitCheckEnable(nOver, nAll));
+		Assert.Equal(0, Info.UnitCheckEnable(nLast, nAll));
+		Assert.Equal(0, Info.UnitCheckEnable(-1, nAll));
+		Assert.Equal(new[] { false, true, false }, new[] { Info.CheckEvolution(nNew), Info.CheckEvolution(nTop), Info.CheckEvolution(nLast) });
+	}
+}
