@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -8,7 +7,6 @@ using UnityEngine;
 public class ChallengeUnitLineUp : Frame
 {
 	private const int BOARD_CNT = 9;
-	private const float SLOT_GAP = 110f;
 
 	private FrameChallengePartySlot[] m_arSlot = new FrameChallengePartySlot[BOARD_CNT];
 	private FramePartySlot.EState m_eState = FramePartySlot.EState.eNormal;
@@ -17,13 +15,7 @@ public class ChallengeUnitLineUp : Frame
 	{
 		for (int i = 0; i < BOARD_CNT; ++i)
 		{
-			GameObject goSlot = GUIMgr.single.Create(ContainerSys.GUIContainer.single.GetGUI("FrameChallengePartySlot"));
-			goSlot.name = "slot" + i;
-			goSlot.transform.parent = transform;
-			goSlot.transform.localScale = Vector3.one;
-			goSlot.transform.localPosition = new Vector3((i % 3 - 1) * SLOT_GAP, (1 - i / 3) * SLOT_GAP, 0f);
-
-			m_arSlot[i] = goSlot.GetComponent<FrameChallengePartySlot>();
+			m_arSlot[i] = UnitLineup.CreateSlot(transform, "FrameChallengePartySlot", i).GetComponent<FrameChallengePartySlot>();
 			m_arSlot[i].bLineUp = true;
 			m_arSlot[i].Init(i, -1);
 		}
@@ -31,20 +23,7 @@ public class ChallengeUnitLineUp : Frame
 
 	public void SetParty()
 	{
-		long[] arUnitUID = new long[BOARD_CNT];
-		for (int i = 0; i < BOARD_CNT; ++i)
-			arUnitUID[i] = -1;
-
-		Dictionary<long, JClass.JUnitDequeInfo> dictDeque;
-		if (Info.jAccountInfo.m_dictDequeUnit.TryGetValue(Info.m_byteSelectedParty, out dictDeque))
-		{
-			foreach (JClass.JUnitDequeInfo jDeque in dictDeque.Values)
-			{
-				if (jDeque.m_byUnitPosition < BOARD_CNT)
-					arUnitUID[jDeque.m_byUnitPosition] = jDeque.m_nUnitUID;
-			}
-		}
-
+		long[] arUnitUID = UnitLineup.PartyUnitUIDs();
 		for (int i = 0; i < BOARD_CNT; ++i)
 		{
 			m_arSlot[i].SetUnit(arUnitUID[i]);

@@ -16,20 +16,25 @@ public class UnitLineup : Frame
 	{
 		for (int i = 0; i < BOARD_CNT; ++i)
 		{
-			GameObject goSlot = GUIMgr.single.Create(ContainerSys.GUIContainer.single.GetGUI("FrameLineupSlot"));
-			goSlot.name = "slot" + i;
-			goSlot.transform.parent = transform;
-			goSlot.transform.localScale = Vector3.one;
-			// Position 0 is the top-left cell, rows of three.
-			goSlot.transform.localPosition = new Vector3((i % 3 - 1) * SLOT_GAP, (1 - i / 3) * SLOT_GAP, 0f);
-
-			m_arSlot[i] = goSlot.GetComponent<FramePartySlot>();
+			m_arSlot[i] = CreateSlot(transform, "FrameLineupSlot", i).GetComponent<FramePartySlot>();
 			m_arSlot[i].m_bIsLineup = true;
 			m_arSlot[i].Init(i, -1);
 		}
 	}
 
-	public void SetParty()
+	// Creates the slot of board position i under parent; position 0 is the top-left cell, rows of three.
+	public static GameObject CreateSlot(Transform parent, string strGUI, int i)
+	{
+		GameObject goSlot = GUIMgr.single.Create(ContainerSys.GUIContainer.single.GetGUI(strGUI));
+		goSlot.name = "slot" + i;
+		goSlot.transform.parent = parent;
+		goSlot.transform.localScale = Vector3.one;
+		goSlot.transform.localPosition = new Vector3((i % 3 - 1) * SLOT_GAP, (1 - i / 3) * SLOT_GAP, 0f);
+		return goSlot;
+	}
+
+	// Unit UID on each board position of the selected party, -1 where there is none.
+	public static long[] PartyUnitUIDs()
 	{
 		long[] arUnitUID = new long[BOARD_CNT];
 		for (int i = 0; i < BOARD_CNT; ++i)
@@ -44,7 +49,12 @@ public class UnitLineup : Frame
 					arUnitUID[jDeque.m_byUnitPosition] = jDeque.m_nUnitUID;
 			}
 		}
+		return arUnitUID;
+	}
 
+	public void SetParty()
+	{
+		long[] arUnitUID = PartyUnitUIDs();
 		for (int i = 0; i < BOARD_CNT; ++i)
 			m_arSlot[i].SetUnit(arUnitUID[i]);
 	}

@@ -179,25 +179,29 @@ partial class GameServer
 		{
 			return Fail("unit cannot be upgraded");
 		}
-		Dictionary<string, string> rowGrade = UnitGrade(m_acc.Grade(jBase));
-		if (!m_acc.Pay(EMoneyType.eGold, Tables.Int(rowGrade, "UpgGold") * (jBase.m_byUpgLv + 1)))
+		if (!Upgrade(ack, nBaseUID, nMatUID, ref jBase.m_byUpgLv, ref jBase.m_fUpgFailBonus, m_acc.Grade(jBase), m_acc.Grade(jMat), "UnitGrade"))
 		{
 			return Fail("not enough gold");
 		}
-		bool bSuccess = Tables.RandF() < Tables.Float(rowGrade, "Prob_" + m_acc.Grade(jMat)) + jBase.m_fUpgFailBonus;
-		if (bSuccess)
-		{
-			jBase.m_byUpgLv = jBase.m_byUpgLv + 1;
-			jBase.m_fUpgFailBonus = 0;
-		}
-		else
-		{
-			jBase.m_fUpgFailBonus += Tables.Float(rowGrade, "UpgRate");
-		}
 		m_acc.RemoveUnit(nMatUID);
 		m_acc.AddGoal(2, 1);
-		ack.Put(bSuccess).Put(nBaseUID).Put(nMatUID).Put(Gold).Put(jBase.m_fUpgFailBonus);
 		return JError.eFRET_OK;
+	}
+
+	/// <summary>Pays UpgGold per step and rolls Prob_(material grade) plus the bonus of earlier failures; a failure
+	/// adds the UpgRate of strRateSheet's grade row. Writes the reply; false when the gold is short.</summary>
+	bool Upgrade(JEventBuff ack, long nBaseUID, long nMatUID, ref UtilSys.JByte byUpgLv, ref float fUpgFailBonus, int nGrade, int nMatGrade, string strRateSheet)
+	{
+		Dictionary<string, string> rowGrade = UnitGrade(nGrade);
+		if (!m_acc.Pay(EMoneyType.eGold, Tables.Int(rowGrade, "UpgGold") * (byUpgLv + 1)))
+		{
+			return false;
+		}
+		bool bSuccess = Tables.RandF() < Tables.Float(rowGrade, "Prob_" + nMatGrade) + fUpgFailBonus;
+		byUpgLv = byUpgLv + (bSuccess ? 1 : 0);
+		fUpgFailBonus = bSuccess ? 0 : fUpgFailBonus + Tables.Float(Tables.Row(strRateSheet, "Grade", nGrade), "UpgRate");
+		ack.Put(bSuccess).Put(nBaseUID).Put(nMatUID).Put(Gold).Put(fUpgFailBonus);
+		return true;
 	}
 
 	bool CanPart(long nUnitUID)
@@ -342,23 +346,11 @@ partial class GameServer
 		{
 			return Fail("item cannot be upgraded");
 		}
-		Dictionary<string, string> rowGrade = UnitGrade(m_acc.Grade(jBase));
-		if (!m_acc.Pay(EMoneyType.eGold, Tables.Int(rowGrade, "UpgGold") * (jBase.m_byUpgLv + 1)))
+		if (!Upgrade(ack, nBaseUID, nMatUID, ref jBase.m_byUpgLv, ref jBase.m_fUpgFailBonus, m_acc.Grade(jBase), m_acc.Grade(jMat), "ItemGrade"))
 		{
 			return Fail("not enough gold");
 		}
-		bool bSuccess = Tables.RandF() < Tables.Float(rowGrade, "Prob_" + m_acc.Grade(jMat)) + jBase.m_fUpgFailBonus;
-		if (bSuccess)
-		{
-			jBase.m_byUpgLv = jBase.m_byUpgLv + 1;
-			jBase.m_fUpgFailBonus = 0;
-		}
-		else
-		{
-			jBase.m_fUpgFailBonus += Tables.Float(Tables.Row("ItemGrade", "Grade", m_acc.Grade(jBase)), "UpgRate");
-		}
 		m_acc.RemoveItem(nMatUID);
-		ack.Put(bSuccess).Put(nBaseUID).Put(nMatUID).Put(Gold).Put(jBase.m_fUpgFailBonus);
 		return JError.eFRET_OK;
 	}
 
