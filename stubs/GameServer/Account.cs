@@ -103,6 +103,12 @@ class Account
 			jUnit.m_byUpgLv = arValue[2];
 			jUnit.m_byOverLimit = arValue[3];
 		}
+		// GAME_START_ITEMS: items for a new account, in the same form ("itemID[:upgLv],...").
+		foreach (string strItem in (Environment.GetEnvironmentVariable("GAME_START_ITEMS") ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+		{
+			int[] arValue = Array.ConvertAll((strItem + ":0").Split(':'), int.Parse);
+			acc.NewItem((short)arValue[0]).m_byUpgLv = arValue[1];
+		}
 		return acc;
 	}
 

@@ -60,4 +60,27 @@ public class ItemTests
 			Assert.Contains("Items\\n[0088ff] (9/", screens[2]);
 		}
 	}
+
+	// Two +5 items of one grade and type evolve into an item of the next grade; both materials are gone.
+	[Fact]
+	public void Two_upgraded_items_evolve_into_one_of_the_next_grade()
+	{
+		using (GameRun run = new GameRun("GAME_START_ITEMS=1:5,21:5"))
+		{
+			string strOut = run.Play(GameRun.ToHome.Concat(new[]
+			{
+				"key page_open Item", "click " + PageSlot0, "click PopupItemInfo/btnEvolution",
+				"click PopupItemEvolution/ItemInvenList/UIDragScrollView/UIScrollView/FrameItemSlot", "click PopupItemEvolution/btnEvolution",
+				"wait 3", "screen", "escape", "escape", "screen",
+			}));
+			string[] screens = strOut.Split("> screen");
+			Assert.Single(Regex.Matches(strOut, "\\[SEND\\]eItemEvolution_REQ"));
+			Assert.Matches("eItemEvolution_REQ .* eFRET_SUCCESS", run.serverLog);
+			Assert.Matches("PopupShopItemBuy  \\[page \\*\\][^>]*Name  \"Iron Sword\"", screens[1]);
+			Assert.Contains("StoneLabel  \"Red stone 0 / 27\"", screens[1]);
+			Assert.Contains("Items\\n[0088ff] (1/50)", screens[2]);
+			Assert.Contains("uid  \"Iron Sword\"", screens[2]);
+			Assert.DoesNotContain("+5", screens[2]);
+		}
+	}
 }
