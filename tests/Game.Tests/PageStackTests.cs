@@ -28,6 +28,7 @@ public class PageStackTests
 	internal static void StartGame()
 	{
 		PlayerLoop.Init(Res());
+		JNetSys.JNetClient.Obj.SetServerIPPort("127.0.0.1", 1);	// requests that in-process tests make stay on this machine
 		Info.jAccountInfo = new JClass.JAccountInfo();
 		if (!SceneSys.SceneMgr.exist_single)
 		{

@@ -76,6 +76,8 @@ public class TutorialTests
 	public void Tasks_and_stories_start_only_after_what_they_require_for_their_check_value_and_once()
 	{
 		PageStackTests.StartGame();
+		while (JPage.obj.GetCurPageName().StartsWith("PopupMsgBox"))
+			JPage.obj.ClosePopup();	// an error box left by an earlier in-process test
 		TutorialMgr tuto = JTuto.obj;
 		try
 		{
