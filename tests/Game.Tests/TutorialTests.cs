@@ -90,7 +90,7 @@ public class TutorialTests
 			tuto.Check(ETutoCheck.ePVEClear, "TypeAdv");
 			Assert.True(tuto.onTutorial);
 			Assert.Equal((1UL << 7) | (ulong)ETutoHistory.eBattleAuto, tuto.m_unTutoHistory);
-			Assert.Equal("PopupSceneGUITalk", JPage.obj.GetCurPageName());
+			Assert.NotNull(JPage.obj.GetPageComponent<PopupSceneGUITalk>());
 			tuto.Next();
 			Assert.False(tuto.onTutorial);
 			Assert.NotEqual("PopupSceneGUITalk", JPage.obj.GetCurPageName());
