@@ -972,30 +972,8 @@ namespace JNetSys
         }
 
         protected JEvtSys.JError OnDailyCubicPackageBuyStart_ACK(JEvtSys.JEvent jEvt) {
-            int nCubicProductValue = 0;
-
-            jEvt.Read()
-                .Get(ref nCubicProductValue);
-
-            // Same billing start as OnCubicChargeStart_ACK; JBillingMgr already knows the
-            // purchase is the daily package.
-            if (!JBillingMgr.Obj.IsInit())
-            {
-                Debug.LogWarning("OnDailyCubicPackageBuyStart_ACK Billing Not Init");
-                SceneSys.JPage.obj.MsgBoxConfirm(
-                    Strings.GetSTR("UI0340", "2")
-                );
-                return JEvtSys.JError.eFRET_FAILED;
-            }
-
-            if (!JBillingMgr.Obj.StartPurchase(nCubicProductValue.ToString()))
-            {
-                SceneSys.JPage.obj.MsgBoxConfirm(
-                   Strings.GetSTR("UI0340", "3")
-                );
-                return JEvtSys.JError.eFRET_FAILED;
-            }
-            return JEvtSys.JError.eFRET_OK;
+            // Same billing start as a cubic charge; JBillingMgr already knows the purchase is the daily package.
+            return OnCubicChargeStart_ACK(jEvt);
         }
 
         protected JEvtSys.JError OnDailyCubicPackageBuyFinish_ACK(JEvtSys.JEvent jEvt) {
