@@ -13,7 +13,7 @@ public class DictTests : IDisposable
 {
 	static readonly string s_resDir = ResDir();
 	readonly TextWriter m_oldOut = Console.Out;
-	readonly StringWriter m_log = new StringWriter();
+	readonly StringWriter m_log = new ThreadLog();
 	readonly DirectoryInfo m_tmp = Directory.CreateTempSubdirectory("dicttests");
 
 	static string ResDir([CallerFilePath] string strFile = "")
@@ -35,6 +35,19 @@ public class DictTests : IDisposable
 	}
 
 	string Log { get { return m_log.ToString(); } }
+
+	// Only the lines that this test's thread writes: the network client's threads may still log
+	// the refused request of an earlier in-process test.
+	sealed class ThreadLog : StringWriter
+	{
+		readonly int m_nThread = Environment.CurrentManagedThreadId;
+
+		public override void WriteLine(string value)
+		{
+			if (Environment.CurrentManagedThreadId == m_nThread)
+				base.WriteLine(value);
+		}
+	}
 
 	// Loads from a fresh copy of the Dict tables in which one sheet's data row nRow (1 = first)
 	// has strColumn set to strValue, or, with a null column, appears a second time at the end.

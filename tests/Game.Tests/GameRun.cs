@@ -16,9 +16,9 @@ sealed class GameRun : IDisposable
 {
 	static readonly string s_binDir = AppContext.BaseDirectory;
 
-	readonly Process m_server;
+	Process m_server;
 	readonly string m_dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-	readonly int m_nGamePort = FreePort(), m_nChatPort = FreePort(), m_nHttpPort = FreePort();
+	int m_nGamePort, m_nChatPort, m_nHttpPort;
 	public string serverLog = "";
 
 	/// <summary>Player commands that take a NEW account from the title screen to Home with its page on top,
@@ -58,15 +58,31 @@ sealed class GameRun : IDisposable
 	public GameRun(params string[] serverSettings)
 	{
 		Directory.CreateDirectory(m_dataDir);
-		m_server = Start("GameServer.dll", null, serverSettings);
-		m_server.OutputDataReceived += (s, e) => { lock (this) serverLog += e.Data + "\n"; };
-		m_server.BeginOutputReadLine();
+		// Another socket may take a free port before the server binds it: the server then ends, and
+		// starts again on new ports.
+		do
+		{
+			m_nGamePort = FreePort();
+			m_nChatPort = FreePort();
+			m_nHttpPort = FreePort();
+			m_server = Start("GameServer.dll", null, serverSettings);
+			m_server.OutputDataReceived += (s, e) => { lock (this) serverLog += e.Data + "\n"; };
+			m_server.BeginOutputReadLine();
+		}
+		while (!Listening());
+	}
+
+	bool Listening()
+	{
 		foreach (int nPort in new[] { m_nGamePort, m_nChatPort, m_nHttpPort })
 			for (int i = 0; ; i++)
 			{
+				if (m_server.HasExited)
+					return false;
 				try { new TcpClient("127.0.0.1", nPort).Dispose(); break; }
-				catch (SocketException) when (i < 100) { Thread.Sleep(100); }
+				catch (SocketException) when (i < 600) { Thread.Sleep(100); }
 			}
+		return true;
 	}
 
 	public string Play(IEnumerable<string> commands)

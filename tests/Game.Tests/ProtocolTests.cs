@@ -20,7 +20,8 @@ public class ProtocolTests : IDisposable
 	const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 	static readonly Type s_tClient = typeof(Info).Assembly.GetType("JNetSys.JNetClient");
 	static readonly Dictionary<short, byte> s_noAch = new Dictionary<short, byte>();
-	readonly object m_client = s_tClient.GetProperty("Obj").GetValue(null);
+	// A client of its own, so requests that earlier in-process tests queued on JNetClient.Obj stay there.
+	readonly object m_client = Activator.CreateInstance(s_tClient, true);
 	readonly TcpListener m_listener = new TcpListener(IPAddress.Loopback, 0);
 	readonly JAccountInfo m_oldAccount = Info.jAccountInfo;
 
@@ -37,9 +38,8 @@ public class ProtocolTests : IDisposable
 
 	public void Dispose()
 	{
+		Call("Shutdown");
 		m_listener.Stop();
-		Set("m_nAccountUID", -1);
-		Set("m_sAuthCode", (short)0);
 		Info.jAccountInfo = m_oldAccount;
 		Info.m_listAchComList.Clear();
 	}

@@ -75,9 +75,13 @@ public class TutorialTests
 	[Fact]
 	public void Tasks_and_stories_start_only_after_what_they_require_for_their_check_value_and_once()
 	{
+		// A fresh Item scene with no popup left by an earlier in-process test, so a task's step may run.
 		PageStackTests.StartGame();
-		while (JPage.obj.GetCurPageName().StartsWith("PopupMsgBox"))
-			JPage.obj.ClosePopup();	// an error box left by an earlier in-process test
+		UnityEngine.PlayerLoop.LoadFirstScene("Item");
+		PageStackTests.Frames(2);
+		for (int i = 0; i < 10 && !JPage.obj.CheckDefPage(); i++)
+			JPage.obj.ClosePopup();
+		Assert.True(JPage.obj.enableTutorial, "top page: " + JPage.obj.GetCurPageName());
 		TutorialMgr tuto = JTuto.obj;
 		try
 		{
@@ -90,7 +94,7 @@ public class TutorialTests
 			tuto.Check(ETutoCheck.ePVEClear, "TypeAdv");
 			Assert.True(tuto.onTutorial);
 			Assert.Equal((1UL << 7) | (ulong)ETutoHistory.eBattleAuto, tuto.m_unTutoHistory);
-			Assert.NotNull(JPage.obj.GetPageComponent<PopupSceneGUITalk>());
+			Assert.True(JPage.obj.GetPageComponent<PopupSceneGUITalk>() != null, "top page: " + JPage.obj.GetCurPageName());
 			tuto.Next();
 			Assert.False(tuto.onTutorial);
 			Assert.NotEqual("PopupSceneGUITalk", JPage.obj.GetCurPageName());
