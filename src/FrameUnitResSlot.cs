@@ -9,7 +9,7 @@ public class FrameUnitResSlot : Frame
 	private GUIGradeSprite uiGrade;
 	private UILabel uiName;
 
-	void Awake()
+	protected virtual void Awake()
 	{
 		uiFace = Any.GetChild<UITexture>(transform, "face");
 		uiGrade = Any.GetChild<GUIGradeSprite>(transform, "grade");

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -64,20 +65,14 @@ public class FrameWaitAbilityUp : Frame
 		m_trTarget = trTarget;
 		m_bReverse = bReverse;
 
-		int nUsed = 0;
+		List<Transform> listMat = new List<Transform>();
 		for (int i = 0; i < nCount && i < arMaterial.Length; ++i)
 		{
 			if (arMaterial[i] != null)
-				++nUsed;
+				listMat.Add(arMaterial[i]);
 		}
-		m_arMaterial = new Transform[nUsed];
-		m_arStartPos = new Vector3[nUsed];
-		nUsed = 0;
-		for (int i = 0; i < nCount && i < arMaterial.Length; ++i)
-		{
-			if (arMaterial[i] != null)
-				m_arMaterial[nUsed++] = arMaterial[i];
-		}
+		m_arMaterial = listMat.ToArray();
+		m_arStartPos = new Vector3[m_arMaterial.Length];
 	}
 
 	public void Play()

@@ -37,7 +37,6 @@ public class JXPoint : MonoBehaviour
 	public float damping = 0.8f;
 
 	JXBase owner;
-	JXPoint prev;
 	JXPoint next;
 	Vector3 restLocal;
 	Vector3 posWorld;
@@ -46,7 +45,6 @@ public class JXPoint : MonoBehaviour
 	public void SetOwnerChild(JXBase ownerTo, JXPoint prevTo)
 	{
 		owner = ownerTo;
-		prev = prevTo;
 		restLocal = transform.localPosition;
 		posWorld = transform.position;
 		velWorld = Vector3.zero;

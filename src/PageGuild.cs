@@ -288,7 +288,7 @@ public class PageGuild : GUIPage
 		}
 	}
 
-	private GuildListItem AddItem(UIScrollView uiList, int nIdx)
+	public static GuildListItem AddItem(UIScrollView uiList, int nIdx)
 	{
 		GameObject goItem = GUIMgr.single.Create(ContainerSys.GUIContainer.single.GetGUI("GuildListItem"));
 		goItem.name = "{index:" + nIdx + "}";

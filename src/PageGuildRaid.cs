@@ -17,8 +17,6 @@ public class PageGuildRaid : GUIPage
 		eMax,
 	}
 
-	private const float ITEM_HEIGHT = 80f;
-
 	private ERaidListType m_eTab = ERaidListType.eUser;
 	private short m_sEnemyKey = -1;
 	private byte m_byPlayCnt = 0;
@@ -124,7 +122,7 @@ public class PageGuildRaid : GUIPage
 
 		Any.DestroyChilds(m_uiRankList.transform);
 		for (int i = 0; i < listRank.Count; ++i)
-			AddItem(i).SetData(listRank[i]);
+			PageGuild.AddItem(m_uiRankList, i).SetData(listRank[i]);
 	}
 
 	public void RefreshGuildUserList(List<JGuildRaidUserRankInfo> listRank, ERaidListType eType)
@@ -134,17 +132,7 @@ public class PageGuildRaid : GUIPage
 
 		Any.DestroyChilds(m_uiRankList.transform);
 		for (int i = 0; i < listRank.Count; ++i)
-			AddItem(i).SetData(listRank[i]);
-	}
-
-	private GuildListItem AddItem(int nIdx)
-	{
-		GameObject goItem = GUIMgr.single.Create(ContainerSys.GUIContainer.single.GetGUI("GuildListItem"));
-		goItem.name = "{index:" + nIdx + "}";
-		goItem.transform.parent = m_uiRankList.transform;
-		goItem.transform.localPosition = new Vector3(0f, -ITEM_HEIGHT * nIdx, 0f);
-		goItem.AddComponent<UIDragScrollView>().scrollView = m_uiRankList;
-		return goItem.GetComponent<GuildListItem>();
+			PageGuild.AddItem(m_uiRankList, i).SetData(listRank[i]);
 	}
 
 	// The player's raid entries this week.

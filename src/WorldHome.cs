@@ -34,7 +34,7 @@ public class WorldHome : WorldUnitView
 		Dictionary<long, JUnitDequeInfo> deque;
 		if (Info.jAccountInfo == null || !Info.jAccountInfo.m_dictDequeUnit.TryGetValue(Info.m_byteSelectedParty, out deque))
 			return;
-		List<JUnitInfo> units = SortByPosition(new List<JUnitDequeInfo>(deque.Values), uid =>
+		List<JUnitInfo> units = SortByPosition(deque.Values, uid =>
 		{
 			JUnitInfo info;
 			return Info.UnitGetInfo(uid, out info) ? info : null;

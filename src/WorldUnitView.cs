@@ -51,7 +51,7 @@ public abstract class WorldUnitView : MonoBehaviour
 	/// <summary>
 	/// Units of one party ordered by their party slot.
 	/// </summary>
-	protected static List<JUnitInfo> SortByPosition(List<JUnitDequeInfo> deque, System.Func<long, JUnitInfo> find)
+	protected static List<JUnitInfo> SortByPosition(IEnumerable<JUnitDequeInfo> deque, System.Func<long, JUnitInfo> find)
 	{
 		List<JUnitDequeInfo> sorted = new List<JUnitDequeInfo>(deque);
 		sorted.Sort((a, b) => ((int)a.m_byUnitPosition).CompareTo((int)b.m_byUnitPosition));

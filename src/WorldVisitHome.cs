@@ -26,18 +26,10 @@ public class WorldVisitHome : WorldUnitView
 	void Start()
 	{
 		ClearUnits();
-		foreach (JUnitInfo info in SortByPosition(Info.m_listVisitUnitDequeInfo, _find))
+		foreach (JUnitInfo info in SortByPosition(Info.m_listVisitUnitDequeInfo, uid => Info.m_listVisitUnitInfo.Find(u => u.m_nUnitUID == uid)))
 			AddUnit(info);
 		idxFocus = 0;
 		_pan();
-	}
-
-	static JUnitInfo _find(long uid)
-	{
-		foreach (JUnitInfo info in Info.m_listVisitUnitInfo)
-			if (info.m_nUnitUID == uid)
-				return info;
-		return null;
 	}
 
 	public void ChangeParty(bool right)

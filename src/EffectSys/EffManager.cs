@@ -200,29 +200,25 @@ namespace EffectSys
 				}
 
 				if (run.time >= run.eff.template.time)
-				{
-					Destroy(run.eff.gameObject);
-					foreach (EffChild child in run.listChild)
-					{
-						if (child != null)
-							Destroy(child.gameObject);
-					}
-				}
+					_destroy(run);
+			}
+		}
+
+		static void _destroy(EffRun run)
+		{
+			if (run.eff != null)
+				Destroy(run.eff.gameObject);
+			foreach (EffChild child in run.listChild)
+			{
+				if (child != null)
+					Destroy(child.gameObject);
 			}
 		}
 
 		public void RemoveAll()
 		{
 			foreach (EffRun run in listEffect)
-			{
-				if (run.eff != null)
-					Destroy(run.eff.gameObject);
-				foreach (EffChild child in run.listChild)
-				{
-					if (child != null)
-						Destroy(child.gameObject);
-				}
-			}
+				_destroy(run);
 			listEffect.Clear();
 			activated = false;
 		}

@@ -16,7 +16,6 @@ namespace JDict
 		public byte			m_byGrade;
 		public EUnitAttr	m_eAttribute	= EUnitAttr.eNONE;
 		public EUnitClass	m_eClass		= EUnitClass.eInit;
-		public char			m_cCharType;
 		public bool			m_bOnlyUpg;
 		public bool			m_bOnlyExp;
 		public string		m_strRes		= string.Empty;
@@ -114,7 +113,6 @@ namespace JDict
 					jInfo.m_strTitle	= Strings.GetSTR(line["Title"]);
 				jInfo.m_strStory		= line["Story"];
 				jInfo.m_byGrade			= Convert.ToByte(line["Grade"]);
-				jInfo.m_cCharType		= Convert.ToChar(line["CharType"]);
 				jInfo.m_bOnlyUpg		= line["OnlyUpg"] == "O";
 				jInfo.m_bOnlyExp		= line["OnlyExp"] == "O";
 				jInfo.m_strRes			= line["Res"].ToLower();

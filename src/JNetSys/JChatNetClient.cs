@@ -411,12 +411,7 @@ namespace JNetSys
 
 		protected void Send(JEvent evtSend)
 		{
-			JEventBuff jBuff = new JEventBuff();
-			jBuff.Put((short)evtSend.m_eEventID).Put(m_nAccountUID).Put(JNetClient.Obj.GetAuthCode()).Put(evtSend.m_jBuff.m_listBuff);
-			byte[] bySendByte = JUtil.EncryptData(jBuff.m_listBuff.ToArray());
-			List<byte> sendList = new List<byte>(BitConverter.GetBytes((short)(bySendByte.Length + 2)));
-			sendList.AddRange(bySendByte);
-			byte[] bySend = sendList.ToArray();
+			byte[] bySend = MakeFrame(evtSend, m_nAccountUID, JNetClient.Obj.GetAuthCode());
 			int nSend = 0;
 			while (nSend < bySend.Length)
 			{
@@ -425,19 +420,49 @@ namespace JNetSys
 		}
 
 		/// <summary>
+		/// Request frame, also sent by JNetRobot.
+		/// </summary>
+		internal static byte[] MakeFrame(JEvent evtSend, int nAccountUID, short sAuthCode)
+		{
+			JEventBuff jBuff = new JEventBuff();
+			jBuff.Put((short)evtSend.m_eEventID).Put(nAccountUID).Put(sAuthCode).Put(evtSend.m_jBuff.m_listBuff);
+			byte[] bySendByte = JUtil.EncryptData(jBuff.m_listBuff.ToArray());
+			List<byte> sendList = new List<byte>(BitConverter.GetBytes((short)(bySendByte.Length + 2)));
+			sendList.AddRange(bySendByte);
+			return sendList.ToArray();
+		}
+
+		/// <summary>
 		/// Reads one whole frame; false when the server closed the connection.
 		/// </summary>
 		protected bool Receive()
 		{
-			byte[] byLength = new byte[2];
-			if (ReceiveAll(byLength) == false)
+			JEvent jEvt = ReadFrame(m_socClient);
+			if (jEvt == null)
 			{
 				return false;
 			}
-			byte[] byBody = new byte[BitConverter.ToInt16(byLength, 0) - 2];
-			if (ReceiveAll(byBody) == false)
+			lock (m_queReceiveEvt)
 			{
-				return false;
+				m_queReceiveEvt.Enqueue(jEvt);
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Reads one whole reply frame (also for JNetRobot); null when the server closed the connection.
+		/// </summary>
+		internal static JEvent ReadFrame(Socket socket)
+		{
+			byte[] byLength = new byte[2];
+			if (ReceiveAll(socket, byLength) == false)
+			{
+				return null;
+			}
+			byte[] byBody = new byte[BitConverter.ToInt16(byLength, 0) - 2];
+			if (ReceiveAll(socket, byBody) == false)
+			{
+				return null;
 			}
 
 			byte[] buffDecrypt;
@@ -451,19 +476,15 @@ namespace JNetSys
 			JEvent jEvt = new JEvent((EEventID)sAckID);
 			jEvt.m_eRetValue = (JError)sError;
 			jBuffParse.Get(ref jEvt.m_jBuff.m_listBuff);
-			lock (m_queReceiveEvt)
-			{
-				m_queReceiveEvt.Enqueue(jEvt);
-			}
-			return true;
+			return jEvt;
 		}
 
-		protected bool ReceiveAll(byte[] byBuff)
+		protected static bool ReceiveAll(Socket socket, byte[] byBuff)
 		{
 			int nRecv = 0;
 			while (nRecv < byBuff.Length)
 			{
-				int nByte = m_socClient.Receive(byBuff, nRecv, byBuff.Length - nRecv, SocketFlags.None);
+				int nByte = socket.Receive(byBuff, nRecv, byBuff.Length - nRecv, SocketFlags.None);
 				if (nByte == 0)
 				{
 					return false;

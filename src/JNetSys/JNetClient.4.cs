@@ -1227,16 +1227,7 @@ namespace JNetSys
 
         protected JError OnWorldBossStart_ACK(JEvent jEvt)
         {
-            List<JCollegueUnitInfo> _listColleagueInfo = new List<JCollegueUnitInfo>();
-
-            jEvt.Read().Get(ref _listColleagueInfo);
-
-            Info.is_pvp = false;
-            Info.m_listExternCollegeUnit = _listColleagueInfo;
-
-            SceneSys.SceneMgr.single.OpenScene("Battle");
-
-            return JError.eFRET_OK;
+            return OnGuildRaidStart_ACK(jEvt);
         }
 
         protected JError OnWorldBossFinish_ACK(JEvent jEvt)

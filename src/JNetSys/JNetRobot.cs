@@ -9,7 +9,6 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using JEvtSys;
-using UtilSys;
 
 namespace JNetSys
 {
@@ -226,35 +225,8 @@ namespace JNetSys
 					socket.ReceiveTimeout = 30000;
 					socket.SendTimeout = 30000;
 					socket.Connect(s_ipEndPoint);
-
-					JEventBuff jBuff = new JEventBuff();
-					jBuff.Put((short)jEvt.m_eEventID).Put(nAccountUID).Put(sAuthCode).Put(jEvt.m_jBuff.m_listBuff);
-					byte[] bySendByte = JUtil.EncryptData(jBuff.m_listBuff.ToArray());
-					List<byte> sendList = new List<byte>(BitConverter.GetBytes((short)(bySendByte.Length + 2)));
-					sendList.AddRange(bySendByte);
-					socket.Send(sendList.ToArray());
-
-					byte[] byLength = new byte[2];
-					if (ReceiveAll(socket, byLength) == false)
-					{
-						return null;
-					}
-					byte[] byBody = new byte[BitConverter.ToInt16(byLength, 0) - 2];
-					if (ReceiveAll(socket, byBody) == false)
-					{
-						return null;
-					}
-					byte[] buffDecrypt;
-					JUtil.DecryptData(byBody, out buffDecrypt);
-					short sAckID = -1;
-					short sError = -1;
-					Dictionary<short, byte> dictAchComList = new Dictionary<short, byte>();
-					JEventBuff jBuffParse = new JEventBuff(buffDecrypt);
-					jBuffParse.Get(ref sAckID).Get(ref sError).Get(ref dictAchComList);
-					JEvent jReply = new JEvent((EEventID)sAckID);
-					jReply.m_eRetValue = (JError)sError;
-					jBuffParse.Get(ref jReply.m_jBuff.m_listBuff);
-					return jReply;
+					socket.Send(JChatNetClient.MakeFrame(jEvt, nAccountUID, sAuthCode));
+					return JChatNetClient.ReadFrame(socket);
 				}
 			}
 			catch (Exception e)
@@ -262,21 +234,6 @@ namespace JNetSys
 				UnityEngine.Debug.LogError("Robot request " + jEvt.m_eEventID.ToString() + " : " + e.Message);
 				return null;
 			}
-		}
-
-		protected static bool ReceiveAll(Socket socket, byte[] byBuff)
-		{
-			int nRecv = 0;
-			while (nRecv < byBuff.Length)
-			{
-				int nByte = socket.Receive(byBuff, nRecv, byBuff.Length - nRecv, SocketFlags.None);
-				if (nByte == 0)
-				{
-					return false;
-				}
-				nRecv += nByte;
-			}
-			return true;
 		}
 	}
 }

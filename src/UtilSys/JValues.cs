@@ -6,7 +6,6 @@ namespace UtilSys
 	{
 		private int m_nValue;
 		public JInt(int nValue) { m_nValue = nValue; }
-		public int get() { return m_nValue; }
 		public static implicit operator JInt(int nValue) { return new JInt(nValue); }
 		public static implicit operator int(JInt jValue) { return jValue.m_nValue; }
 		public override string ToString() { return m_nValue.ToString(); }
@@ -16,7 +15,6 @@ namespace UtilSys
 	{
 		private byte m_byValue;
 		public JByte(byte byValue) { m_byValue = byValue; }
-		public byte get() { return m_byValue; }
 		public static implicit operator JByte(int nValue) { return new JByte((byte)nValue); }
 		public static implicit operator byte(JByte jValue) { return jValue.m_byValue; }
 		public override string ToString() { return m_byValue.ToString(); }
@@ -27,7 +25,6 @@ public struct JShort
 {
 	private short m_sValue;
 	public JShort(short sValue) { m_sValue = sValue; }
-	public short get() { return m_sValue; }
 	public static implicit operator JShort(int nValue) { return new JShort((short)nValue); }
 	public static implicit operator short(JShort jValue) { return jValue.m_sValue; }
 	public override string ToString() { return m_sValue.ToString(); }

@@ -41,12 +41,10 @@ namespace WorldSys
 		{
 			public UnitBattle unit;
 			public AniCat cat;
-			public int charged;
 		}
 
 		class Buff
 		{
-			public int uid;
 			public UnitBattle unit;
 			public int type;
 			public float value;
@@ -781,7 +779,7 @@ namespace WorldSys
 		#region Actions
 		public void AddAction(UnitBattle unit, AniCat cat, int charged)
 		{
-			listAction.Add(new Action { unit = unit, cat = cat, charged = charged });
+			listAction.Add(new Action { unit = unit, cat = cat });
 		}
 
 		public void CancelAction(UnitBattle unit)
@@ -1128,9 +1126,8 @@ namespace WorldSys
 			if (unit == null || nType < 0 || nType >= unit.buffVal.Length)
 				return -1;
 			unit.buffVal[nType] = unit.buffVal[nType] + fValue;
-			Buff b = new Buff { uid = nextBuffUID++, unit = unit, type = nType, value = fValue, timeEnd = timeEnd };
-			listBuff.Add(b);
-			return b.uid;
+			listBuff.Add(new Buff { unit = unit, type = nType, value = fValue, timeEnd = timeEnd });
+			return nextBuffUID++;
 		}
 
 		void _remove_buff(Buff b)

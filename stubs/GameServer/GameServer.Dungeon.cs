@@ -110,6 +110,15 @@ partial class GameServer
 		}
 	}
 
+	/// <summary>The unit's fields into a helper's or an enemy's unit.</summary>
+	static void CopyUnit(JUnitInfo jFrom, JUnitInfo jTo)
+	{
+		foreach (System.Reflection.FieldInfo field in typeof(JUnitInfo).GetFields())
+		{
+			field.SetValue(jTo, field.GetValue(jFrom));
+		}
+	}
+
 	/// <summary>The unit a helper brings: the built-in guide's (uid 0) is the first default unit, a friend's is their leader.</summary>
 	JCollegueUnitInfo Helper(int nUID)
 	{
@@ -128,10 +137,7 @@ partial class GameServer
 		}
 		if (jUnit != null)
 		{
-			foreach (System.Reflection.FieldInfo field in typeof(JUnitInfo).GetFields())
-			{
-				field.SetValue(jHelper, field.GetValue(jUnit));
-			}
+			CopyUnit(jUnit, jHelper);
 		}
 		return jHelper;
 	}
@@ -622,8 +628,8 @@ partial class GameServer
 		return JError.eFRET_OK;
 	}
 
-	/// <summary>The world boss is the strongest boss of xls.Monster; it is always up.</summary>
-	JError WorldBossList(NetFrame req, JEventBuff ack)
+	/// <summary>The strongest boss of xls.Monster (the world boss, the guild raid's boss).</summary>
+	static short StrongestBoss()
 	{
 		short sMonID = -1;
 		int nGrade = -1;
@@ -635,9 +641,15 @@ partial class GameServer
 				sMonID = (short)Tables.Int(row, "MonsterID");
 			}
 		}
+		return sMonID;
+	}
+
+	/// <summary>The world boss is the strongest boss of xls.Monster; it is always up.</summary>
+	JError WorldBossList(NetFrame req, JEventBuff ack)
+	{
 		List<JWorldBossRankInfo> listRank = WorldBossRank();
 		JWorldBossRankInfo jMine = listRank.Find(r => r.m_nAccountUID == m_acc.m_jInfo.m_nAccountUID);
-		ack.Put(true).Put(sMonID).Put((short)(Tables.Static("WorldBossMaintainTime") * 60)).Put(m_acc.m_byWorldBossPlayCount)
+		ack.Put(true).Put(StrongestBoss()).Put((short)(Tables.Static("WorldBossMaintainTime") * 60)).Put(m_acc.m_byWorldBossPlayCount)
 			.Put(jMine == null ? 0 : jMine.m_nRank).Put(listRank.Count).Put(m_acc.m_fWorldBossPoint);
 		return JError.eFRET_OK;
 	}
@@ -738,10 +750,7 @@ partial class GameServer
 		{
 			JUnitInfo jUnit = Unit(jDeque.m_nUnitUID);
 			JPVPUnitInfo jEnemy = new JPVPUnitInfo();
-			foreach (System.Reflection.FieldInfo field in typeof(JUnitInfo).GetFields())
-			{
-				field.SetValue(jEnemy, field.GetValue(jUnit));
-			}
+			CopyUnit(jUnit, jEnemy);
 			jEnemy.m_byUnitPosition = jDeque.m_byUnitPosition;
 			jEnemy.m_bLeader = jDeque.m_bLeader;
 			dictEnemy[jUnit.m_nUnitUID] = jEnemy;

@@ -456,18 +456,8 @@ partial class GameServer
 		{
 			return NoRaid();
 		}
-		short sMonID = -1;
-		int nGrade = -1;
-		foreach (Dictionary<string, string> row in Tables.Rows("Monster", "MonType", "B"))
-		{
-			if (Tables.Int(row, "Grade") > nGrade)
-			{
-				nGrade = Tables.Int(row, "Grade");
-				sMonID = (short)Tables.Int(row, "MonsterID");
-			}
-		}
 		bool bCanPlay = m_acc.m_byRaidPlayCount < Tables.Static("GuildRaidMaxJoinCount");
-		ack.Put(RaidUsers(guild)).Put(sMonID).Put(RaidStar(guild)).Put(RaidDamage(guild)).Put(RaidRanks().FindIndex(r => r.m_nGuildUID == guild.m_jInfo.m_nGuildUID) + 1)
+		ack.Put(RaidUsers(guild)).Put(StrongestBoss()).Put(RaidStar(guild)).Put(RaidDamage(guild)).Put(RaidRanks().FindIndex(r => r.m_nGuildUID == guild.m_jInfo.m_nGuildUID) + 1)
 			.Put((short)(Tables.Static("GuildRaidMaintainTime") * 60)).Put(bCanPlay);
 		return JError.eFRET_OK;
 	}

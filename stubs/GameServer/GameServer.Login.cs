@@ -273,7 +273,8 @@ partial class GameServer
 	{
 		JAccountInfo j = m_acc.m_jInfo;
 		bool bDailyCubicToday = m_acc.m_dtLastDailyCubic.Date == DateTime.Today;
-		ack.Put(m_acc.m_listPost.Count > 0).Put(false).Put(false).Put(m_acc.m_jGuild != null).Put(true)
+		bool bNewReqFriend = Others(acc => Friends(acc).m_setAsked.Contains(Uid(m_acc))).Count > 0;
+		ack.Put(m_acc.m_listPost.Count > 0).Put(bNewReqFriend).Put(m_acc.m_listPost.Exists(IsCoupon)).Put(m_acc.m_jGuild != null).Put(true)
 			.Put(j.m_byRemainDay).Put(bDailyCubicToday).Put(m_acc.m_strNoticeSeen != m_strNotice);
 		return JError.eFRET_OK;
 	}

@@ -7,9 +7,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using JEvtSys;
 using UtilSys;
 
@@ -115,18 +113,7 @@ partial class GameServer
 
 	public void Start()
 	{
-		TcpListener listener = new TcpListener(IPAddress.Loopback, m_nPort);
-		listener.Start();
-		Thread th = new Thread(() =>
-		{
-			while (true)
-			{
-				TcpClient client = listener.AcceptTcpClient();
-				ThreadPool.QueueUserWorkItem(_ => Serve(client));
-			}
-		});
-		th.IsBackground = true;
-		th.Start();
+		Program.Listen(m_nPort, Serve);
 	}
 
 	void Serve(TcpClient client)

@@ -3,6 +3,8 @@
 // GAME_CHAT_PORT, GAME_HTTP_PORT, else 9000, 9001, 8080. Game tables come from the game's
 // src/Resources/Dict (env GAME_RESOURCES, as for the engine stand-in).
 using System;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 
 static class Program
@@ -37,6 +39,22 @@ static class Program
 		}
 		string strValue = Environment.GetEnvironmentVariable(strEnv);
 		return string.IsNullOrEmpty(strValue) ? nDefault : int.Parse(strValue);
+	}
+
+	public static void Listen(int nPort, Action<TcpClient> serve)
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, nPort);
+		listener.Start();
+		Thread th = new Thread(() =>
+		{
+			while (true)
+			{
+				TcpClient client = listener.AcceptTcpClient();
+				ThreadPool.QueueUserWorkItem(_ => serve(client));
+			}
+		});
+		th.IsBackground = true;
+		th.Start();
 	}
 
 	public static void Log(string strText)

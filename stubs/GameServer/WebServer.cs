@@ -6,10 +6,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 
 class WebServer
 {
@@ -70,18 +68,7 @@ class WebServer
 
 	public void Start()
 	{
-		TcpListener listener = new TcpListener(IPAddress.Loopback, m_nPort);
-		listener.Start();
-		Thread th = new Thread(() =>
-		{
-			while (true)
-			{
-				TcpClient client = listener.AcceptTcpClient();
-				ThreadPool.QueueUserWorkItem(_ => Serve(client));
-			}
-		});
-		th.IsBackground = true;
-		th.Start();
+		Program.Listen(m_nPort, Serve);
 	}
 
 	void Serve(TcpClient client)

@@ -1,6 +1,5 @@
 // Replaces NGUI: EventDelegate, a call to a method on a target behaviour (or to a C# callback).
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using UnityEngine;
@@ -20,12 +19,6 @@ public class EventDelegate
 	public EventDelegate(Callback call)
 	{
 		m_callback = call;
-	}
-
-	public EventDelegate(MonoBehaviour target, string methodName)
-	{
-		this.target = target;
-		this.methodName = methodName;
 	}
 
 	public bool isValid
@@ -58,34 +51,5 @@ public class EventDelegate
 			return true;
 		}
 		return false;
-	}
-
-	public static void Execute(List<EventDelegate> list)
-	{
-		if (list == null)
-			return;
-		foreach (EventDelegate del in list.ToArray())
-		{
-			if (del != null && del.isValid)
-				del.Execute();
-		}
-	}
-
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
-	{
-		EventDelegate del = new EventDelegate(callback);
-		list.Add(del);
-		return del;
-	}
-
-	public static void Set(List<EventDelegate> list, Callback callback)
-	{
-		list.Clear();
-		Add(list, callback);
-	}
-
-	public static bool Remove(List<EventDelegate> list, Callback callback)
-	{
-		return list.RemoveAll(d => d != null && d.m_callback == callback) > 0;
 	}
 }

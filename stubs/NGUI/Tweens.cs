@@ -7,27 +7,11 @@ public class TweenAlpha : UITweener
 	public float from = 1f;
 	public float to = 1f;
 
-	private float m_fAlpha = 1f;
-
-	public float value
-	{
-		get
-		{
-			UIRect rect = NGUITools.Existing<UIRect>(this);
-			return rect != null ? rect.alpha : m_fAlpha;
-		}
-		set
-		{
-			m_fAlpha = value;
-			UIRect rect = NGUITools.Existing<UIRect>(this);
-			if (rect != null)
-				rect.alpha = value;
-		}
-	}
-
 	protected override void OnUpdate(float factor)
 	{
-		value = Mathf.Lerp(from, to, factor);
+		UIRect rect = NGUITools.Existing<UIRect>(this);
+		if (rect != null)
+			rect.alpha = Mathf.Lerp(from, to, factor);
 	}
 }
 
@@ -36,27 +20,11 @@ public class TweenColor : UITweener
 	public Color from = Color.white;
 	public Color to = Color.white;
 
-	private Color m_color = Color.white;
-
-	public Color value
-	{
-		get
-		{
-			UIWidget w = NGUITools.Existing<UIWidget>(this);
-			return w != null ? w.color : m_color;
-		}
-		set
-		{
-			m_color = value;
-			UIWidget w = NGUITools.Existing<UIWidget>(this);
-			if (w != null)
-				w.color = value;
-		}
-	}
-
 	protected override void OnUpdate(float factor)
 	{
-		value = Color.Lerp(from, to, factor);
+		UIWidget w = NGUITools.Existing<UIWidget>(this);
+		if (w != null)
+			w.color = Color.Lerp(from, to, factor);
 	}
 }
 
@@ -65,15 +33,9 @@ public class TweenPosition : UITweener
 	public Vector3 from;
 	public Vector3 to;
 
-	public Vector3 value
-	{
-		get { return transform.localPosition; }
-		set { transform.localPosition = value; }
-	}
-
 	protected override void OnUpdate(float factor)
 	{
-		value = from + (to - from) * factor;
+		transform.localPosition = from + (to - from) * factor;
 	}
 }
 
@@ -82,15 +44,9 @@ public class TweenRotation : UITweener
 	public Vector3 from;
 	public Vector3 to;
 
-	public Quaternion value
-	{
-		get { return transform.localRotation; }
-		set { transform.localRotation = value; }
-	}
-
 	protected override void OnUpdate(float factor)
 	{
-		value = Quaternion.Euler(from + (to - from) * factor);
+		transform.localRotation = Quaternion.Euler(from + (to - from) * factor);
 	}
 }
 
@@ -99,14 +55,8 @@ public class TweenScale : UITweener
 	public Vector3 from = Vector3.one;
 	public Vector3 to = Vector3.one;
 
-	public Vector3 value
-	{
-		get { return transform.localScale; }
-		set { transform.localScale = value; }
-	}
-
 	protected override void OnUpdate(float factor)
 	{
-		value = from + (to - from) * factor;
+		transform.localScale = from + (to - from) * factor;
 	}
 }

@@ -1,5 +1,5 @@
-// Replaces NGUI: UIButtonColor, UIButtonScale and UIPlaySound, button reactions to press and
-// hover. Colour and scale change at once (duration is held; there is no drawing to animate).
+// Replaces NGUI: UIButtonColor, UIButtonScale and UIPlaySound, button reactions to press.
+// Colour and scale change at once (duration and hover are held; there is no drawing to animate).
 using UnityEngine;
 
 public class UIButtonColor : MonoBehaviour
@@ -67,14 +67,6 @@ public class UIButtonScale : MonoBehaviour
 			return;
 		Init();
 		transform.localScale = isPressed ? Vector3.Scale(m_vScale, pressed) : m_vScale;
-	}
-
-	private void OnHover(bool isOver)
-	{
-		if (!enabled)
-			return;
-		Init();
-		transform.localScale = isOver ? Vector3.Scale(m_vScale, hover) : m_vScale;
 	}
 }
 

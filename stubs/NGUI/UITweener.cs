@@ -1,8 +1,6 @@
 // Replaces NGUI: UITweener, the base of the Tween* components. While enabled it moves its factor
 // from 0 to 1 (or back) over `duration` seconds of game time after `delay`, and applies the eased
-// factor to its value. Once ends and disables itself, then runs onFinished and the receiver's
-// callWhenFinished; Loop starts over; PingPong turns round at each end.
-using System.Collections.Generic;
+// factor to its value. At the end it disables itself and calls the receiver's callWhenFinished.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
@@ -18,11 +16,7 @@ public abstract class UITweener : MonoBehaviour
 	public enum Style
 	{
 		Once,
-		Loop,
-		PingPong,
 	}
-
-	public static UITweener current;
 
 	public Method method = Method.Linear;
 	public Style style = Style.Once;
@@ -30,7 +24,6 @@ public abstract class UITweener : MonoBehaviour
 	public float delay;
 	public float duration = 1f;
 	public int tweenGroup;
-	public List<EventDelegate> onFinished = new List<EventDelegate>();
 	public GameObject eventReceiver;
 	public string callWhenFinished;
 
@@ -81,45 +74,18 @@ public abstract class UITweener : MonoBehaviour
 		float step = duration > 0f ? Time.deltaTime / duration : 1f;
 		m_fFactor += m_fSign * step;
 
-		if (style == Style.Once)
+		if (m_fFactor >= 0f && m_fFactor <= 1f && duration > 0f)
 		{
-			if (m_fFactor >= 0f && m_fFactor <= 1f && duration > 0f)
-			{
-				Sample(m_fFactor);
-				return;
-			}
-			m_fFactor = Mathf.Clamp01(m_fFactor);
-			if (duration <= 0f)
-				m_fFactor = m_fSign < 0f ? 0f : 1f;
 			Sample(m_fFactor);
-			enabled = false;
-			Finish();
 			return;
 		}
-
-		if (style == Style.Loop)
-		{
-			m_fFactor -= Mathf.Floor(m_fFactor);
-		}
-		else
-		{
-			while (m_fFactor > 1f || m_fFactor < 0f)
-			{
-				m_fFactor = m_fFactor > 1f ? 2f - m_fFactor : -m_fFactor;
-				m_fSign = -m_fSign;
-			}
-		}
+		m_fFactor = Mathf.Clamp01(m_fFactor);
+		if (duration <= 0f)
+			m_fFactor = m_fSign < 0f ? 0f : 1f;
 		Sample(m_fFactor);
-	}
-
-	private void Finish()
-	{
-		UITweener prev = current;
-		current = this;
-		EventDelegate.Execute(onFinished);
+		enabled = false;
 		if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
 			eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
-		current = prev;
 	}
 
 	private void Sample(float factor)

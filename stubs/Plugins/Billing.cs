@@ -10,13 +10,11 @@ using UnityEngine;
 
 public class CEvent
 {
-	public CEvent(string name, object data)
+	public CEvent(object data)
 	{
-		this.name = name;
 		this.data = data;
 	}
 
-	public string name { get; private set; }
 	public object data { get; private set; }
 }
 
@@ -164,7 +162,7 @@ public class AndroidInAppPurchaseManager
 			List<Action<CEvent>> list;
 			if (!m_dictListener.TryGetValue(eventName, out list))
 				return;
-			CEvent e = new CEvent(eventName, result);
+			CEvent e = new CEvent(result);
 			foreach (Action<CEvent> handler in list.ToArray())
 				handler(e);
 		});

@@ -6,14 +6,12 @@ using UnityEngine;
 
 public class GooglePlayerTemplate
 {
-	public GooglePlayerTemplate(string strPlayerId, string strName)
+	public GooglePlayerTemplate(string strPlayerId)
 	{
 		playerId = strPlayerId;
-		name = strName;
 	}
 
 	public string playerId { get; private set; }
-	public string name { get; private set; }
 }
 
 public class GooglePlayConnection
@@ -35,7 +33,7 @@ public class GooglePlayConnection
 			string strUser = SdkCallbacks.SignedInUser;
 			bool bSuccess = strUser != null;
 			state = bSuccess ? GPConnectionState.STATE_CONNECTED : GPConnectionState.STATE_DISCONNECTED;
-			GooglePlayManager.instance.player = bSuccess ? new GooglePlayerTemplate(strUser, strUser) : null;
+			GooglePlayManager.instance.player = bSuccess ? new GooglePlayerTemplate(strUser) : null;
 			SendToGame("onLogin", bSuccess);
 		});
 	}

@@ -18,12 +18,6 @@ namespace UnityEngine
 
 		public GameObject(string name) : this(name, false, false) { }
 
-		public GameObject(string name, params Type[] components) : this(name, false, false)
-		{
-			foreach (Type t in components)
-				AddComponent(t);
-		}
-
 		internal GameObject(string name, bool asset, bool placeholder)
 		{
 			m_name = name ?? "";
@@ -46,7 +40,6 @@ namespace UnityEngine
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
 
 		public void SetActive(bool value)
 		{
@@ -58,10 +51,6 @@ namespace UnityEngine
 
 		public Component AddComponent(Type type)
 		{
-			foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type req in ((RequireComponent)a).m_types)
-					if (req != null && FindComponent(req) == null)
-						AddComponent(req);
 			Component c = (Component)Activator.CreateInstance(type, true);
 			SerializedDefaults(c);
 			if (m_placeholder)
@@ -87,9 +76,9 @@ namespace UnityEngine
 		static void SerializedDefaults(Component c)
 		{
 			for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
-				foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+				foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
 				{
-					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.GetValue(c) != null)
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.GetValue(c) != null)
 						continue;
 					Type ft = f.FieldType;
 					if (ft == typeof(string))
@@ -164,30 +153,12 @@ namespace UnityEngine
 			return list.Count > 0 ? list[0] : default(T);
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!Messages.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver! (" + m_name + ")");
-		}
-
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			if (!Broadcast(methodName, value) && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver! (" + m_name + ")");
-		}
-
-		bool Broadcast(string methodName, object value)
-		{
-			if (!activeInHierarchy)
-				return false;
-			bool got = Messages.Send(this, methodName, value);
-			foreach (Transform child in m_transform.m_children.ToArray())
-				got |= child.m_go.Broadcast(methodName, value);
-			return got;
 		}
 
 		public static GameObject Find(string name)

@@ -81,16 +81,12 @@ namespace UnityEngine
 		public Renderer renderer { get { return m_go.GetComponent<Renderer>(); } }
 
 		public T GetComponent<T>() { return m_go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_go.GetComponent(type); }
 		public T GetComponentInChildren<T>() { return m_go.GetComponentInChildren<T>(); }
 		public T[] GetComponents<T>() { return m_go.GetComponents<T>(); }
 		public T[] GetComponentsInChildren<T>() { return m_go.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_go.GetComponentsInChildren<T>(includeInactive); }
 
 		public void SendMessage(string methodName) { m_go.SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { m_go.SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_go.SendMessage(methodName, value, options); }
-		public void SendMessage(string methodName, SendMessageOptions options) { m_go.SendMessage(methodName, null, options); }
 	}
 
 	public class Behaviour : Component
@@ -117,34 +113,12 @@ namespace UnityEngine
 	{
 		internal readonly List<Coroutine> m_routines = new List<Coroutine>();
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return PlayerLoop.StartRoutine(this, routine, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return PlayerLoop.StartRoutine(this, routine); }
 
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-		public Coroutine StartCoroutine(string methodName, object value)
+		public Coroutine StartCoroutine(string methodName)
 		{
-			object r = Messages.Invoke(this, methodName, value, true);
-			return r is IEnumerator e ? PlayerLoop.StartRoutine(this, e, methodName) : null;
-		}
-
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine c in m_routines)
-				if (c.m_method == methodName)
-					c.m_stopped = true;
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in m_routines)
-				if (c.m_root == routine)
-					c.m_stopped = true;
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null)
-				routine.m_stopped = true;
+			object r = Messages.Call(this, methodName);
+			return r is IEnumerator e ? PlayerLoop.StartRoutine(this, e) : null;
 		}
 
 		public void StopAllCoroutines()

@@ -47,21 +47,13 @@ namespace UnityEngine
 				{
 					b.m_started = true;
 					if (Messages.Call(b, "Start") is IEnumerator e)
-						StartRoutine(b, e, "Start");
+						StartRoutine(b, e);
 				}
 			Pass(all, "Update");
 			RunRoutines(false);
 			Pass(all, "LateUpdate");
 			RunRoutines(true);
 			EndOfFrame();
-		}
-
-		/// <summary>Sends OnApplicationPause(paused) to every live script.</summary>
-		public static void Pause(bool paused)
-		{
-			foreach (MonoBehaviour b in new List<MonoBehaviour>(s_behaviours))
-				if (!b.m_destroyed && b.m_awoken)
-					Messages.Invoke(b, "OnApplicationPause", paused, true);
 		}
 
 		/// <summary>Presses a key: GetKeyDown/GetKey in the next frame, GetKeyUp in the one after.</summary>
@@ -226,7 +218,7 @@ namespace UnityEngine
 
 		// ---- coroutines
 
-		internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine, string method)
+		internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null)
 				return null;
@@ -235,7 +227,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine(owner, routine, method);
+			Coroutine c = new Coroutine(owner, routine);
 			owner.m_routines.Add(c);
 			s_routines.Add(c);
 			Step(c);
@@ -458,7 +450,7 @@ namespace UnityEngine
 		{
 			for (Type t = src.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false) || t.Assembly == typeof(Object).Assembly) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly)
+					if ((f.IsPublic || t.Assembly == typeof(Object).Assembly) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly)
 						f.SetValue(dst, Map(f.GetValue(src), map));
 		}
 
@@ -484,8 +476,8 @@ namespace UnityEngine
 			if (v != null && v.GetType().IsClass && v.GetType().IsDefined(typeof(SerializableAttribute), false) && !(v.GetType().Namespace ?? "").StartsWith("System"))
 			{
 				object n = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
-				foreach (FieldInfo f in v.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-					if (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false))
+				foreach (FieldInfo f in v.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+					if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false))
 						f.SetValue(n, Map(f.GetValue(v), map));
 				return n;
 			}

@@ -44,11 +44,8 @@ namespace UnityEngine
 		}
 
 		public static void Log(object message) { Write("", message); }
-		public static void Log(object message, Object context) { Write("", message); }
 		public static void LogWarning(object message) { Write("WARNING: ", message); }
-		public static void LogWarning(object message, Object context) { Write("WARNING: ", message); }
 		public static void LogError(object message) { Write("ERROR: ", message); }
-		public static void LogError(object message, Object context) { Write("ERROR: ", message); }
 		public static void LogException(Exception exception) { Write("ERROR: ", exception); }
 	}
 
@@ -223,18 +220,14 @@ namespace UnityEngine
 	{
 		internal readonly MonoBehaviour m_owner;
 		internal readonly Stack<System.Collections.IEnumerator> m_stack = new Stack<System.Collections.IEnumerator>();
-		internal readonly System.Collections.IEnumerator m_root;
-		internal readonly string m_method;
 		internal bool m_stopped, m_done;
 		internal object m_wait;
 		internal int m_frame;
 		internal float m_until;
 
-		internal Coroutine(MonoBehaviour owner, System.Collections.IEnumerator root, string method)
+		internal Coroutine(MonoBehaviour owner, System.Collections.IEnumerator root)
 		{
 			m_owner = owner;
-			m_root = root;
-			m_method = method;
 			m_stack.Push(root);
 		}
 	}
@@ -279,13 +272,7 @@ namespace UnityEngine
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class HideInInspector : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class ExecuteInEditMode : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class AddComponentMenu : Attribute
@@ -293,17 +280,5 @@ namespace UnityEngine
 		public AddComponentMenu(string menuName) { }
 	}
 
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute
-	{
-		internal readonly Type[] m_types;
-		public RequireComponent(Type type) { m_types = new[] { type }; }
-		public RequireComponent(Type type, Type type2) { m_types = new[] { type, type2 }; }
-	}
-
-	public class UnityException : Exception
-	{
-		public UnityException() { }
-		public UnityException(string message) : base(message) { }
-	}
+	public class UnityException : Exception { }
 }

@@ -63,7 +63,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>The request runs in the background; reading any result waits for it to end.</summary>
-	public class WWW : IDisposable
+	public class WWW
 	{
 		static readonly HttpClient s_http = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
 		readonly Task m_task;
@@ -128,22 +128,17 @@ namespace UnityEngine
 			{
 				Wait();
 				if (m_bundle == null && m_error == null)
-					m_bundle = new AssetBundle(m_bytes) { name = url };
+					m_bundle = new AssetBundle { name = url };
 				return m_bundle;
 			}
 		}
 
 		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url); }
-		public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
 		public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
-
-		public void Dispose() { }
 	}
 
-	/// <summary>Holds the downloaded pack bytes.</summary>
 	public class AssetBundle : Object
 	{
-		internal AssetBundle(byte[] bytes) { this.bytes = bytes; }
-		internal byte[] bytes { get; }
+		internal AssetBundle() { }
 	}
 }
