@@ -9,8 +9,8 @@ export GAME_SERVER_PORT="${GAME_SERVER_PORT:-9000}"
 export GAME_CHAT_PORT="${GAME_CHAT_PORT:-9001}"
 export GAME_HTTP_PORT="${GAME_HTTP_PORT:-8080}"
 export GAME_RESOURCES="${GAME_RESOURCES:-$PWD/src/Resources}"
-# The fixed addresses in the code reach the local servers.
-export GAME_HOSTMAP="${GAME_HOSTMAP:-203.0.113.10:80=127.0.0.1:$GAME_HTTP_PORT,203.0.113.10:9995=127.0.0.1:$GAME_SERVER_PORT}"
+# The fixed web address in the code reaches the local web server (the version file names the game servers).
+export GAME_HOSTMAP="${GAME_HOSTMAP:-203.0.113.10:80=127.0.0.1:$GAME_HTTP_PORT}"
 SERVER_LOG="${SERVER_LOG:-${TMPDIR:-/tmp}/gameserver.log}"
 
 echo "start: building ..." >&2

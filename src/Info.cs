@@ -1927,7 +1927,7 @@ public class Info
 
             string chatservKey = "ChatServer";
             if (true == overVersion)
-                sTemp = "QAatServer";
+                chatservKey = "QAatServer";
             
             // Chat entries take the form "idx:ip:port". Anything other than three parts returns
             // false. A repeated index keeps the first address and only logs the later one.

@@ -1001,6 +1001,8 @@ namespace JNetSys
 
         protected JError OnDeviceConfirm_ACK(JEvent jEvt)
         {
+            // DispatcherLogin sends the device confirm only while this pref is missing.
+            PlayerPrefs.SetString("reported_device_id", Info.GetDeviceID());
             return JError.eFRET_OK;
         }
 

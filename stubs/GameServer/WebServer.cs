@@ -1,7 +1,8 @@
 // Stand-in for the game's web files, plain HTTP/1.1 GET on 127.0.0.1: the version file the launcher
 // and CheckVersion read at BundleHelper.GetCorePath() (AppVer: env GAME_APP_VER, else
 // Info.APPLICATION_VERSION; the store link; PackVolume, PackPath; ServerOff: env GAME_SERVER_OFF, else
-// empty; env GAME_WORLDS worlds (1), each with a game and a chat server at 127.0.0.1), the pack list
+// empty; env GAME_WORLDS worlds (1), each with a game and a chat server at 127.0.0.1; the QA keys that
+// an app newer than AppVer reads in their place), the pack list
 // Pack_<vol>/Android_CRC.txt ("name,crc" lines) and the placeholder packs it names.
 using System;
 using System.Collections.Generic;
@@ -29,14 +30,16 @@ class WebServer
 		int nWorlds = string.IsNullOrEmpty(strWorlds) ? 1 : int.Parse(strWorlds);
 		StringBuilder sbServer = new StringBuilder();
 		StringBuilder sbChat = new StringBuilder();
-		for (int i = 1; i <= nWorlds; i++)
-		{
-			sbServer.Append("Server<" + i + ":127.0.0.1:" + nGamePort + ">");
-			sbChat.Append("ChatServer<" + i + ":127.0.0.1:" + nChatPort + ">");
-		}
+		// An app newer than AppVer reads the QA keys in place of Server and ChatServer: the same servers.
+		foreach (string strKey in new[] { "Server", "QArver" })
+			for (int i = 1; i <= nWorlds; i++)
+				sbServer.Append(strKey + "<" + i + ":127.0.0.1:" + nGamePort + ">");
+		foreach (string strKey in new[] { "ChatServer", "QAatServer" })
+			for (int i = 1; i <= nWorlds; i++)
+				sbChat.Append(strKey + "<" + i + ":127.0.0.1:" + nChatPort + ">");
 		string strVersion = "AppVer<" + (string.IsNullOrEmpty(strAppVer) ? Info.APPLICATION_VERSION.ToString() : strAppVer)
 			+ ">Link_" + BundleHelper.GetStoreFullName() + "<" + BundleHelper.GetReviewPath()
-			+ ">PackVolume<" + PACK_VOLUME + ">PackPath<http://127.0.0.1:" + nPort + strPackPath
+			+ ">PackVolume<" + PACK_VOLUME + ">QAckVolume<" + PACK_VOLUME + ">PackPath<http://127.0.0.1:" + nPort + strPackPath
 			+ ">ServerOff<" + Environment.GetEnvironmentVariable("GAME_SERVER_OFF") + ">NumServer<" + nWorlds + ">RecommendServer<1>" + sbServer
 			+ "NumChatServer<" + nWorlds + ">" + sbChat;
 		m_dictFile[strVersionFile] = Encoding.UTF8.GetBytes(strVersion);

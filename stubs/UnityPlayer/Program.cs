@@ -1,10 +1,13 @@
 // Stand-in for the Unity player: loads the game, opens the launcher scene, runs frames and passes the
 // user's input (one command a line, from standard input or a command file given as argument):
 //   key <eventkey> [cmd ...] [| val ...]   runs the event key as a UIButtonMessageAdv sends it
-//   click <object path>                    press, release and click on that object (NGUI camera)
+//   click <object path>                    a touch: the mouse button goes down for a frame (Input) and
+//                                          NGUI's camera presses, releases and clicks that object
 //   type <object path> <text>              sets the text of that object's UIInput
 //   escape | wait <seconds> | screen | quit
-// "--scene <name>" before the command file opens that scene instead of the launcher (e.g. Robot).
+// "--scene Robot" before the command file opens the load-test robots' scene instead of the launcher. No
+// other scene: those talk to the game client's fixed default address until the launcher has read the
+// version file, and only RobotMgr reads its own server setting (setting/setting.txt).
 // Between commands it runs frames until things settle. The log goes to standard output.
 using System;
 using System.Collections;
@@ -34,6 +37,11 @@ namespace UnityPlayer
 			string firstScene = FirstScene;
 			if (args.Length >= 2 && args[0] == "--scene")
 			{
+				if (args[1] != "Robot")
+				{
+					Console.Error.WriteLine("--scene: only Robot reads its own server setting; other scenes start from the launcher");
+					return 2;
+				}
 				firstScene = args[1];
 				args = args[2..];
 			}
@@ -117,6 +125,7 @@ namespace UnityPlayer
 						GameObject go = FindObject(rest);
 						if (go == null)
 							return NotFound(rest);
+						PlayerLoop.Click(0, Vector3.zero);
 						if (!UICamera.Click(go))
 							Console.WriteLine("! cannot click " + rest + ": inactive or its collider is off");
 						break;

@@ -114,7 +114,7 @@ sealed class GameRun : IDisposable
 		info.Environment["GAME_SERVER_PORT"] = m_nGamePort.ToString();
 		info.Environment["GAME_CHAT_PORT"] = m_nChatPort.ToString();
 		info.Environment["GAME_HTTP_PORT"] = m_nHttpPort.ToString();
-		info.Environment["GAME_HOSTMAP"] = "203.0.113.10:80=127.0.0.1:" + m_nHttpPort + ",203.0.113.10:9995=127.0.0.1:" + m_nGamePort;
+		info.Environment["GAME_HOSTMAP"] = "203.0.113.10:80=127.0.0.1:" + m_nHttpPort;
 		foreach (string strSetting in settings)
 			info.Environment[strSetting.Substring(0, strSetting.IndexOf('='))] = strSetting.Substring(strSetting.IndexOf('=') + 1);
 		return Process.Start(info);

@@ -10,17 +10,21 @@ public class LauncherTests
 	[Fact]
 	public void Maintenance_and_a_newer_version_stop_the_launcher_before_Login()
 	{
+		// A touch after the message quits; after the update message it opens the store link first.
 		using (GameRun run = new GameRun("GAME_SERVER_OFF=Back at 12:00."))
 		{
-			string strOut = run.Play("screen");
+			string strOut = run.Play("screen", "click BundleHelper/msg");
 			Assert.Contains("msg  \"Back at 12:00.\"", strOut);
 			Assert.Contains("== screen: Launcher", strOut);
+			Assert.Contains("Application.Quit", strOut);
+			Assert.DoesNotContain("Application.OpenURL", strOut);
 		}
 		using (GameRun run = new GameRun("GAME_APP_VER=" + (Info.APPLICATION_VERSION + 1)))
 		{
-			string strOut = run.Play("screen");
+			string strOut = run.Play("screen", "click BundleHelper/msg");
 			Assert.Contains("msg  \"A new version is out.", strOut);
 			Assert.Contains("== screen: Launcher", strOut);
+			Assert.Contains("Application.OpenURL: " + BundleHelper.GetReviewPath() + "\nApplication.Quit", strOut);
 		}
 	}
 
@@ -68,6 +72,13 @@ public class LauncherTests
 		Assert.Equal("127.0.0.2", Info._dictServers[2][0].ip);
 		Assert.Equal(9002, Info._dictServers[2][0].port);
 		Assert.Equal(9003, Info._dictChatServers[2].port);
+
+		// An app newer than the server's reads the QA keys in place of PackVolume, Server and ChatServer.
+		string strOne = "NumServer<1>RecommendServer<1>Server<1:127.0.0.1:9000>QArver<1:127.0.0.3:9004>NumChatServer<1>ChatServer<1:127.0.0.1:9001>QAatServer<1:127.0.0.3:9005>";
+		Assert.True(InitCore(Core((Info.APPLICATION_VERSION - 1).ToString(), "", strOne).Replace("PackPath<", "QAckVolume<4>PackPath<"), out strDesc));
+		Assert.Equal(4, Info._nVolPack);
+		Assert.Equal(9004, Info._dictServers[1][0].port);
+		Assert.Equal(9005, Info._dictChatServers[1].port);
 
 		// A bare host is world 1 on port 9995 when it is the only server, and refused among several.
 		Assert.True(InitCore(Core(strVer, "", "NumServer<1>RecommendServer<1>Server<10.0.0.5>NumChatServer<1>ChatServer<1:10.0.0.5:9001>"), out strDesc));
