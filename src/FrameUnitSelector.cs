@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// One unit of the unit selector popup (fragment and post unit choice): face, grade and name of a
-/// table unit. A click makes it the selected fragment unit.
+/// table unit. A click makes it the selected fragment unit and enables the selector's choose button.
 /// </summary>
 public class FrameUnitSelector : FrameUnitResSlot
 {
@@ -33,6 +33,8 @@ public class FrameUnitSelector : FrameUnitResSlot
 	public void OnSelected()
 	{
 		Info._fragmentSelectUnit = this;
+		if (Info.puUnitSelector)
+			Info.puUnitSelector.enableButton = true;
 	}
 
 	public void RefreshUISelected()

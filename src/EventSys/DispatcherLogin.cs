@@ -273,6 +273,8 @@ namespace EventSys
 			// LastLoginType is stored as a string; a missing key yields "0", which matches no
 			// branch and falls through to false. A non-numeric value makes Convert.ToInt32 throw.
 			int nLastLoginType	= System.Convert.ToInt32(PlayerPrefs.GetString("LastLoginType", "0"));
+			// The login's reply saves the type again, so an auto login keeps it for the next start.
+			WeldatoLoginSystem.Obj.m_nLastLoginType = nLastLoginType;
 			
 			if (nLastLoginType == 1)	// weldato
 			{

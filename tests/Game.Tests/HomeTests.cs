@@ -37,4 +37,31 @@ public class HomeTests
 			Assert.Equal("11000", Gold(strOut.Substring(strOut.LastIndexOf("> screen"))));
 		}
 	}
+
+	/// <summary>
+	/// Ten sweeps reach level 2, whose post is a grade-4 unit selector (coupon tab): receiving it opens
+	/// the selector, whose choose button is off until a unit is chosen; the blue tab lists the one blue
+	/// grade-4 unit, the confirmation shows it, and it joins the units while the post is gone.
+	/// </summary>
+	[Fact]
+	public void UnitSelectorPostGivesTheChosenUnit()
+	{
+		using (GameRun run = new GameRun())
+		{
+			string strOut = run.Play(GameRun.ToHome.Concat(new[] { "key shop_open | 4", "key shop_buy_product_final Sweep_1", "key page_open PVEList",
+				"key pve_immediate_finish 1 | 10", "key page_close", "key page_close", "escape", "click BtnPost", "key select_post_tab coupon", "screen",
+				"click BtnGetReward", "click btnSelect", "click attr/blue", "click PopupUnitSelector/DraggablePanel/UIDraggablePanel/{index:0}",
+				"click btnSelect", "screen", "click btnYES", "screen", "escape", "escape", "key page_open UnitList", "screen" }));
+			string[] screens = strOut.Split("== screen: ");
+			Assert.True(screens.Length == 5, strOut);
+			Assert.Matches("PostDesc  \"Level up\\\\nReward: Grade 4 Unit selector x 1 pcs\"\\n.*\\n *BtnGetReward  \\[key receive_post \\d+ unitselect\\]", screens[1]);
+			Assert.Contains("> click btnSelect\n! cannot click btnSelect: inactive or its collider is off", strOut);
+			Assert.Contains("PopupUnitSelector  [page]\n        label\n          btnSelect  [key popup_open PopupUnitSelectorConfirm]\n        DraggablePanel\n"
+				+ "          UIDraggablePanel\n            {index:0}\n              name  \"Bram\"\n      PopupUnitSelectorConfirm  [page *]", screens[2]);
+			Assert.Contains("unitName  \"Bram\"", screens[2]);
+			Assert.Contains("Name  \"Bram joined you!\"", screens[3]);
+			Assert.Contains("PopupPostList  [page]\n        Count  \"1 / 100\"", screens[3]);
+			Assert.Contains("name  \"Bram\"", screens[4]);
+		}
+	}
 }

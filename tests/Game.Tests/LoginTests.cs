@@ -24,10 +24,14 @@ public class LoginTests
 			Assert.Contains("== screen: Login (top: PopupMsgBoxConfirm)", strOut);
 			Assert.Contains("label  \"The request failed.\"", strOut);
 
-			strOut = run.Play("click BtnTitle");
-			Assert.DoesNotContain("AndroidGooglePlus onLogin", strOut);
-			Assert.Contains("[RECV] eAccountLogin_ACK", strOut);
-			Assert.Contains("MAT user id a@b.test", strOut);
+			// Every later start logs in by itself, not only the first.
+			for (int i = 0; i < 2; i++)
+			{
+				strOut = run.Play("click BtnTitle");
+				Assert.DoesNotContain("AndroidGooglePlus onLogin", strOut);
+				Assert.Contains("[RECV] eAccountLogin_ACK", strOut);
+				Assert.Contains("MAT user id a@b.test", strOut);
+			}
 		}
 	}
 
@@ -36,7 +40,7 @@ public class LoginTests
 	{
 		using (GameRun run = new GameRun("GAME_WORLDS=2"))
 		{
-			string strOut = run.Play(GameRun.ToHome.Concat(new[] { "key option_server_select", "screen", "click {index:1}/BtnConnect", "key option_popup_option", "screen" }));
+			string strOut = run.Play(GameRun.ToHome.Concat(new[] { "click BtnOption", "click BtnChangeServer", "screen", "click {index:1}/BtnConnect", "click BtnOption", "screen" }));
 			Assert.Contains("serverName  \"World 2\"", strOut);
 			Assert.Contains("BtnConnect  [key server_select | 2]", strOut);
 			Assert.Contains("ServerInfo  \"Server: World 2\"", strOut);

@@ -6,26 +6,37 @@ using Xunit;
 public class UnitTests
 {
 	[Fact]
-	public void Level_up_uses_the_material_and_refusals_send_nothing()
+	public void Level_up_uses_the_material_refusals_send_nothing_and_evolution_shows_the_new_unit()
 	{
-		// A grade 6 unit at upgrade 3 (its next upgrade costs more gold than a new account has) and a grade 1 unit.
-		using (GameRun run = new GameRun("GAME_START_UNITS=311:0:3,101"))
+		// A grade 6 unit at upgrade 3 (its next upgrade costs more gold than a new account has), a grade 1 unit,
+		// and two green grade 1 units at level 10 +5 (Cora, Ivo) that can evolve together.
+		using (GameRun run = new GameRun("GAME_START_UNITS=311:0:3,101,201:2430:5,501:2430:5"))
 		{
 			const string strList = "PopupUnit{0}/UnitInvenList/UIDragScrollView/UIScrollView/FramePartySlot";
 			string strOut = run.Play(GameRun.ToHome.Concat(new[] { "key page_open UnitList",
 				"click UIScrollView/FramePartySlot", "key popup_open PopupUnitUpgrade", "click " + string.Format(strList, "Upgrade"),
 				"key unit_upgrade", "screen", "escape", "escape", "escape",
 				"click PartyList/UnitLineup/slot2", "key popup_open PopupUnitLevelup", "key unit_levelup", "screen", "escape",
-				"click " + string.Format(strList, "Levelup"), "key unit_levelup", "wait 2", "escape", "escape", "screen" }));
+				"click " + string.Format(strList, "Levelup"), "key unit_levelup", "wait 2", "escape", "escape", "screen",
+				// evolution: one green unit picked on the page, the other in the popup's list; the result popup's
+				// material tween starts the mix, which ends on the new unit, and OK closes it
+				"click UIScrollView/FramePartySlot", "click MenuControl/btnEvolution", "click " + string.Format(strList, "Evolution"),
+				"click EvolutionList/btnEvolution", "wait 5", "screen", "click PopupUnitEvolutionResult/btnConfirm", "screen" }));
+			string[] screens = strOut.Split("> screen");
 			Assert.Contains("label  \"Not enough gold. Go to the shop?\"", strOut);
 			Assert.Contains("label  \"Please choose units to use as material.\"", strOut);
 			Assert.DoesNotContain("eUnitUpgrade_REQ", strOut);
 			Assert.Single(strOut.Split("[SEND]eUnitGainExp_REQ").Skip(1));
 			// The leader (slot 2) took the grade 6 unit's 300 exp: level 4; the material is gone from the list.
-			string strScreen = strOut.Substring(strOut.LastIndexOf("== screen: UnitList (top: PageUnit)"));
+			string strScreen = screens[3];
 			Assert.Contains("slot2  [key unit_slot_clicked popup_open PopupUnitInfo | 2 ", strScreen);
 			Assert.Contains("name  \"Ari\"\n              level  \"Lv 4\"", strScreen);
 			Assert.DoesNotContain("Finn", strScreen);
+			Assert.Matches("eUnitEvolution_REQ .* eFRET_SUCCESS", run.serverLog);
+			Assert.Matches("PopupUnitEvolutionResult  \\[page \\*\\]\n        btnConfirm  \\[key popup_close\\]\n        resultunitInfo\n          unitName  \"\\w+\"", screens[4]);
+			Assert.Contains("== screen: UnitList (top: PageUnit)", screens[5]);
+			Assert.DoesNotContain("PopupUnitEvolution", screens[5]);
+			Assert.DoesNotContain("Lv 10", screens[5]);
 		}
 	}
 
