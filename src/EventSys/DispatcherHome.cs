@@ -37,6 +37,7 @@ namespace EventSys
 			EventKey.RegisterRunable("receive_post", EventReceivePost);
 			EventKey.RegisterRunable("receive_post_all", EventReceiveAllPost);
 			EventKey.RegisterRunable("post_unit_select", EventPostUnitSelect);
+			EventKey.RegisterRunable("use_fragment_unit_select", EventFragmentUnitSelect);
 			EventKey.RegisterRunable("select_post_tab", EventSelectPostTab);
 			EventKey.RegisterRunable("sort_post", EventSortPost);
 			EventKey.RegisterRunable("achieve_open", EventAchieveOpen);
@@ -86,6 +87,7 @@ namespace EventSys
 			EventKey.UnregisterRunable("receive_post");
 			EventKey.UnregisterRunable("receive_post_all");
 			EventKey.UnregisterRunable("post_unit_select");
+			EventKey.UnregisterRunable("use_fragment_unit_select");
 			EventKey.UnregisterRunable("select_post_tab");
 			EventKey.UnregisterRunable("sort_post");
 			EventKey.UnregisterRunable("achieve_open");
@@ -170,6 +172,11 @@ namespace EventSys
 		{
 			// Relies on m_nCurrentPostUID left by the unitselect branch of EventReceivePost.
 			JNetClient.Obj.PostListSelectUnit( Info.m_nCurrentPostUID, Info.fragmentSelectUnitID );
+		}
+
+		private void EventFragmentUnitSelect(Transform transUnit, EventKey key)
+		{
+			JNetClient.Obj.FragmentUnitCall_REQ( Info.fragmentSelectUnitID );
 		}
 
 		private void EventSelectPostTab(Transform transUnit, EventKey key)

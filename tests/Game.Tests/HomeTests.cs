@@ -64,4 +64,25 @@ public class HomeTests
 			Assert.Contains("name  \"Bram\"", screens[4]);
 		}
 	}
+
+	[Fact]
+	public void LevelThreeFragmentsCallAUnit()
+	{
+		// Twenty sweeps reach level 3, whose post gives five unknown fragments; Use stays off below five.
+		using (GameRun run = new GameRun())
+		{
+			string strOut = run.Play(GameRun.ToHome.Concat(new[] { "click BtnFragment", "click btnUse", "escape", "key shop_open | 4",
+				"key shop_buy_product_final Sweep_1", "key shop_buy_product_final Sweep_1", "key page_open PVEList",
+				"key pve_immediate_finish 1 | 10", "key pve_immediate_finish 1 | 10", "key page_close", "key page_close", "escape",
+				"click BtnPost", "screen", "click {index:1}/BtnGetReward", "escape", "click BtnFragment", "screen", "click btnUse",
+				"click attr/blue", "click PopupUnitSelector/DraggablePanel/UIDraggablePanel/{index:0}", "click btnSelect", "click btnYES", "screen" }));
+			string[] screens = strOut.Split("== screen: ");
+			Assert.Single(strOut.Split("! cannot click btnUse").Skip(1));
+			Assert.Contains("PostDesc  \"Level up\\nReward: Unknown fragment 5 pcs\"", screens[1]);
+			Assert.Contains("Count  \"Fragments: 5\"", screens[2]);
+			Assert.Contains("[SEND]eFragmentUnitCall_REQ", strOut);
+			Assert.Contains("Count  \"Fragments: 0\"", screens[3]);
+			Assert.Contains("Name  \"Bram joined you!\"", screens[3]);
+		}
+	}
 }

@@ -40,6 +40,26 @@ public class UnitTests
 		}
 	}
 
+	[Fact]
+	public void Grow_up_tab_lists_the_copy_and_two_copies_grow_into_one_unit()
+	{
+		// Two Cora (unit 201 grows into 202): the evolution tab hides the copy, the grow-up tab lists it.
+		using (GameRun run = new GameRun("GAME_START_UNITS=201:2430:5,201:2430:5"))
+		{
+			string strOut = run.Play(GameRun.ToHome.Concat(new[] { "key page_open UnitList", "click UIScrollView/FramePartySlot",
+				"click MenuControl/btnEvolution", "click PopupUnitEvolution/ModeGrowup", "screen",
+				"click PopupUnitEvolution/UnitInvenList/UIDragScrollView/UIScrollView/FramePartySlot", "click EvolutionList/btnEvolution",
+				"wait 5", "click PopupUnitEvolutionResult/btnConfirm", "screen" }));
+			string[] screens = strOut.Split("== screen: ");
+			Assert.Contains("Change Filter : eEvolution > eGrowup", strOut);
+			Assert.Contains("UIScrollView\n              FramePartySlot  [key unit_slot_clicked -1  | -1 -1]\n                name  \"Cora\"\n"
+				+ "                level  \"Lv 10\"", screens[1]);
+			Assert.Matches("eUnitEvolution_REQ .* eFRET_SUCCESS", run.serverLog);
+			Assert.DoesNotContain("Lv 10", screens[2]);
+			Assert.Equal(3, screens[2].Split("name  \"Cora\"").Length - 1);
+		}
+	}
+
 	static long AddUnit(short sUnitID, int nExp, byte byUpgLv, byte byOverLimit)
 	{
 		JUnitInfo jUnit = new JUnitInfo { m_nUnitUID = 2000 + Info.jAccountInfo.m_dictUnit.Count, m_sUnitID = sUnitID, m_nUnitExp = nExp, m_byUpgLv = byUpgLv, m_byOverLimit = byOverLimit };
