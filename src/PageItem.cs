@@ -11,6 +11,7 @@ public class PageItem : GUIPage
 	private ItemInvenList m_itemInvenList;
 	private Transform m_trUnitList;
 	private Dictionary<long, UnitEquipListItem> m_dictUnitRow = new Dictionary<long, UnitEquipListItem>();
+	private int m_nInvenSize = -1;
 
 	public void Awake()
 	{
@@ -33,6 +34,12 @@ public class PageItem : GUIPage
 	{
 		base.OnFocus();
 
+		// The slots are made for one limit: a new limit (added slots) makes them again.
+		if (m_nInvenSize != JData.MAX_ITEM_INVEN)
+		{
+			m_itemInvenList.RemoveAllInven();
+			m_nInvenSize = JData.MAX_ITEM_INVEN;
+		}
 		m_itemInvenList.RefreshAll();
 		RefreshUnitList();
 	}

@@ -40,6 +40,7 @@ public class PageUnit : GUIPage
 		m_unitInvenList.transform.parent = trInven;
 		m_unitInvenList.transform.localScale = Vector3.one;
 		m_unitInvenList.transform.localPosition = Vector3.zero;
+		m_unitInvenList.m_bShowCnt = true;
 	}
 
 	void OnDestroy()

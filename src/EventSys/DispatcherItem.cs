@@ -14,6 +14,9 @@ namespace EventSys
     /// </summary>
     public class DispatcherItem : DispatcherPopup
     {
+        // The grade chosen in PopupSellByGrade, kept for the confirm event that arrives separately.
+        byte m_bySellGrade = 0;
+
         protected override void Awake()
         {
             base.Awake();
@@ -27,6 +30,11 @@ namespace EventSys
             EventKey.RegisterRunable("item_sell", EventItemSell);
             EventKey.RegisterRunable("item_decompose", EventItemDecompose);
             EventKey.RegisterRunable("item_decompose_confirm", EventItemDecomposeConfirm);
+            EventKey.RegisterRunable("item_sell_by_grade_open", EventItemSellByGradeOpen);
+            EventKey.RegisterRunable("item_sell_by_grade", EventItemSellByGrade);
+            EventKey.RegisterRunable("item_sell_by_grade_confirm", EventItemSellByGradeConfirm);
+            EventKey.RegisterRunable("popup_add_item_slot", EventPopupAddItemSlot);
+            EventKey.RegisterRunable("confirm_add_item_slot", EventConfirmAddItemSlot);
         }
 
         protected override void Start()
@@ -49,6 +57,11 @@ namespace EventSys
             EventKey.UnregisterRunable("item_sell");
             EventKey.UnregisterRunable("item_decompose");
             EventKey.UnregisterRunable("item_decompose_confirm");
+            EventKey.UnregisterRunable("item_sell_by_grade_open");
+            EventKey.UnregisterRunable("item_sell_by_grade");
+            EventKey.UnregisterRunable("item_sell_by_grade_confirm");
+            EventKey.UnregisterRunable("popup_add_item_slot");
+            EventKey.UnregisterRunable("confirm_add_item_slot");
         }
 
         void EventItemSlotClicked(Transform transUnit, EventKey key)
@@ -225,6 +238,58 @@ namespace EventSys
             Info.puDecompose.frmAbtUp.Play(FrameWaitAbilityUp.Mode.Decompose);
 
             JNetClient.Obj.ItemDecompose_REQ(Info._selectedItemUID);
+        }
+
+        void EventItemSellByGradeOpen(Transform transUnit, EventKey key)
+        {
+            JPage.obj.OpenPopup("PopupSellByGrade");
+
+            if (Info.puSellByGrade != null)
+                Info.puSellByGrade.sellType = PopupSellByGrade.ESellType.eItem;
+        }
+
+        // The unit side's rule: grades above 3, or option 9 off, need confirmation of the range 1..N.
+        void EventItemSellByGrade(Transform transUnit, EventKey key)
+        {
+            m_bySellGrade = (byte)key.values[0];
+
+            if (m_bySellGrade > 3 || !Any.options[9].on)
+            {
+                string gradeString = Strings.GetSTR("UI0792");
+                string msgString = Strings.GetSTR("UI0778");
+                if (m_bySellGrade >= 1 && m_bySellGrade <= 6)
+                    msgString = Strings.GetSTR("UI0781", m_bySellGrade == 1 ? gradeString + "1" : gradeString + "1 ~ " + gradeString + m_bySellGrade);
+
+                JPage.obj.MsgBoxYesorNo(msgString, "item_sell_by_grade_confirm");
+                return;
+            }
+
+            EventItemSellByGradeConfirm(transUnit, key);
+        }
+
+        void EventItemSellByGradeConfirm(Transform transUnit, EventKey key)
+        {
+            JPage.obj.ClosePopup();
+            JNetClient.Obj.ItemSellByGrade_REQ(m_bySellGrade);
+        }
+
+        void EventPopupAddItemSlot(Transform transUnit, EventKey key)
+        {
+            string msgString = Strings.GetSTR("UI0680", JData.Statics.m_nItemLimitExtendCubic.ToString(), JData.Statics.m_byItemMaxExtendSlot.ToString());
+
+            JPage.obj.MsgBoxYesorNo(msgString, "confirm_add_item_slot");
+        }
+
+        // Slot expansion is sent only when the account holds at least the fixed cubic cost.
+        void EventConfirmAddItemSlot(Transform transUnit, EventKey key)
+        {
+            if ((int)Info.jAccountInfo.m_nCubic < JData.Statics.m_nItemLimitExtendCubic)
+            {
+                JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0449"));
+                return;
+            }
+
+            JNetClient.Obj.ItemSlotExtend_REQ();
         }
     }
 }

@@ -374,9 +374,9 @@ partial class GameServer
 		List<long> listSold = new List<long>();
 		foreach (JItemInfo jItem in new List<JItemInfo>(m_acc.m_jInfo.m_dictItem.Values))
 		{
-			if (m_acc.Grade(jItem) == byGrade && jItem.m_nEquipUnitUID == CDefine.__INVALID_UID)
+			if (m_acc.Grade(jItem) <= byGrade && jItem.m_nEquipUnitUID == CDefine.__INVALID_UID)
 			{
-				m_acc.Add(EMoneyType.eGold, Tables.Int(UnitGrade(byGrade), "SellGold"));
+				m_acc.Add(EMoneyType.eGold, Tables.Int(UnitGrade(m_acc.Grade(jItem)), "SellGold"));
 				m_acc.RemoveItem(jItem.m_nItemUID);
 				listSold.Add(jItem.m_nItemUID);
 			}

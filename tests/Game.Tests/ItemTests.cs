@@ -1,5 +1,6 @@
 // Issue 21: the Item scene (PageItem, its unit rows of UnitEquipListItem, FrameItemSlot clicks through
 // DispatcherItem) with ten items bought in the shop: equip and take off, an upgrade and its refusal.
+// Issue 43: selling by grade and adding item slots.
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -81,6 +82,52 @@ public class ItemTests
 			Assert.Contains("Items\\n[0088ff] (1/50)", screens[2]);
 			Assert.Contains("uid  \"Iron Sword\"", screens[2]);
 			Assert.DoesNotContain("+5", screens[2]);
+		}
+	}
+
+	// Issue 43: the item mode of PopupSellByGrade: grade 2 picked sells grades 1 and 2 (asked first); grade 3 stays,
+	// and Home's gold rises by what the sale paid.
+	[Fact]
+	public void Items_up_to_a_picked_grade_are_sold()
+	{
+		using (GameRun run = new GameRun("GAME_START_ITEMS=1,2,3"))
+		{
+			string strOut = run.Play(GameRun.ToHome.Concat(new[]
+			{
+				"key page_open Item", "key item_sell_by_grade_open", "click btnGradeSelect", "click panelGrade/grade2",
+				"click btnSellByGrade", "screen", "click btnYES", "screen", "escape", "escape", "screen",
+			}));
+			string[] screens = strOut.Split("> screen");
+			Assert.Contains("static  \"Sell Items by grade\"", screens[1]);
+			Assert.Contains("label  \"Sell items up to Grade 1 ~ Grade 2?\"", screens[1]);
+			Assert.Contains("label  \"Item sold for 150 gold.\"", screens[2]);
+			Assert.Contains("Items\\n[0088ff] (1/50)", screens[2]);
+			Assert.Contains("uid  \"Silver Blade\"", screens[2]);
+			Assert.DoesNotContain("Sword", screens[2]);
+			Assert.Contains("Gold  [key shop_open | 2]\n          Label  \"10150\"", screens[3]);
+		}
+	}
+
+	// Issue 43: a click on the add slot asks for the cubic; yes adds 5 slots and takes 20 cubic; with less the
+	// client refuses and sends nothing.
+	[Fact]
+	public void The_add_slot_adds_item_slots_for_cubic()
+	{
+		using (GameRun run = new GameRun())
+		{
+			string strOut = run.Play(GameRun.ToHome.Concat(new[]
+			{
+				"key page_open Item", "click UIScrollView/{index:50}", "screen", "click btnYES", "screen", "escape", "screen",
+				"key shop_open | 1", "key shop_buy_product_final CubicBox_Unit10X", "key page_open Item",
+				"click UIScrollView/{index:55}", "click btnYES", "screen",
+			}));
+			string[] screens = strOut.Split("> screen");
+			Assert.Contains("label  \"Add slots for 20 cubic? (at most 200)\"\n        btnYES  [key confirm_add_item_slot]", screens[1]);
+			Assert.Contains("{index:55}  [key popup_add_item_slot]", screens[2]);
+			Assert.Contains("Items\\n[0088ff] (0/55)", screens[2]);
+			Assert.Contains("Cubic  [key shop_open | 1]\n          Label  \"280\"", screens[3]);
+			Assert.Contains("label  \"Not enough cubic.\"", screens[4]);
+			Assert.Single(Regex.Matches(strOut, "\\[SEND\\]eItemSlotExtend_REQ"));
 		}
 	}
 }

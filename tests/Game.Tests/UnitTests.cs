@@ -65,4 +65,25 @@ public class UnitTests
 		Assert.Equal(0, Info.UnitCheckEnable(-1, nAll));
 		Assert.Equal(new[] { false, true, false }, new[] { Info.CheckEvolution(nNew), Info.CheckEvolution(nTop), Info.CheckEvolution(nLast) });
 	}
+
+	// Issue 42: the sell-by-grade popup's grade list opens on its button and a second click closes it; grade 3
+	// sells the units of grades 1-3 outside the party, grade 4 (Bram) stays, and Home's gold rises by the sale.
+	[Fact]
+	public void Units_up_to_a_picked_grade_are_sold()
+	{
+		using (GameRun run = new GameRun("GAME_START_UNITS=901,102,103,111"))
+		{
+			string strOut = run.Play(GameRun.ToHome.Concat(new[] { "key page_open UnitList", "key unit_sell_by_grade_open",
+				"click btnGradeSelect", "click btnGradeSelect", "click panelGrade/grade3", "click btnGradeSelect", "click panelGrade/grade3",
+				"click btnSellByGrade", "screen", "click btnYES", "screen", "escape", "screen", "escape", "screen" }));
+			string[] screens = strOut.Split("> screen");
+			Assert.Contains("! no active object panelGrade/grade3", strOut);
+			Assert.Contains("label  \"Sell units up to Grade 1 ~ Grade 3?\"", screens[1]);
+			Assert.Contains("label  \"Unit sold for 350 gold.\"", screens[2]);
+			Assert.Contains("Units\\n[0088ff] (6/50)", screens[3]);
+			Assert.Contains("name  \"Bram\"", screens[3]);
+			Assert.DoesNotContain("Training Doll", screens[3]);
+			Assert.Contains("Gold  [key shop_open | 2]\n          Label  \"10350\"", screens[4]);
+		}
+	}
 }
