@@ -6,25 +6,17 @@ using UnityEngine;
 /// </summary>
 public class FramePVPGradeInfo : Frame
 {
-	private UITexture uiIcon;
-	private UILabel uiName;
-	private UILabel uiPoint;
-	private UILabel uiWinLose;
-
-	void Awake()
-	{
-		uiIcon = Any.GetChild<UITexture>(transform, "icon");
-		uiName = Any.GetChild<UILabel>(transform, "name");
-		uiPoint = Any.GetChild<UILabel>(transform, "point");
-		uiWinLose = Any.GetChild<UILabel>(transform, "winlose");
-	}
-
+	// Set by PagePVPList.Awake before the row's own Awake (the row is still inactive): the labels are found here.
 	public void SetGrade(byte byGrade)
 	{
 		JDict.JDictPVPGradeInfo jGrade = JData.PVP.GetPVPGradeInfo(byGrade);
 		if (jGrade == null)
 			return;
 
+		UITexture uiIcon = Any.GetChild<UITexture>(transform, "icon");
+		UILabel uiName = Any.GetChild<UILabel>(transform, "name");
+		UILabel uiPoint = Any.GetChild<UILabel>(transform, "point");
+		UILabel uiWinLose = Any.GetChild<UILabel>(transform, "winlose");
 		if (uiIcon != null)
 			uiIcon.mainTexture = ContainerSys.UITexContainer.single.GetTex(JData.GetPVPGradeTextureName(byGrade));
 		if (uiName != null)

@@ -5,23 +5,16 @@ using UnityEngine;
 /// </summary>
 public class FramePVPReward : Frame
 {
-	private UITexture uiIcon;
-	private UILabel uiName;
-	private UILabel uiReward;
-
-	void Awake()
-	{
-		uiIcon = Any.GetChild<UITexture>(transform, "icon");
-		uiName = Any.GetChild<UILabel>(transform, "name");
-		uiReward = Any.GetChild<UILabel>(transform, "reward");
-	}
-
+	// Set by PagePVPList.Awake before the row's own Awake (the row is still inactive): the labels are found here.
 	public void SetGrade(byte byGrade)
 	{
 		JDict.JDictPVPGradeInfo jGrade = JData.PVP.GetPVPGradeInfo(byGrade);
 		if (jGrade == null)
 			return;
 
+		UITexture uiIcon = Any.GetChild<UITexture>(transform, "icon");
+		UILabel uiName = Any.GetChild<UILabel>(transform, "name");
+		UILabel uiReward = Any.GetChild<UILabel>(transform, "reward");
 		if (uiIcon != null)
 			uiIcon.mainTexture = ContainerSys.UITexContainer.single.GetTex(JData.GetPVPGradeTextureName(byGrade));
 		if (uiName != null)

@@ -56,6 +56,7 @@ public class PageGuild : GUIPage
 	private UIScrollView m_uiRecommendList;
 	private UIScrollView m_uiRequestList;
 	private GameObject m_objRecommendEmpty;
+	private UIInput m_uiSearch;
 
 	public void Awake()
 	{
@@ -83,6 +84,7 @@ public class PageGuild : GUIPage
 		Transform trEmpty = trList.FindChild("RecommendEmpty");
 		if (trEmpty != null)
 			m_objRecommendEmpty = trEmpty.gameObject;
+		m_uiSearch = Any.GetChild<UIInput>(trList, "Info/ChatInput/Input");
 	}
 
 	private static UIScrollView GetList(Transform trParent, string strName)
@@ -252,6 +254,16 @@ public class PageGuild : GUIPage
 				nMax = jUser.m_nTotalDonatePoint;
 			}
 		}
+	}
+
+	// The guild list's search box, as the friend search (GroupFriendRecommendList): an empty box sends nothing.
+	public void OnSubmit()
+	{
+		if (m_uiSearch == null || m_uiSearch.value.Length == 0)
+			return;
+
+		JNetSys.JNetClient.Obj.GuildSearch_REQ(m_uiSearch.value);
+		m_uiSearch.value = string.Empty;
 	}
 
 	private void OnChangeIntro()

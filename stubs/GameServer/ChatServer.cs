@@ -162,15 +162,6 @@ class ChatServer
 		}
 	}
 
-	/// <summary>A line to every logged-in client (the game server's megaphone).</summary>
-	public void Broadcast(int nAccountUID, string strNick, string strText)
-	{
-		lock (m_listClient)
-		{
-			Relay(c => true, EEventID.eCHS_Chat_ACK, Line(nAccountUID, strNick, strText));
-		}
-	}
-
 	static void Send(Client client, EEventID eAck, JError eError, JEventBuff payload)
 	{
 		try

@@ -41,7 +41,6 @@ partial class GameServer
 		On(EEventID.eBossGetReward_REQ, BossGetReward);
 		On(EEventID.eWorldBossList_REQ, WorldBossList);
 		On(EEventID.eWorldBossRankList_REQ, (req, ack) => { ack.Put(WorldBossRank()); return JError.eFRET_OK; });
-		On(EEventID.eWorldBossLastRankList_REQ, (req, ack) => { ack.Put(WorldBossRank()); return JError.eFRET_OK; });
 		On(EEventID.eWorldBossStart_REQ, WorldBossStart);
 		On(EEventID.eWorldBossFinish_REQ, WorldBossFinish);
 		On(EEventID.ePVPCheckLastPoint_REQ, PVPCheckLastPoint);

@@ -22,7 +22,6 @@ partial class GameServer
 		On(EEventID.eFastBattleCharge_REQ, FastBattleCharge);
 		On(EEventID.eSweepItemBuy_REQ, (req, ack) => CountBuy(req, ack, EMoneyType.eSweep));
 		On(EEventID.eSpeakerItemBuy_REQ, (req, ack) => CountBuy(req, ack, EMoneyType.eSpeakerItem));
-		On(EEventID.eSpeakerItemUse_REQ, SpeakerItemUse);
 		On(EEventID.eShopCostumeBuy_REQ, ShopCostumeBuy);
 		On(EEventID.eEliteDungeonBuy_REQ, EliteDungeonBuy);
 		On(EEventID.eCubicChargeStart_REQ, PayStart);
@@ -210,19 +209,6 @@ partial class GameServer
 			return Fail(eGood + " product not bought");
 		}
 		ack.Put(Cubic).Put((short)m_acc.Add(eGood, Tables.Int(row, "ProductValue")));
-		return JError.eFRET_OK;
-	}
-
-	/// <summary>A megaphone line goes to every chat channel.</summary>
-	JError SpeakerItemUse(NetFrame req, JEventBuff ack)
-	{
-		string strMessage = req.Get<string>();
-		if (strMessage.Length == 0 || !m_acc.Pay(EMoneyType.eSpeakerItem, 1))
-		{
-			return Fail("no megaphone or empty line");
-		}
-		m_chat.Broadcast(m_acc.m_jInfo.m_nAccountUID, m_acc.m_jInfo.m_strNick, strMessage);
-		ack.Put((short)m_acc.m_jInfo.m_sSpeakerItemNum);
 		return JError.eFRET_OK;
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for the game server: posts, friends, visits, recommendations, Kakao/Facebook friends
+// Stand-in for the game server: posts, friends, visits, recommendations, Facebook friends
 // (friends: GameServer.Friend.cs; the guild and the guild raid: GameServer.Guild.cs).
 using System;
 using System.Collections.Generic;
@@ -8,8 +8,6 @@ using JEvtSys;
 
 partial class GameServer
 {
-	byte m_byKakaoInvite;
-
 	void RegisterSocial()
 	{
 		On(EEventID.ePostList_REQ, (req, ack) => { ack.Put(m_acc.m_listPost); return JError.eFRET_OK; });
@@ -20,10 +18,8 @@ partial class GameServer
 
 		RegisterFriend();
 		On(EEventID.eFacebookFriendList_REQ, (req, ack) => { req.Get<List<string>>(); ack.Put(new List<JFriendInfo>()); return JError.eFRET_OK; });
-		On(EEventID.eKaKaoListGet_REQ, (req, ack) => { req.Get<List<string>>(); ack.Put(new List<JFriendInfo>()).Put(new Dictionary<int, string>()); return JError.eFRET_OK; });
 		On(EEventID.eVisit_REQ, Visit);
-		On(EEventID.eInviteKakao_REQ, (req, ack) => { req.Get<string>(); m_byKakaoInvite++; return JError.eFRET_OK; });
-		On(EEventID.eInviteKakaoCount_REQ, (req, ack) => { ack.Put(m_byKakaoInvite); return JError.eFRET_OK; });
+		On(EEventID.eInviteKakaoCount_REQ, (req, ack) => { ack.Put((byte)0); return JError.eFRET_OK; });
 
 		RegisterGuild();
 	}

@@ -88,17 +88,15 @@ partial class GameServer
 	delegate JError Handler(NetFrame req, JEventBuff ack);
 
 	readonly int m_nPort;
-	readonly ChatServer m_chat;
 	readonly Dictionary<EEventID, Handler> m_dictHandler = new Dictionary<EEventID, Handler>();
 	readonly HashSet<EEventID> m_setNoLogin = new HashSet<EEventID>();
 	readonly object m_lockAccount = new object();
 	readonly Dictionary<string, Account> m_dictAcc = new Dictionary<string, Account>();
 	Account m_acc;
 
-	public GameServer(int nPort, ChatServer chat)
+	public GameServer(int nPort)
 	{
 		m_nPort = nPort;
-		m_chat = chat;
 		RegisterLogin();
 		RegisterUnit();
 		RegisterDungeon();

@@ -18,7 +18,7 @@ static class Program
 		int nHttpPort = Setting(args, "--http", "GAME_HTTP_PORT", 8080);
 
 		ChatServer chat = new ChatServer(nChatPort);
-		GameServer game = new GameServer(nGamePort, chat);
+		GameServer game = new GameServer(nGamePort);
 		WebServer web = new WebServer(nHttpPort, nGamePort, nChatPort);
 		chat.Start();
 		game.Start();

@@ -1,7 +1,7 @@
 // Stand-in for the Unity player: loads the game, opens the launcher scene, runs frames and passes the
 // user's input (one command a line, from standard input or a command file given as argument):
 //   key <eventkey> [cmd ...] [| val ...]   runs the event key as a UIButtonMessageAdv sends it
-//   click <object path>                    a touch: the mouse button goes down for a frame (Input) and
+//   click <object path>                    a touch: the mouse button goes down for a frame (Input), then
 //                                          NGUI's camera presses, releases and clicks that object
 //   type <object path> <text>              sets the text of that object's UIInput
 //   escape | wait <seconds> | screen | quit
@@ -125,7 +125,9 @@ namespace UnityPlayer
 						GameObject go = FindObject(rest);
 						if (go == null)
 							return NotFound(rest);
+						// The touch goes down in a frame of its own: NGUI clicks on release, after it.
 						PlayerLoop.Click(0, Vector3.zero);
+						PlayerLoop.Frame();
 						if (!UICamera.Click(go))
 							Console.WriteLine("! cannot click " + rest + ": inactive or its collider is off");
 						break;

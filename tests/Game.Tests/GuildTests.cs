@@ -1,6 +1,6 @@
 // Issue 30: the guild and the guild raid through DispatcherGuild's and DispatcherGuildRaid's keys as the
 // guild screens' buttons send them, against the stand-in: create, donate, buff, join requests between
-// two accounts, the guild raid, leave and breakup.
+// two accounts, the guild raid, leave and breakup; the guild list's search.
 using System.Linq;
 using Xunit;
 
@@ -48,6 +48,23 @@ public class GuildTests
 			Assert.DoesNotContain("GuildBuffGroup", screens[7]);
 			Assert.Contains("label  \"Not enough gold. Go to the shop?\"", screens[8]);
 			Assert.Equal(1, strOut.Split("[SEND]eGuildCreate_REQ").Length - 1);
+		}
+	}
+
+	[Fact]
+	public void A_search_lists_the_matching_guild_and_a_name_that_matches_none_shows_the_empty_note()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Play(GameRun.ToHome.Concat(new[] { "key page_open Guild", "key create_guild_popup",
+				"type PopupCreateGuild/NameInput/Input Knights", "click PopupCreateGuild/BtnCreate" }));
+			string[] screens = Screens(run.Play(GameRun.ToHomeAs("squire@player.test", "Squire").Concat(new[] { "key page_open Guild",
+				"type GuildList/Info/ChatInput/Input zzz", "click GuildList/Info/BtnSearch", "screen",
+				"type GuildList/Info/ChatInput/Input nig", "click GuildList/Info/BtnSearch", "screen" })));
+			Assert.Contains("RecommendEmpty  \"No guild found.\"", screens[0]);
+			Assert.DoesNotContain("Knights", screens[0]);
+			Assert.Contains("Name  \"Knights\"", screens[1]);
+			Assert.DoesNotContain("RecommendEmpty", screens[1]);
 		}
 	}
 
