@@ -36,12 +36,15 @@ public class UniWebViewEdgeInsets {
 	
 	public static bool operator ==(UniWebViewEdgeInsets inset1, UniWebViewEdgeInsets inset2)
 	{
+		if (object.ReferenceEquals (inset1, null)) {
+			return object.ReferenceEquals (inset2, null);
+		}
 		return inset1.Equals (inset2);
 	}
 	
 	public static bool operator !=(UniWebViewEdgeInsets inset1, UniWebViewEdgeInsets inset2)
 	{
-		return !inset1.Equals (inset2);
+		return !(inset1 == inset2);
 	}
 }
 
@@ -53,7 +56,7 @@ public struct UniWebViewMessage  {
 			scheme = param[0];
 			string inner = string.Empty;
 			for (int i=1; i<param.Length; i++) {
-				inner += param[i];
+				inner += (i > 1 ? "://" : "") + param[i];
 			}
 			// Only the text between the first and second '?' is read as arguments.
 			string[] param2 = inner.Split(new char[] {'?'});
