@@ -148,10 +148,13 @@ public class Background : MonoBehaviour {
 	public	void	UpdateCamera(float x)
 	{
 		center = x;
-		Vector3	pos = transQueue[(int)BackQueue.Far].localPosition;
-		// Moving Far by half the camera x makes it scroll at half speed.
-		pos.x = center * 0.5f;
-		transQueue[(int)BackQueue.Far].localPosition = pos;
+		if (transQueue[(int)BackQueue.Far] != null)
+		{
+			Vector3	pos = transQueue[(int)BackQueue.Far].localPosition;
+			// Moving Far by half the camera x makes it scroll at half speed.
+			pos.x = center * 0.5f;
+			transQueue[(int)BackQueue.Far].localPosition = pos;
+		}
 		_proofreading((int)BackQueue.Far);
 		_proofreading((int)BackQueue.Near);
 		_proofreading((int)BackQueue.Floor);
