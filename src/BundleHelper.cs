@@ -248,7 +248,7 @@ public class BundleHelper : MonoBehaviour {
 			yield break;
 		}
 
-		strCRCList = wwwCRCInfo.text.Split ('\n');
+		strCRCList = wwwCRCInfo.text.Split (new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
 		m_dicBundle.Clear ();
 
 		int nCurPackCnt = 0;
