@@ -103,8 +103,8 @@ public class BundleHelperUnitshow : MonoBehaviour
             char cCharType = System.Convert.ToChar(row["CharType"]);
             if (cCharType == 'M' || cCharType == 'N') continue;
 
-            char cOnlyUpg = System.Convert.ToChar(row["OnlyUpg"]);
-            char cOnlyExp = System.Convert.ToChar(row["OnlyExp"]);
+            char cOnlyUpg = row["OnlyUpg"].Length > 0 ? System.Convert.ToChar(row["OnlyUpg"]) : ' ';
+            char cOnlyExp = row["OnlyExp"].Length > 0 ? System.Convert.ToChar(row["OnlyExp"]) : ' ';
             if (cOnlyUpg == 'O' || cOnlyExp == 'O') continue;
 
             JDictBundleUnitInfo jInfo = new JDictBundleUnitInfo();
@@ -214,8 +214,8 @@ public class BundleHelperUnitshow : MonoBehaviour
         }
 
         m_uiFace.mainTexture = GetTex(m_listCurStory[m_nCurStoryIdx].m_strResInitial);
-        m_uiName.text = BundleHelperStr.GetSTR(m_listCurStory[m_nCurStoryIdx].m_strName);
-        m_uiTitle.text = BundleHelperStr.GetSTR(m_listCurStory[m_nCurStoryIdx].m_strTitle);
+        m_uiName.text = m_listCurStory[m_nCurStoryIdx].m_strName;
+        m_uiTitle.text = m_listCurStory[m_nCurStoryIdx].m_strTitle ?? string.Empty;
         m_uiStory.text = BundleHelperStr.GetStory(m_listCurStory[m_nCurStoryIdx].m_strStoryID);
         m_uiTween.ResetToBeginning();
         m_uiTween.PlayForward();
