@@ -35,7 +35,7 @@ namespace EffectSys
             if (template.inverse_z_by_dir == true)
             {
                 // A negative lossy x scale means the unit is mirrored.
-                if (owner.transUnit.lossyScale.x < 0)
+                if (owner.transUnit != null && owner.transUnit.lossyScale.x < 0)
                     inverse_z = true;
             }
 
