@@ -286,7 +286,7 @@ namespace EventSys
 				return;
 			}
 
-			if ( result.link.ToLower().IndexOf("http://") > -1 ) {
+			if ( result.link.ToLower().IndexOf("http://") > -1 || result.link.ToLower().IndexOf("https://") > -1 ) {
 				Application.OpenURL( result.link );
 				return;
 			}
