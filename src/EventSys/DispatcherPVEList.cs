@@ -242,7 +242,7 @@ namespace EventSys {
 			// Elite runs look up their compass cost with EDunLv.MAX in place of a real difficulty,
 			// and that same value is sent to the server.
 			JDict.EDunLv eDunLv = isElite ? JDict.EDunLv.MAX : Info.m_eCurSelectedDunDiff;
-			short sUseCompass = JData.Dungeon.GetUseCompass(Info.m_sCurSelectedDunID, eDunLv);
+			short sUseCompass = JData.Dungeon.GetUseCompass(isElite ? Info.m_sCurSelectedEliteDunID : Info.m_sCurSelectedDunID, eDunLv);
 			// When compasses run short, the shop prompt opens instead of a plain warning.
 			if (Info.jAccountInfo.m_sAdvCompass < sUseCompass)
 			{
