@@ -289,6 +289,7 @@ namespace EventSys
         /// </summary>
         private void EventEliteDunClearCntInit(Transform transUnit, EventKey key)
         {
+            bEliteRemainCntConfirm = false;
             string strKeyCode = "EliteDunInit_1";
             byte byCurBuyCount = Info.jAccountInfo.m_byEliteBuyCount;
             byte byMaxBuyCount = JData.Settings.m_jDictStaticInfo.m_byDayEliteDunMaxBuy;         // 오늘 최대 구매 가능 횟수
