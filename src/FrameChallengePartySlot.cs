@@ -98,9 +98,11 @@ public class FrameChallengePartySlot : Frame
     private void SetVisible(bool bVisible)
     {
         this.m_objInfo.SetActive(bVisible);
-        // innerframe is optional in Awake, yet this line uses it unguarded, so any prefab reaching
-        // SetVisible needs it.
-        this.m_objInnerFrame.SetActive(bVisible);
+        // innerframe is optional in Awake, so it is toggled only when present.
+        if (this.m_objInnerFrame != null)
+        {
+            this.m_objInnerFrame.SetActive(bVisible);
+        }
     }
 
     public void Init(int idx, long nUnitUID)
