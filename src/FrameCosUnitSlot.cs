@@ -125,6 +125,7 @@ public class FrameCosUnitSlot : Frame
                 }
                 else
                 {
+                    this.uiMessage.vals[1] = (float) this.m_nUnitUID;
                     this.SetUnitID((short) info.m_sUnitID);
                 }
             }
@@ -254,6 +255,7 @@ public class FrameCosUnitSlot : Frame
         }
         else if (info.m_byUpgLv > 0)
         {
+            this.uiUpgrade.gameObject.SetActive(true);
             this.uiUpgrade.text = "+" + info.m_byUpgLv;
         }
         else
