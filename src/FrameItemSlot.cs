@@ -593,7 +593,7 @@ public class FrameItemSlot : Frame
 		bool bSelected = false;
 		bool bDisable = false;
 
-		// Selected materials disable their button; any item that differs in grade or equip type
+		// Selected materials show the selected overlay; any item that differs in grade or equip type
 		// from a chosen evolution material is greyed out.
 		if (m_bIsInven && m_nItemUID != -1L)
 		{
@@ -608,10 +608,13 @@ public class FrameItemSlot : Frame
 				bDisable = true;
 		}
 
-		// Disabling the button on selected materials means a second click cannot reach OnSelected
+		// Selected materials keep their button enabled so a second click can reach OnSelected
 		// to deselect them.
 		if (uiMessage != null)
-			uiMessage.ButtonEnable(!bSelected);
+			uiMessage.ButtonEnable(true);
+
+		if (bSelected && uiSelected != null)
+			uiSelected.gameObject.SetActive(true);
 
 		if (uiDisable != null)
 		{
