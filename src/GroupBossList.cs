@@ -172,21 +172,16 @@ public class GroupBossList: MonoBehaviour
             return;
         }
 
-        // Sorts bosses by state, lower first, then by larger remaining time. This comparer never
-        // returns 1, so the resulting order is not a consistent one.
+        // Sorts bosses by state, lower first, then by larger remaining time.
         listInfo.Sort((x, y) =>
                       {
-                          if (x.m_byState < y.m_byState)
+                          if (x.m_byState != y.m_byState)
                           {
-                              return -1;
-                          }
-                          else if (x.m_nRemainTime > y.m_nRemainTime)
-                          {
-                              return -1;
+                              return x.m_byState.CompareTo(y.m_byState);
                           }
                           else
                           {
-                              return 0;
+                              return y.m_nRemainTime.CompareTo(x.m_nRemainTime);
                           }
                       });
 
@@ -196,13 +191,19 @@ public class GroupBossList: MonoBehaviour
             // toward the front.
             listInfo.Sort(delegate(JBossListInfo x, JBossListInfo y)
                           {
-                              if (x.m_strCreatorNick == Info.jAccountInfo.m_strNick && x.m_byState == ((byte)EBossState.eSummonWait))
+                              bool bMineX = x.m_strCreatorNick == Info.jAccountInfo.m_strNick && x.m_byState == ((byte)EBossState.eSummonWait);
+                              bool bMineY = y.m_strCreatorNick == Info.jAccountInfo.m_strNick && y.m_byState == ((byte)EBossState.eSummonWait);
+                              if (bMineX != bMineY)
                               {
-                                  return -1;
+                                  return bMineX ? -1 : 1;
+                              }
+                              else if (x.m_byState != y.m_byState)
+                              {
+                                  return x.m_byState.CompareTo(y.m_byState);
                               }
                               else
                               {
-                                  return 0;
+                                  return y.m_nRemainTime.CompareTo(x.m_nRemainTime);
                               }
                           });
         }
