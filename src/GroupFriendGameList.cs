@@ -84,10 +84,12 @@ public class GroupFriendGameList : GroupFriendMgr
 		case FriendSortType.eConnectTime_Ascend :
 			m_listFriendInfo.Sort(delegate(JFriendInfo x, JFriendInfo y) 
 			{
-				// Only returns -1 or 0, never 1, so the order among equal and later items is not
+				// Returns -1, 1 or 0; the sort is unstable, so the order among equal items is not
 				// guaranteed.
 				if(x.m_sLastConnectTime < y.m_sLastConnectTime)
 					return -1;
+				if(x.m_sLastConnectTime > y.m_sLastConnectTime)
+					return 1;
 				return 0;
 			});
 			break;
@@ -96,6 +98,8 @@ public class GroupFriendGameList : GroupFriendMgr
 			{
 				if(x.m_sLastConnectTime > y.m_sLastConnectTime)
 					return -1;
+				if(x.m_sLastConnectTime < y.m_sLastConnectTime)
+					return 1;
 				return 0;
 			});
 			break;
