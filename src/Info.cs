@@ -699,9 +699,9 @@ public class Info
 			for( int i=0; i<nArrayNeighberPosIdx.Length; ++i ) {
 				if( nArrayNeighberPosIdx[i] == kvp.Value.m_byUnitPosition ) {
 					JUnitInfo      jUnitInfo;
-					// The lookup result is not checked. A deque entry whose unit is missing leaves
-					// jUnitInfo null when it is read below.
-					UnitGetInfo( kvp.Value.m_nUnitUID, out jUnitInfo );
+					// A deque entry whose unit is missing is skipped.
+					if( !UnitGetInfo( kvp.Value.m_nUnitUID, out jUnitInfo ) )
+						continue;
 
 					JDictUnitInfo      jDictUnitInfo = JData.GetUnitInfo( (short) jUnitInfo.m_sUnitID );
 
@@ -1931,7 +1931,7 @@ public class Info
             
             // Chat entries take the form "idx:ip:port". Anything other than three parts returns
             // false. A repeated index keeps the first address and only logs the later one.
-            for (int i = 0; i < nNumberServer; i++)
+            for (int i = 0; i < nNumberChatServer; i++)
             {
                 if (false == UtilSys.JUtil.Load_Keyword(ref strTemp, out strTagTemp, chatservKey + strMultiTemp + "<", ">"))
                     return false;
