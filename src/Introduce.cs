@@ -74,6 +74,8 @@ public class Introduce : MonoBehaviour
 		UnitBuilder ub = trans.GetComponentInChildren<UnitBuilder>();
 		if(ub && ub.catAni != AniCat.Idle)
 			ub.PlayAnimation(AniCat.Idle);
+		if(!ub)
+			return;
 
 		fadein = true;
 
