@@ -363,6 +363,8 @@ public class ItemInvenList : Frame
 		if(mListItemSlot.Count > 0)
 			mListItemSlot.Clear();
 
+		m_dicIndexKey.Clear();
+
 		// Destroy is deferred, so childCount stays constant during this loop and every child is
 		// reached.
 		for(int i=0; i < m_uiItemInven.transform.childCount; i++)
