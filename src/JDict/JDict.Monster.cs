@@ -154,7 +154,7 @@ namespace JDict
 		}
 
 		/// <summary>
-		/// Returns -1 for an unknown group; an empty group makes the modulo below divide by zero.
+		/// Returns -1 for an unknown or empty group.
 		/// </summary>
 		public short GetRndMonster(int rand, string strMonGroupID)
 		{
@@ -165,7 +165,15 @@ namespace JDict
 			}
 
 			//Rand가 이전의 전투보다 클 경우 (몬스터 그룹의 몬스터 수가 더 작을 경우)
+			if (listMonID.Count == 0)
+			{
+				return -1;
+			}
 			rand %= listMonID.Count;
+			if (rand < 0)
+			{
+				rand += listMonID.Count;
+			}
 
 			return listMonID[rand];
 		}
@@ -185,9 +193,16 @@ namespace JDict
 			}
 
 
+			HashSet<short> setFreeID = new HashSet<short>(listMonID);
+			setFreeID.ExceptWith(dictSelMonInfo.Keys);
+			if (dictSelMonInfo.Count + setFreeID.Count < (int)JClass.EDunBattle.eSLOT_MAX)
+			{
+				return false;
+			}
+
 			System.Random ran = new System.Random();
 			// The loop counts entries already in dictSelMonInfo, so those entries count toward the
-			// slots. Repeated IDs in the group can still keep it from ending.
+			// slots. Groups with too few distinct IDs were turned away above.
 			while (dictSelMonInfo.Count < (int)JClass.EDunBattle.eSLOT_MAX)
 			{
 				int randomPos = ran.Next(0, listMonID.Count);
