@@ -277,7 +277,6 @@ namespace JNetSys
 			// The item is added before the money update; a duplicate UID makes Add throw and skips
 			// everything that follows.
 			Info.jAccountInfo.m_dictItem.Add(jItemInfo.m_nItemUID, jItemInfo);
-			Info.SetMoney((JClass.EMoneyType)type, gain);
 
 			Info.m_qItemShowMsgBox.Clear();
 			Info.m_qItemShowMsgBox.Enqueue(jItemInfo);
@@ -308,6 +307,8 @@ namespace JNetSys
 					JData.UpdateGoogleAchieve(JDict.EGoogleAchieveList.eSPEND_GOLD, iValue);
 				}
 			}
+
+			Info.SetMoney((JClass.EMoneyType)type, gain);
 
 			return JError.eFRET_OK;
 		}
@@ -421,10 +422,9 @@ namespace JNetSys
 					}
 				}
 
-				// Despite its name, this is the reward minus the current cubic balance; added back
-				// to the reward below, the popup's reward value works out to twice the reward
-				// minus the current balance. Example: reward 50, balance 120 gives a spendCubic of
-				// -70 and a displayed reward of 30.
+				// Despite its name, this is the new cubic balance minus the current one, which is
+				// the cubic gained; the popup shows it as the reward. Example: new balance 170,
+				// current balance 120 gives a displayed reward of 50.
 				int spendCubic = iFirstMaxLvGetCubic - (int)Info.jAccountInfo.m_nCubic;
 
 				if(0 < iFirstMaxLvGetCubic)
@@ -432,7 +432,7 @@ namespace JNetSys
 
 				Info.frmWaitAbtUp.first_maxlv = bFirstMaxLv;
 				Info.frmWaitAbtUp.first_maxlv_unitUID = nBaseUpgUnitUID;
-				Info.frmWaitAbtUp.first_maxlv_reward_cubic = iFirstMaxLvGetCubic + spendCubic;
+				Info.frmWaitAbtUp.first_maxlv_reward_cubic = spendCubic;
 
 				// The entry is removed and then added again, so an existing book entry is
 				// overwritten with true. An unknown ID is not added.
