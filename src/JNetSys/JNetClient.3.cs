@@ -592,7 +592,7 @@ namespace JNetSys
 
             SceneSys.JPage.obj.CloseChatBox();
             Info.bLvUpState=bBuyLevelUp;
-            GUIMgr.single.RefreshKeyAdv(sNowPVPKey);
+            GUIMgr.single.RefreshKeyPVP(sNowPVPKey);
 
             PopupPVPResult res = (PopupPVPResult)SceneSys.JPage.obj.OpenPopup("PopupPVPResult");
             // The result popup is created hidden and kept as resultPage; the world shows it when

@@ -803,7 +803,7 @@ partial class GameServer
 		m_acc.AddGoal(9, 1);
 		bool bLevelUp = m_acc.AddExp(Tables.Static("GetPVPExp"));
 		ack.Put(0).Put(Gold).Put((short)(m_acc.m_sPVPPoint - sOld)).Put(m_acc.m_sPVPPoint).Put(m_acc.m_jInfo.m_nExp).Put(bLevelUp)
-			.Put((short)m_acc.m_jInfo.m_sAdvCompass);
+			.Put((short)m_acc.m_jInfo.m_sPVPCompass);
 		return JError.eFRET_OK;
 	}
 }
