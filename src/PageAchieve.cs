@@ -129,6 +129,9 @@ public class PageAchieve : GUIPage
 			return;
 		}
 
+		m_listDaily.Clear();
+		m_listNormal.Clear();
+
 		// Remains eMax unless some achievement has an unclaimed finished step; the last one found
 		// picks the tab that opens.
 		EListType eListType = EListType.eMax;
@@ -396,6 +399,8 @@ public class PageAchieve : GUIPage
 					AchieveListInfo successInfo = new AchieveListInfo();
 					successInfo.m_byStep = (byte)(byRewardStep + 1);
 					successInfo.m_jDictInfo = JData.Achieve.m_dictAchieve[sAchieveID];
+					successInfo.m_byRewardStep = byRewardStep;
+					successInfo.m_byCurRunStep = m_listAchieveInfo[i].m_byCurRunStep;
 					
 					byte byComplete = 0;
 					// Takes the completed step for this ID from the queue the server fills;
@@ -432,6 +437,7 @@ public class PageAchieve : GUIPage
 						// The next step is not done yet, so the row shows the raw running progress
 						// against its goal.
 						successInfo.m_nCurValue = m_listAchieveInfo[i].m_nCurRunStepValue;
+						successInfo.m_nCurRunStepValue = m_listAchieveInfo[i].m_nCurRunStepValue;
 					}
 
 					m_listAchieveInfo[i] = successInfo;
