@@ -224,7 +224,8 @@ public class PageBattle : GUIPage
 		{
 			bAuto = false;
 		}
-        AutoBattle(bAuto);
+        if (Info.is_pvp == false)
+            AutoBattle(bAuto);
         // In PVP the buttons show the forced auto state rather than the saved preference.
         if (Info.is_pvp == true)
         {
