@@ -49,6 +49,7 @@ public class PageHome : GUIPage
 	private GameObject m_objWebViewBack;
 	private GameObject m_objBtnGuildRaid;
 	private GameObject m_objBtnWorldBoss;
+	private Vector3 m_vecWorldBossPos;
 	private GameObject m_objGoogleService;
 	private GameObject m_objGoogleServiceToggle;
 	private UILabel m_uiSpeedBattle;
@@ -160,6 +161,7 @@ public class PageHome : GUIPage
 
 			m_objBtnGuildRaid = bottomLeft.FindChild("BtnGuildRaid").gameObject;
 			m_objBtnWorldBoss = bottomLeft.FindChild("BtnWorldBoss").gameObject;
+			m_vecWorldBossPos = m_objBtnWorldBoss.transform.localPosition;
 		}
 
 		///[ Set Top ]#############################################
@@ -844,13 +846,13 @@ public class PageHome : GUIPage
 		if (m_objBtnWorldBoss)
             m_objBtnWorldBoss.SetActive(bShow);
 
-		// Runs even when bShow is false or the world boss button is missing, and each call with
-		// the raid button active adds another 190 upward.
-		if( m_objBtnGuildRaid.activeSelf)
+		// The position is computed from the original one, so repeated calls do not accumulate.
+		if( m_objBtnWorldBoss)
 		{
 			// 길드 레이드가 현재 열렸다면 월드 보스 버튼을 위로 이동
-			Vector3 targetPos = m_objBtnWorldBoss.transform.localPosition;
-			targetPos.y += 190;
+			Vector3 targetPos = m_vecWorldBossPos;
+			if( m_objBtnGuildRaid && m_objBtnGuildRaid.activeSelf)
+				targetPos.y += 190;
 
 			m_objBtnWorldBoss.transform.localPosition = targetPos;
 		}
