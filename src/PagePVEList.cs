@@ -581,7 +581,6 @@ public class PagePVEList : GUIPage
 			// 하드 / 베리하드에서 등장하지 않는 던전 제외
 			if(JData.Dungeon.GetDungeon(jDunID, out d) && d.m_eAppearDunDiff > Info.m_eCurSelectedDunDiff)
 			{
-				++nComp;
 				continue;
 			}
 			if(nComp >= mListDunItem.Count)
