@@ -73,7 +73,7 @@ public class PhysicBreast : PhysicBase
 		float lengthNow = cenLocalDraw.magnitude;
 		if(lengthNow > limitLength) {
 			cenLocalDraw = cenLocalDraw.normalized * limitLength;
-			lengthNow = distBest;
+			lengthNow = limitLength;
 		}
 		
 		float rateRadius = Mathf.Clamp(lengthNow, 0.0f, limitLength) / limitLength;
