@@ -193,7 +193,7 @@ public class PopupBossResult : GUIPage
                 case Show.Rank:
                         // A row with empty rank text had no entry in SetInfo, so it and every
                         // later row stay hidden and the reveal ends there.
-                        if( idxToRankSlot < 4 )
+                        if( idxToRankSlot < 4 && idxToRankSlot < m_listUser.Count )
                         {
                                 if( dt > idxToRankSlot * 0.3f )
                                 {
