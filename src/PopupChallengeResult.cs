@@ -263,6 +263,8 @@ public class PopupChallengeResult : GUIPage
 			System.Collections.Generic.Dictionary<long, JClass.JChallengeUnitInfo> dictUnitInfo,
 			JClass.JChallengeMonInfo jMonInfo )
 	{
+		m_bFailed = false;
+		m_enemyUnitCnt = 0;
 		// Stage
 		if (m_uiStage!=null) {
 			// Only the last two digits of the dungeon id count. For example, id 1203 shows "Stage
