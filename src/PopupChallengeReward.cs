@@ -152,8 +152,12 @@ public class PopupChallengeReward : GUIPage
 			for( int j=0; j<m_trReward[i].childCount; ++j )
 			{
 				// Clears the slot instances made by the previous opening. DynamicProduct
-				// components added to the slot objects themselves are not removed here.
+				// components added to the slot objects themselves are removed below.
 				GameObject.Destroy( m_trReward[i].GetChild( j ).gameObject );
+			}
+			foreach( DynamicProduct dp in m_trReward[i].GetComponents<DynamicProduct>() )
+			{
+				GameObject.Destroy( dp );
 			}
 		}
 	}
