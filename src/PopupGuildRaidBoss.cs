@@ -137,14 +137,14 @@ public class PopupGuildRaidBoss : GUIPage
                 m_uiHighAttr.spriteName = "ELM_" + Stat.colFull[(int)eExtraAttr];
             }
 
-            // Fills skill slots in order; the first slot past the skill list or with no icon is
-            // hidden and the loop stops, so later slots keep their previous state.
+            // Fills skill slots in order; every slot past the skill list is hidden. The first slot
+            // with no icon is hidden and the loop stops, so later slots keep their previous state.
             for ( int i=0; i<m_listSkill.Count; ++i )
             {
                 if( jMonGuildBoss.listSkillID.Count <= i )
                 {
                     m_listSkill[i].gameObject.SetActive(false);
-                    break;
+                    continue;
                 }
 
                 JDict.JDictSkillInfo skillInfo = JData.GetSkillInfo(jMonGuildBoss.listSkillID[i]);
