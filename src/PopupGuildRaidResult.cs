@@ -97,6 +97,7 @@ public class PopupGuildRaidResult : GUIPage
     void OnEnable()
     {
         m_show = Show.None;
+        m_nGuildUserIdx = 0;
         timeToShow = Time.realtimeSinceStartup;
         if (m_bxSkip) m_bxSkip.enabled = true;
         m_uiBtnMsg.ButtonEnable(false);
@@ -125,10 +126,10 @@ public class PopupGuildRaidResult : GUIPage
             }
         }
 
+        m_listGuildUserDmg.Clear();
         foreach (var unit in WorldSys.World.single.listExternUnit)
         {
-            // Damages are appended on each call and never cleared, so calling SetInfo twice
-            // doubles the rows.
+            // Damages are rebuilt on each call, so calling SetInfo again replaces the rows.
             m_listGuildUserDmg.Add((int)unit.totalDmg);
         }
     }
