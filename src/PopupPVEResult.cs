@@ -78,7 +78,7 @@ public class PopupPVEResult : GUIPage {
 		m_uiPlaytime.text		= "0' 00\"";
 
 		// m_bFailed must be set before Awake; when it is true, the exp, gold and reward fields
-		// stay unassigned, but OnClose still uses them.
+		// stay unassigned, and OnClose skips them.
 		if(!m_bFailed){
 			m_uiExp 		= Any.GetChild<UILabel>(trFrameResult, "ExpVal");
 			m_uiExp.text 	= "+0";
@@ -171,17 +171,19 @@ public class PopupPVEResult : GUIPage {
 
 		m_bxSkip.enabled = true;
 		m_idxToRewardFreeSlot = 0;
-		m_uiExp.text = "+0";
-		m_uiAddExp.text = "+0";
-		m_uiGold.text = "0";
-		m_uiAddGold.text = "0";
-		// Fixed reset position for the gold label, independent of the position saved in Awake.
-		m_posGold.x = 62f;
-		m_uiGold.transform.localPosition = m_posGold;
-		m_colGoldDesc.a = 1f;
-		m_uiGoldDesc.color = m_colGoldDesc;
-		m_colAddGold.a = 0f;
-		m_uiAddGold.color = m_colAddGold;
+		if (m_uiExp != null) {
+			m_uiExp.text = "+0";
+			m_uiAddExp.text = "+0";
+			m_uiGold.text = "0";
+			m_uiAddGold.text = "0";
+			// Fixed reset position for the gold label, independent of the position saved in Awake.
+			m_posGold.x = 62f;
+			m_uiGold.transform.localPosition = m_posGold;
+			m_colGoldDesc.a = 1f;
+			m_uiGoldDesc.color = m_colGoldDesc;
+			m_colAddGold.a = 0f;
+			m_uiAddGold.color = m_colAddGold;
+		}
 
 		m_twAlpha.enabled = true;
 		m_twAlpha.ResetToBeginning();
@@ -189,6 +191,7 @@ public class PopupPVEResult : GUIPage {
 		m_twScale.ResetToBeginning();
 
 		for (int i = 0; i < m_trReward.Length; i++) {
+			if (m_trReward[i] == null) continue;
 			m_trReward[i].localPosition = m_posInitReward[i];
 			Any.DestroyChilds(m_trReward[i]);
 		}
@@ -522,9 +525,7 @@ public class PopupPVEResult : GUIPage {
 					_change_next_show();
 				}
 			} break;
-			// PlayComplete runs on every reveal tick, not once, so it re-enables buttons and
-			// repeats tutorial, story and reward popup checks each 0.4 s step while rewards
-			// remain.
+			// PlayComplete runs once, after the last reward has been revealed.
 			case Show.Item: {
 				if (stepTime > 0.3f) {
 					bool bSuccess = this.ShowNextReward();
@@ -535,9 +536,8 @@ public class PopupPVEResult : GUIPage {
 						m_timeToShow += 0.4f;
 					} else {
 						_change_next_show();
+						this.PlayComplete();
 					}
-                
-                    this.PlayComplete();
                 }
 			} break;
 		}
