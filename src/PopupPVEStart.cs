@@ -351,6 +351,7 @@ public class PopupPVEStart : GUIPage
 		// Slots are reused by index; new ones are created only when the list outgrows the existing
 		// slots, e.g. 3 slots and 5 entries adds slots 3 and 4 at y = top - 3h and top - 4h.
 		int nCntSlot = 0;
+		dicKeyAccountUID.Clear();
 		foreach( JClass.JCollegueInfo jFriend in Info.m_listPVECollegueList )
 		{	
 			// 플레이슬롯 개수가 모자랄 경우 슬롯 추가.
