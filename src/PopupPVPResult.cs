@@ -331,6 +331,14 @@ public class PopupPVPResult : GUIPage
         if (m_uiExp != null && prevShow <= Show.Exp)
         {
             m_uiExp.text = "+" + m_nGainExp;
+
+            int nLv = JData.Settings.GetAccountLv(m_nPrevExp + m_nGainExp);
+            m_uiLv.text = "Lv." + nLv.ToString();
+
+            int prevMaxExp = JData.Settings.GetAccountMaxExp(nLv - 1);
+            int nMaxExpDif = JData.Settings.GetAccountMaxExp(nLv) - prevMaxExp;
+            int nExpDif = m_nPrevExp + m_nGainExp - prevMaxExp;
+            m_uiGauge.fillAmount = Mathf.Max(0, (float)nExpDif / (float)nMaxExpDif);
         }
 
         m_uiBtnMessage.ButtonEnable(true);
