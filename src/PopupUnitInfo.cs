@@ -250,6 +250,9 @@ public class PopupUnitInfo : GUIPage
 			btnUpgrade.ButtonEnable(((nChkEnable & EChkFlag.Upgrade) == 0 ? false : true));
 			btnEvolution.ButtonEnable(((nChkEnable & EChkFlag.Evolution) == 0 ? false : true));
 			btnOver.ButtonEnable(((nChkEnable & EChkFlag.Overlimit) == 0 ? false : true));
+			btnSell.ButtonEnable(true);
+			btnDecompose.ButtonEnable(true);
+			btnReincarnation.ButtonEnable(true);
 		}
 		else	// 도전 던전의 경우..
 		{
