@@ -109,6 +109,7 @@ public class PopupWorldBossResult : GUIPage {
 
 	void OnEnable() {
 		m_show = Show.None;
+		m_nExternUserIdx = 0;
 		// The realtime clock is used, so time scale changes do not slow or stop the reveal.
 		timeToShow = Time.realtimeSinceStartup;
 
@@ -141,7 +142,8 @@ public class PopupWorldBossResult : GUIPage {
 			}
 		}
 
-		// This appends, so calling SetInfo again adds the entries a second time.
+		// The list is rebuilt on each call, so calling SetInfo again does not add the entries twice.
+		m_listExternUserDmg.Clear();
 		foreach( UnitSys.UnitBattle unit in WorldSys.World.single.listExternUnit ) {
 			m_listExternUserDmg.Add( ( int )( float )unit.totalDmg );
 		}
