@@ -88,8 +88,10 @@ public class ReplacerWebTex : MonoBehaviour {
 			yield break;	
 		}
 
+		Texture2D tex = wwwImg.texture;
+
 		// 텍스쳐 파일이 아닌경우
-		if ( wwwImg.texture == null ) {
+		if ( tex == null ) {
 			web_url = string.Empty;
 			yield break;	
 		}
@@ -97,11 +99,11 @@ public class ReplacerWebTex : MonoBehaviour {
 		// The URL is cleared on every outcome, so re-enabling does not download again.
 		web_url = string.Empty;
 
-		wwwImg.texture.Resize( 128, 128 );
+		tex.Resize( 128, 128 );
 
 		// 텍스쳐 대체
 		if( owner ) {
-			owner.mainTexture = wwwImg.texture;
+			owner.mainTexture = tex;
 		}
 	}
 }
