@@ -225,6 +225,7 @@ namespace SceneSys
             #if UNITY_ANDROID
                 Application.Quit();
             #endif
+                return;
             }
             
             StartCoroutine(LoadLevel(m_stkSceneHistory.Pop()));
