@@ -267,6 +267,12 @@ public class UnitInvenList : Frame
             // refreshes, so a refresh only rebinds units. The add-unit slot goes into
             // m_listUnitInven but not into mListInvenSlot, which keeps mListInvenSlot[i] aligned
             // with grid index i.
+            if (add_btn == false && mListInvenSlot.Count <= i && m_listUnitInven.Count > i)
+            {
+                Destroy(m_listUnitInven[i]);
+                m_listUnitInven.RemoveAt(i);
+            }
+
             if (m_listUnitInven.Count <= i)
             {
                 int nRow = 0;
