@@ -719,7 +719,7 @@ namespace UnitSys
         {
             string type = cat.ToString();
             string ani_name = ani_names[(int)cat];
-            if (ani_name.Length == 0)
+            if (string.IsNullOrEmpty(ani_name))
                 return 0;            
             return animation[ani_name].length;
         }
