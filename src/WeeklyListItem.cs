@@ -71,8 +71,8 @@ public class WeeklyListItem : Frame
     }
 
     /// <summary>
-    /// Does nothing on null info. Only disables the button when bEnable is false, so a reused item
-    /// that was disabled stays disabled after a later call with true.
+    /// Does nothing on null info. Shows and enables the button when bEnable is true, and hides and
+    /// disables it when bEnable is false.
     /// </summary>
     public void SetData( JDict.JDictDungeonInfo jInfo, bool bEnable )
     {
@@ -157,6 +157,14 @@ public class WeeklyListItem : Frame
             {
                 m_boxBtn.enabled = bEnable;
             }
+        }
+        else
+        {
+            if (m_uiBtn != null)
+                m_uiBtn.gameObject.SetActive( true );
+
+            if( m_boxBtn != null )
+                m_boxBtn.enabled = true;
         }
     }
 
