@@ -12,6 +12,7 @@ public class WeldatoSolution : MonoBehaviour
         if (mInstance == null)
         {
             mInstance = new GameObject("WeldatoSolution").AddComponent<WeldatoSolution>();
+            DontDestroyOnLoad(mInstance.gameObject);
         }
         return mInstance;
     }
