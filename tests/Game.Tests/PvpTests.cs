@@ -21,7 +21,7 @@ public class PvpTests
 				// giving up (the yes of the battle menu's box) loses
 				.Concat(fight).Concat(new[] { "key show_pvp_result", "wait 10", "screen", "key page_close", "key pvp_show_result", "screen", "escape" })
 				.Concat(Enumerable.Repeat(new[] { "key pvp_ready", "click btnYES", "key cancel_matching" }, 3).SelectMany(a => a))
-				.Concat(new[] { "key pvp_ready", "click btnYES", "screen" }));
+				.Concat(new[] { "key pvp_ready", "click btnYES", "screen", "escape", "key page_close", "screen" }));
 			string[] screens = strOut.Split("== screen: ");
 			Assert.Contains("ArenaGradeLabel  \"Bronze\"", screens[1]);
 			Assert.Contains("pointCur  \"0\"", screens[1]);
@@ -40,6 +40,9 @@ public class PvpTests
 			Assert.Contains("pointCur  \"10\"", screens[6]);
 			Assert.Contains("label  \"Not enough arena tickets. Buy more in the shop?\"", screens[7]);
 			Assert.Equal(5, strOut.Split("[SEND]ePVPReady_REQ").Length - 1);
+			// the fights' arena tickets leave Home's adventure keys as they were
+			Assert.Matches("KeyAdv  .*\n *count  \"30 / 30\"", screens[8]);
+			Assert.Matches("KeyPVP\n *count  \"0 / 5\"", screens[8]);
 		}
 	}
 
