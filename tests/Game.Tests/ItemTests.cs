@@ -41,24 +41,26 @@ public class ItemTests
 		}
 	}
 
-	// Without a material the upgrade is refused on the client; with one the request goes out, the
-	// material is used up.
+	// Without a material the upgrade is refused on the client, also after a second click takes the
+	// material back; with one the request goes out, the material is used up.
 	[Fact]
 	public void An_upgrade_needs_a_material_and_uses_it_up()
 	{
 		using (GameRun run = new GameRun())
 		{
+			const string Material = "click PopupItemUpgrade/ItemInvenList/UIDragScrollView/UIScrollView/{index:1}";
 			string strOut = run.Play(s_toItems.Concat(new[]
 			{
 				"click " + PageSlot0, "click PopupItemInfo/btnUpgrade", "click PopupItemUpgrade/btnUpgrade", "screen", "escape",
-				"click PopupItemUpgrade/ItemInvenList/UIDragScrollView/UIScrollView/{index:1}", "click PopupItemUpgrade/btnUpgrade",
-				"escape", "escape", "screen",
+				Material, Material, "click PopupItemUpgrade/btnUpgrade", "screen", "escape",
+				Material, "click PopupItemUpgrade/btnUpgrade", "escape", "escape", "screen",
 			}));
 			string[] screens = strOut.Split("> screen");
 			Assert.Contains("label  \"Please choose a material first.\"", screens[1]);
+			Assert.Contains("label  \"Please choose a material first.\"", screens[2]);
 			Assert.Single(Regex.Matches(strOut, "\\[SEND\\]eItemUpgrade_REQ"));
 			Assert.Contains("[RECV] eItemUpgrade_ACK", strOut);
-			Assert.Contains("Items\\n[0088ff] (9/", screens[2]);
+			Assert.Contains("Items\\n[0088ff] (9/", screens[3]);
 		}
 	}
 
