@@ -52,7 +52,7 @@ class WebServer
 			m_dictFile[strPackDir + strPack] = byPack;
 			listCRC.Add(strPack + "," + Crc32(byPack));
 		}
-		m_dictFile[strPackDir + "Android_CRC.txt"] = Encoding.UTF8.GetBytes(string.Join("\n", listCRC));
+		m_dictFile[strPackDir + "Android_CRC.txt"] = Encoding.UTF8.GetBytes(string.Join("\n", listCRC) + "\n");
 	}
 
 	static uint Crc32(byte[] byData)
