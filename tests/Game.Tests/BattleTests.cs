@@ -1,4 +1,4 @@
-// Battle rules that decide a fight (issue 11): WorldSys.World and UnitSys.UnitBattle in the Battle scene of the engine stand-in.
+// Battle rules that decide a fight: WorldSys.World and UnitSys.UnitBattle in the Battle scene of the engine stand-in.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Issue 22: the Book scene lists every public unit of xls.Unit and marks the ones the account has owned.
+// The Book scene lists every public unit of xls.Unit and marks the ones the account has owned.
 using System.Linq;
 using UnityEngine;
 using Xunit;

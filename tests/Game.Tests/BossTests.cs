@@ -1,4 +1,4 @@
-// Summoned bosses (issue 24), played by the player against the stand-in server: summon, fight (the damage goes to the
+// Summoned bosses, played by the player against the stand-in server: summon, fight (the damage goes to the
 // server), the damage ranking, the reward taken once; a boss whose time is over escapes.
 using System.Linq;
 using Xunit;

@@ -1,4 +1,4 @@
-// Issue 27: challenge mode from the PVP page: the level (grade) popup, the stage list, a party of grade 4+
+// Challenge mode from the PVP page: the level (grade) popup, the stage list, a party of grade 4+
 // units, start, the result, the next stage opened and the stage's reward taken once; a unit left with
 // no HP after a lost try keeps it and may not start again.
 using System.Linq;

@@ -1,4 +1,4 @@
-// Issue 12: lines through JChatNetClient and the stand-in chat server (GameServer's ChatServer, started
+// Lines through JChatNetClient and the stand-in chat server (GameServer's ChatServer, started
 // in this process on a free port). A second user ("Bob") is a raw socket speaking the same frames.
 // The job itself: under the player, from Home, change channel and send a line from the chat box.
 using System;

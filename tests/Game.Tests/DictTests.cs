@@ -1,4 +1,4 @@
-// Issue 8: the data scene loads every table from src/Resources; each loader family meets a
+// The data scene loads every table from src/Resources; each loader family meets a
 // malformed row the way its code says; the string table and the ban lists.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Issue 29: friends between two accounts of one stand-in server, through DispatcherFriend's keys as
+// Friends between two accounts of one stand-in server, through DispatcherFriend's keys as
 // the friend list's buttons send them: search and request, accept, points once a day, a visit.
 using System.Linq;
 using Xunit;

@@ -1,4 +1,4 @@
-// Issue 30: the guild and the guild raid through DispatcherGuild's and DispatcherGuildRaid's keys as the
+// The guild and the guild raid through DispatcherGuild's and DispatcherGuildRaid's keys as the
 // guild screens' buttons send them, against the stand-in: create, donate, buff, join requests between
 // two accounts, the guild raid, leave and breakup; the guild list's search.
 using System.Linq;

@@ -1,4 +1,4 @@
-// Issue 18: a new account's nickname through DispatcherIntro: empty and banned names are refused, the
+// A new account's nickname through DispatcherIntro: empty and banned names are refused, the
 // intro can be skipped to InputNick, a good name opens Home with it.
 using System.Linq;
 using Xunit;

@@ -1,6 +1,6 @@
-// Issue 21: the Item scene (PageItem, its unit rows of UnitEquipListItem, FrameItemSlot clicks through
+// The Item scene (PageItem, its unit rows of UnitEquipListItem, FrameItemSlot clicks through
 // DispatcherItem) with ten items bought in the shop: equip and take off, an upgrade and its refusal.
-// Issue 43: selling by grade and adding item slots.
+// Selling by grade and adding item slots.
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -87,7 +87,7 @@ public class ItemTests
 		}
 	}
 
-	// Issue 43: the item mode of PopupSellByGrade: grade 2 picked sells grades 1 and 2 (asked first); grade 3 stays,
+	// The item mode of PopupSellByGrade: grade 2 picked sells grades 1 and 2 (asked first); grade 3 stays,
 	// and Home's gold rises by what the sale paid.
 	[Fact]
 	public void Items_up_to_a_picked_grade_are_sold()
@@ -110,7 +110,7 @@ public class ItemTests
 		}
 	}
 
-	// Issue 43: a click on the add slot asks for the cubic; yes adds 5 slots and takes 20 cubic; with less the
+	// A click on the add slot asks for the cubic; yes adds 5 slots and takes 20 cubic; with less the
 	// client refuses and sends nothing.
 	[Fact]
 	public void The_add_slot_adds_item_slots_for_cubic()

@@ -1,4 +1,4 @@
-// Issue 16: the launcher against the stand-in's version file (maintenance and update stop it before
+// The launcher against the stand-in's version file (maintenance and update stop it before
 // Login), and Info.InitCore's branches.
 using System.IO;
 using System.Runtime.CompilerServices;

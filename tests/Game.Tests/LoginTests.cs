@@ -1,4 +1,4 @@
-// Issue 17: join and id/password login through DispatcherLogin against the stand-in server, the saved
+// Join and id/password login through DispatcherLogin against the stand-in server, the saved
 // login at the next start, and server select among several worlds.
 using System.Linq;
 using Xunit;

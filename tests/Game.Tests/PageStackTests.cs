@@ -1,4 +1,4 @@
-// Page stack rules of GUIPageMgr (issue 9), run on the engine stand-in with the scene and prefab lists of src/Resources.
+// Page stack rules of GUIPageMgr, run on the engine stand-in with the scene and prefab lists of src/Resources.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Issue 6: JNetClient's request frame read by a listener on 127.0.0.1, its reply read back by the
+// JNetClient's request frame read by a listener on 127.0.0.1, its reply read back by the
 // client's Receive (whole, split, cut short) and dispatched; JEventBuff and JUtil round trips.
 // JNetClient is internal and the Game build emits no InternalsVisibleTo, so it is reached by reflection.
 using System;

@@ -1,4 +1,4 @@
-// Dungeons from the PVE list (issue 23), played by the player against the stand-in server: an elite dungeon too strong
+// Dungeons from the PVE list, played by the player against the stand-in server: an elite dungeon too strong
 // for a new party is lost, an adventure dungeon is won and opens the next one, and a start without compasses is refused.
 using System.Linq;
 using System.Text.RegularExpressions;

@@ -1,4 +1,4 @@
-// Issue 25: PVP from the PVP page: grade and points, ready shows the opponent, the battle, the result's
+// PVP from the PVP page: grade and points, ready shows the opponent, the battle, the result's
 // points, the history of the fights since the last look; with no PVP compass the ready is refused.
 // The grade of a point total at the edges of xls.PVP through JDictPVP.
 using System.IO;

@@ -1,4 +1,4 @@
-// Load-test robots (issue 15): the Robot scene's RobotMgr reads setting/setting.txt and drives JNetSys.JNetRobot
+// Load-test robots: the Robot scene's RobotMgr reads setting/setting.txt and drives JNetSys.JNetRobot
 // clients against the stand-in server (a GameRun process); each robot has its own account and battles.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Issue 28: the shop against the stand-in server: the product list, ten units bought with cubic and
+// The shop against the stand-in server: the product list, ten units bought with cubic and
 // shown one by one, buys the cubic does not cover (refused by the server, and by the costume shop
 // before sending), and a cubic purchase with money that ends unpaid, so nothing is granted.
 using System.Linq;

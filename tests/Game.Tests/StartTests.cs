@@ -14,7 +14,7 @@ public class StartTests
 		}
 	}
 
-	// Issue 14: through the launcher and Login, an id/password login of an account that has a nickname
+	// Through the launcher and Login, an id/password login of an account that has a nickname
 	// opens Home with its default page and the account's labels.
 	[Fact]
 	public void A_login_reaches_Home_with_its_default_page_open()

@@ -1,4 +1,4 @@
-// Issue 26: the tower from the PVP page: floors with the current and cleared floor and the daily count,
+// The tower from the PVP page: floors with the current and cleared floor and the daily count,
 // ready and battle on the current floor, the floor's reward, the next floor current; no tries left refuses.
 using System.Linq;
 using Xunit;

@@ -1,4 +1,4 @@
-// Issue 32: the tutorial groups a new account goes through (guided skill use in the newbie battle, the
+// The tutorial groups a new account goes through (guided skill use in the newbie battle, the
 // talk after it, the town welcome), each task reported to the stand-in; a returning account skips them;
 // a story line shows before the dungeon it belongs to, once.
 using System.Linq;

@@ -1,4 +1,4 @@
-// Issue 20: unit management in the UnitList scene (DispatcherUnit against the stand-in server) and Info's unit rules.
+// Unit management in the UnitList scene (DispatcherUnit against the stand-in server) and Info's unit rules.
 using System.Linq;
 using JClass;
 using Xunit;
@@ -86,7 +86,7 @@ public class UnitTests
 		Assert.Equal(new[] { false, true, false }, new[] { Info.CheckEvolution(nNew), Info.CheckEvolution(nTop), Info.CheckEvolution(nLast) });
 	}
 
-	// Issue 42: the sell-by-grade popup's grade list opens on its button and a second click closes it; grade 3
+	// The sell-by-grade popup's grade list opens on its button and a second click closes it; grade 3
 	// sells the units of grades 1-3 outside the party, grade 4 (Bram) stays, and Home's gold rises by the sale.
 	[Fact]
 	public void Units_up_to_a_picked_grade_are_sold()
