@@ -95,20 +95,20 @@ public class Introduce : MonoBehaviour
 		switch(ub.infoDicUnit.m_eClass)
 		{
 		case JDict.EUnitClass.eGN:
-			int[] bnjh = new int[]{ -30,10,40,70,112,147,175 };
-			pos_x = bnjh; break;
+			int[] posXGN = new int[]{ -30,10,40,70,112,147,175 };
+			pos_x = posXGN; break;
 		case JDict.EUnitClass.eFT:
-			int[] bjk = new int[]{ -30,0,32,74,108,143,175 };
-			pos_x = bjk; break;
+			int[] posXFT = new int[]{ -30,0,32,74,108,143,175 };
+			pos_x = posXFT; break;
 		case JDict.EUnitClass.eHN:
-			int[] tpin = new int[]{ -25,20,63,100,138,175,175};
-			pos_x = tpin; break;
+			int[] posXHN = new int[]{ -25,20,63,100,138,175,175};
+			pos_x = posXHN; break;
 		case JDict.EUnitClass.eMG:
-			int[] goeng = new int[]{ -15,40,80,120,175,175,175 };
-			pos_x = goeng; break;
+			int[] posXMG = new int[]{ -15,40,80,120,175,175,175 };
+			pos_x = posXMG; break;
 		case JDict.EUnitClass.ePR:
-			int[] soon = new int[]{ -30,5,32,64,105,138,175 };
-			pos_x = soon; break;
+			int[] posXPR = new int[]{ -30,5,32,64,105,138,175 };
+			pos_x = posXPR; break;
 		}
 
 		for(int i=0;i<uiClass.Length;++i)
