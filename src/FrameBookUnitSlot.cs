@@ -26,12 +26,12 @@ public class FrameBookUnitSlot : Frame
 
     public void OnSelected()
     {
-        Transform transform = base.transform.FindChild("selected");
-        if (transform)
+        Transform trSelected = base.transform.FindChild("selected");
+        if (trSelected)
         {
-            TweenAlpha component = transform.GetComponent<TweenAlpha>();
-            component.ResetToBeginning();
-            component.PlayForward();
+            TweenAlpha twSelected = trSelected.GetComponent<TweenAlpha>();
+            twSelected.ResetToBeginning();
+            twSelected.PlayForward();
         }
         if (Info.pgBook != null)
         {
@@ -44,12 +44,12 @@ public class FrameBookUnitSlot : Frame
                 if (unitInfo != null)
                 {
                     pgBook.unitInvenListBook.sCurUnitID = this.m_sUnitID;
-                    Transform transform2 = pgBook.transDetail.FindChild("TitleBar");
-                    GUIGradeSprite child = Any.GetChild<GUIGradeSprite>(pgBook.frmUnitInfo.transform, "grade");
-                    if (child != null)
+                    Transform trTitleBar = pgBook.transDetail.FindChild("TitleBar");
+                    GUIGradeSprite uiGradeSprite = Any.GetChild<GUIGradeSprite>(pgBook.frmUnitInfo.transform, "grade");
+                    if (uiGradeSprite != null)
                     {
-                        child.SetSize(0x28, 0x28);
-                        child.SetGrade(unitInfo.m_byGrade);
+                        uiGradeSprite.SetSize(0x28, 0x28);
+                        uiGradeSprite.SetGrade(unitInfo.m_byGrade);
                     }
                     if (pgBook.unit3D != null)
                     {
@@ -65,19 +65,19 @@ public class FrameBookUnitSlot : Frame
                     {
                         frmUnitInfo.Refresh(unitInfo, -1);
                     }
-                    // transform2 is dereferenced without a check, so the detail panel must contain
+                    // trTitleBar is dereferenced without a check, so the detail panel must contain
                     // a "TitleBar" child.
-                    Transform transform3 = transform2.FindChild("text");
-                    transform2.gameObject.SetActive(true);
-                    if (transform3)
+                    Transform trTitleText = trTitleBar.FindChild("text");
+                    trTitleBar.gameObject.SetActive(true);
+                    if (trTitleText)
                     {
-                        transform3.GetComponent<UILabel>().text = unitInfo.m_strTitle + " " + unitInfo.m_strName;
-                        transform3.gameObject.SetActive(true);
+                        trTitleText.GetComponent<UILabel>().text = unitInfo.m_strTitle + " " + unitInfo.m_strName;
+                        trTitleText.gameObject.SetActive(true);
                     }
-                    UILabel label2 = Any.GetChild<UILabel>(frmUnitInfo.transform, "Story");
-                    if (label2 != null)
+                    UILabel uiStory = Any.GetChild<UILabel>(frmUnitInfo.transform, "Story");
+                    if (uiStory != null)
                     {
-                        label2.text = Strings.GetSTR(unitInfo.m_strStory);
+                        uiStory.text = Strings.GetSTR(unitInfo.m_strStory);
                     }
                 }
                 // Runs even when the unit lookup fails, so the list selection still moves to this
@@ -108,17 +108,17 @@ public class FrameBookUnitSlot : Frame
             this.m_sUnitID = sUnitID;
             this.m_nIdx = nIdx;
             this.m_eAttr = eAttr;
-            Color white = Color.white;
-            UISprite component = base.transform.GetComponent<UISprite>();
-            if (component != null)
+            Color tint = Color.white;
+            UISprite uiBackground = base.transform.GetComponent<UISprite>();
+            if (uiBackground != null)
             {
                 // Copies only RGB so the face tint follows the slot background's hue; alpha comes
                 // out as 1.
-                white = new Color(component.color.r, component.color.g, component.color.b);
+                tint = new Color(uiBackground.color.r, uiBackground.color.g, uiBackground.color.b);
             }
             if (this.m_uiFace)
             {
-                this.m_uiFace.color = white;
+                this.m_uiFace.color = tint;
             }
             if (this.m_uiFace)
             {
@@ -135,13 +135,13 @@ public class FrameBookUnitSlot : Frame
             {
                 // Brightens the tint by 1.5x; a background channel of 0.6 gives 0.9 on the grade
                 // sprite.
-                Color color = new Color(white.r * 1.5f, white.g * 1.5f, white.b * 1.5f);
+                Color color = new Color(tint.r * 1.5f, tint.g * 1.5f, tint.b * 1.5f);
                 this.m_uiGrade.SetColor(color);
                 this.m_uiGrade.SetGrade(unitInfo.m_byGrade);
             }
             if (this.m_uiMaxLv)
             {
-                this.m_uiMaxLv.color = white;
+                this.m_uiMaxLv.color = tint;
                 this.m_uiMaxLv.gameObject.SetActive(bMaxLv);
             }
         }
