@@ -95,15 +95,15 @@ public class FrameCosUnitSlot : Frame
         }
         set
         {
-            short num = -1;
-            List<short> list = new List<short>();
+            short sUnitID = -1;
+            List<short> listUnitID = new List<short>();
             // Lookup is lower-cased; only the first unit listed for the initial is used, and an
             // unknown initial gives -1, which SetUnitID ignores.
-            if (JData.Unit.m_dicInitialUnit.TryGetValue(value.ToLower(), out list) && (list.Count > 0))
+            if (JData.Unit.m_dicInitialUnit.TryGetValue(value.ToLower(), out listUnitID) && (listUnitID.Count > 0))
             {
-                num = list[0];
+                sUnitID = listUnitID[0];
             }
-            this.SetUnitID(num);
+            this.SetUnitID(sUnitID);
             this.RefreshSlot();
         }
     }
@@ -162,24 +162,24 @@ public class FrameCosUnitSlot : Frame
                  string strTexName = Stat.classIntial[(int) info.m_eClass];
                 Texture texture = ContainerSys.UITexContainer.single.GetTex("IconClassTiny" + strTexName);
                 this.uiClass.mainTexture = texture;
-                 Color32 item = Color.white;
+                 Color32 attrColor = Color.white;
                 JDict.EUnitAttr eAttribute = info.m_eAttribute;
                 switch (eAttribute)
                 {
                     case JDict.EUnitAttr.eRED:
-                        item = new Color32(0xc0, 0x40, 0x40, 0xff);
+                        attrColor = new Color32(0xc0, 0x40, 0x40, 0xff);
                         break;
 
                     case JDict.EUnitAttr.eBLUE:
-                        item = new  Color32(0x40, 0x40, 0xc0, 0xff);
+                        attrColor = new  Color32(0x40, 0x40, 0xc0, 0xff);
                         break;
 
                     case JDict.EUnitAttr.eGREEN:
-                        item = new  Color32(0x40, 0xc0, 0x40, 0xff);
+                        attrColor = new  Color32(0x40, 0xc0, 0x40, 0xff);
                         break;
 
                     case JDict.EUnitAttr.eBLACK:
-                        item = new  Color32(0x80, 0x80, 0x80, 0xff);
+                        attrColor = new  Color32(0x80, 0x80, 0x80, 0xff);
                         break;
 
                     default:
@@ -191,7 +191,7 @@ public class FrameCosUnitSlot : Frame
                         }
                         break;
                 }
-                this.uiAttribute.color = (Color) item;
+                this.uiAttribute.color = (Color) attrColor;
             }
         }
     }
@@ -232,23 +232,23 @@ public class FrameCosUnitSlot : Frame
         {
             return false;
         }
-        JDict.JDictUnitInfo info2 = DictSys.DictUnity.single.InfoUnit.GetUnitInfo((short) info.m_sUnitID);
-        if (info2 == null)
+        JDict.JDictUnitInfo dictInfo = DictSys.DictUnity.single.InfoUnit.GetUnitInfo((short) info.m_sUnitID);
+        if (dictInfo == null)
         {
             return false;
         }
-        int num = JData.UnitGetLevel(info2.m_byGrade, info.m_nUnitExp);
+        int nLevel = JData.UnitGetLevel(dictInfo.m_byGrade, info.m_nUnitExp);
         // Units limited to exp-only or upgrade-only growth, or at level 0, show no level.
-        if ((!info2.m_bOnlyExp && !info2.m_bOnlyUpg) && (num > 0))
+        if ((!dictInfo.m_bOnlyExp && !dictInfo.m_bOnlyUpg) && (nLevel > 0))
         {
             this.uiLevel.gameObject.SetActive(true);
-            this.uiLevel.text = "Lv " + num;
+            this.uiLevel.text = "Lv " + nLevel;
         }
         else
         {
             this.uiLevel.gameObject.SetActive(false);
         }
-        if ((info2.m_bOnlyExp || info2.m_bOnlyUpg))
+        if ((dictInfo.m_bOnlyExp || dictInfo.m_bOnlyUpg))
         {
             this.uiUpgrade.gameObject.SetActive(false);
         }
