@@ -141,10 +141,10 @@ public class FrameCosUnitSlot : Frame
             if (info != null)
             {
                 this.uiMessage.cmds[0] = info.m_strResInitial;
-                this.uiMessage.vals[0] = (float) this.m_sUnitID;
+                this.uiMessage.vals[0] = this.m_sUnitID;
                 // Written here, so the UID must be assigned before the ID for the message to carry
                 // the current UID.
-                this.uiMessage.vals[1] = (float) this.m_nUnitUID;
+                this.uiMessage.vals[1] = this.m_nUnitUID;
                 this.uiFace.material = new Material(Shader.Find("Unlit/Transparent Colored"));
                 this.uiFace.mainTexture = ContainerSys.UITexContainer.single.GetTex(info.m_strIcon);
                 this.uiFace.material.mainTexture = this.uiFace.mainTexture;
@@ -191,7 +191,7 @@ public class FrameCosUnitSlot : Frame
                         }
                         break;
                 }
-                this.uiAttribute.color = (Color) attrColor;
+                this.uiAttribute.color = attrColor;
             }
         }
     }

@@ -258,7 +258,7 @@ public class PopupBossResult : GUIPage
 			{
                                 nMyRank = pair.Key;
 				
-				damage  = (int)((float)WorldSys.World.single.fBossDmg);
+				damage  = (int)WorldSys.World.single.fBossDmg;
 			}
 		}
 

@@ -80,7 +80,7 @@ public class PopupBuyGuildBuff : GUIPage
 
 			// Button parameters: the buy ID as a float, then the point cost.
 			float[] fParam = new float[2];
-			fParam[0] = (float)pair.Value.m_byGuildBuffBuyID;
+			fParam[0] = pair.Value.m_byGuildBuffBuyID;
 			fParam[1] = pair.Value.m_nUsePoint;
 
 			char[] cSplit = {'_'};

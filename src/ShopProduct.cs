@@ -218,7 +218,7 @@ public class ShopProduct : Frame
 		JClass.JEventSaleInfo jeventSaleInfo = Info.jAccountInfo.m_listSaleInfo.Find((JClass.JEventSaleInfo obj) => (int)obj.m_bySaleType == (int)this.m_eSaleType);
 		// The sale is treated as ended once the time since the sale list refresh exceeds its
 		// remaining seconds, e.g. a refresh 100 s ago with 90 s left hides it.
-		if (jeventSaleInfo == null || Time.realtimeSinceStartup - Info.saleListRefreshSec > (float)jeventSaleInfo.m_nRemainSec)
+		if (jeventSaleInfo == null || Time.realtimeSinceStartup - Info.saleListRefreshSec > jeventSaleInfo.m_nRemainSec)
 		{
 			this.m_uiSalePrice.gameObject.SetActive(false);
 			return;

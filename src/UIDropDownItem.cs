@@ -17,7 +17,7 @@ public class UIDropDownItem : Frame
 	{
 		// Rows stack downward by sprite height with a 5-unit offset, e.g. index 2 at height 40
 		// sits at y = -85.
-		this.mUISprite.transform.localPosition = new Vector3(0f, (float)(-(float)nIdx) * this.mUISprite.height - 5f, 0f);
+		this.mUISprite.transform.localPosition = new Vector3(0f, -(float)nIdx * this.mUISprite.height - 5f, 0f);
 		if (nIdx == 0)
 		{
 			this.mUISprite.spriteName = "TitleFrame_glow";
