@@ -64,8 +64,8 @@ public class ShopProduct : Frame
 			this.m_transAlwaysUnitTenBuy.gameObject.SetActive(false);
 		}
 		this.RefreshFirstUnitTenBuyIcon();
-		Transform transform = base.transform.FindChild("Event2X");
-		if (transform)
+		Transform trEvent2X = base.transform.FindChild("Event2X");
+		if (trEvent2X)
 		{
 			// The double badge shows only until the account's first cubic purchase, and only for
 			// cash products other than "ChargeCubic_7".
@@ -74,7 +74,7 @@ public class ShopProduct : Frame
 			{
 				active = false;
 			}
-			transform.gameObject.SetActive(active);
+			trEvent2X.gameObject.SetActive(active);
 		}
 		this.m_uiSalePrice = Any.GetChild<UILabel>(base.transform, "LabelReduceCost");
 		this.RefreshSaleEventIcon();
@@ -107,81 +107,81 @@ public class ShopProduct : Frame
 		// The free label is reset on every refresh; setFreeProduct must be applied after this call
 		// to stick.
 		this.m_uiLabelFree.gameObject.SetActive(false);
-		string text = jDictInfo.m_nRequirePrice.ToString();
+		string strCost = jDictInfo.m_nRequirePrice.ToString();
 		if (jDictInfo.m_eRequireType == JClass.EMoneyType.eCash)
 		{
 			// Cash prices use the float price with two decimals, e.g. 4.99 shows "$ 4.99"; other
 			// currencies show the integer price.
-			text = "$ " + jDictInfo.m_fRequirePrice.ToString("0.00");
+			strCost = "$ " + jDictInfo.m_fRequirePrice.ToString("0.00");
 		}
-		string text2 = Strings.GetSTR(jDictInfo.m_strDesc);
-		string text3 = string.Empty;
+		string strDesc = Strings.GetSTR(jDictInfo.m_strDesc);
+		string strLimit = string.Empty;
 		// Category 3 products have a daily purchase cap; any other product type in this category
 		// leaves both counts at 0, so 0 >= 0 marks it as sold out.
 		if (jDictInfo.m_nCategory == 3)
 		{
-			byte b = 0;
-			byte b2 = 0;
-			string text4 = string.Empty;
+			byte byBought = 0;
+			byte byMaxBuy = 0;
+			string strCount = string.Empty;
 			switch (jDictInfo.m_eProductType)
 			{
 			case JClass.EMoneyType.ePvpCompass:
-				b = Info.jAccountInfo.m_byPvpCompBuyCount;
-				b2 = JData.Statics.m_byDayPvpCompMaxBuy;
+				byBought = Info.jAccountInfo.m_byPvpCompBuyCount;
+				byMaxBuy = JData.Statics.m_byDayPvpCompMaxBuy;
 				break;
 			case JClass.EMoneyType.eDimCompass:
-				b = Info.jAccountInfo.m_byDimCompBuyCount;
-				b2 = JData.Statics.m_byDayDimCompMaxBuy;
+				byBought = Info.jAccountInfo.m_byDimCompBuyCount;
+				byMaxBuy = JData.Statics.m_byDayDimCompMaxBuy;
 				break;
 			case JClass.EMoneyType.eAdvCompass:
-				b = Info.jAccountInfo.m_byAdvCompBuyCount;
-				b2 = JData.Statics.m_byDayAdvCompMaxBuy;
+				byBought = Info.jAccountInfo.m_byAdvCompBuyCount;
+				byMaxBuy = JData.Statics.m_byDayAdvCompMaxBuy;
 				break;
 			case JClass.EMoneyType.eBossCompass:
-				b = Info.jAccountInfo.m_byBossCompBuyCount;
-				b2 = JData.Statics.m_byDayBossCompMaxBuy;
+				byBought = Info.jAccountInfo.m_byBossCompBuyCount;
+				byMaxBuy = JData.Statics.m_byDayBossCompMaxBuy;
 				break;
 			}
 			// Shown as used/max, e.g. "2/5".
-			text4 = b.ToString() + "/" + b2.ToString();
-			text3 = Strings.GetSTR("UI0886", new string[]
+			strCount = byBought.ToString() + "/" + byMaxBuy.ToString();
+			strLimit = Strings.GetSTR("UI0886", new string[]
 			{
-				text4
+				strCount
 			}) + "\n";
 			// Once today's count reaches the cap the price is replaced by a sold-out style string;
 			// otherwise the price depends on how many were already bought.
-			if (b >= b2)
+			if (byBought >= byMaxBuy)
 			{
-				text = Strings.GetSTR("UI0896");
+				strCost = Strings.GetSTR("UI0896");
 			}
 			else
 			{
-				int compassBuyPrice = JData.Shop.GetCompassBuyPrice(jDictInfo.m_strProductID, b);
-				text = compassBuyPrice.ToString();
+				int compassBuyPrice = JData.Shop.GetCompassBuyPrice(jDictInfo.m_strProductID, byBought);
+				strCost = compassBuyPrice.ToString();
 			}
 		}
 		// The elite dungeon entry uses the same capped-count display, with its own counter and
 		// cap.
 		if (jDictInfo.m_strProductID == "EliteDunInit_1")
 		{
-			byte b3 = Info.jAccountInfo.m_byEliteBuyCount;
-			byte m_byDayEliteDunMaxBuy = JData.Settings.m_jDictStaticInfo.m_byDayEliteDunMaxBuy;
-			string text5 = b3.ToString() + "/" + m_byDayEliteDunMaxBuy.ToString();
-			text3 = Strings.GetSTR("UI0886", new string[]
+			byte byEliteBought = Info.jAccountInfo.m_byEliteBuyCount;
+			byte byEliteMaxBuy = JData.Settings.m_jDictStaticInfo.m_byDayEliteDunMaxBuy;
+			string strEliteCount = byEliteBought.ToString() + "/" + byEliteMaxBuy.ToString();
+			strLimit = Strings.GetSTR("UI0886", new string[]
 			{
-				text5
+				strEliteCount
 			}) + "\n";
-			if (b3 >= m_byDayEliteDunMaxBuy)
+			if (byEliteBought >= byEliteMaxBuy)
 			{
-				text = Strings.GetSTR("UI0896");
+				strCost = Strings.GetSTR("UI0896");
 			}
 			else
 			{
-				text = JData.Shop.GetCompassBuyPrice(jDictInfo.m_strProductID, b3).ToString();
+				strCost = JData.Shop.GetCompassBuyPrice(jDictInfo.m_strProductID, byEliteBought).ToString();
 			}
 		}
-		this.m_uiLabelCost.text = text;
-		this.m_uiLabelDesc.text = text3 + text2;
+		this.m_uiLabelCost.text = strCost;
+		this.m_uiLabelDesc.text = strLimit + strDesc;
 		if (this.m_uiWarnning)
 		{
 			this.m_uiWarnning.gameObject.SetActive(jDictInfo.m_eProductType == JClass.EMoneyType.eCubic);
@@ -203,10 +203,10 @@ public class ShopProduct : Frame
 		{
 			return;
 		}
-		bool flag = Info.jAccountInfo.m_bFirstUnitTenBuy;
-		this.m_transFirstUnitTenBuy.gameObject.SetActive(!flag);
+		bool bFirstUnitTenBuy = Info.jAccountInfo.m_bFirstUnitTenBuy;
+		this.m_transFirstUnitTenBuy.gameObject.SetActive(!bFirstUnitTenBuy);
 		// This assumes the always icon exists whenever the first-buy icon does.
-		this.m_transAlwaysUnitTenBuy.gameObject.SetActive(flag);
+		this.m_transAlwaysUnitTenBuy.gameObject.SetActive(bFirstUnitTenBuy);
 	}
 
 	public void RefreshSaleEventIcon()
