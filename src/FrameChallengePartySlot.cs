@@ -146,19 +146,19 @@ public class FrameChallengePartySlot : Frame
         // Skill icons change only when the unit resolves; otherwise the previous icons stay.
         if (Info.UnitGetInfo(this.m_nUnitUID, out info))
         {
-            JDict.JDictUnitInfo info2 = JData.GetUnitInfo((short) info.m_sUnitID);
-            if (info2 != null)
+            JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo((short) info.m_sUnitID);
+            if (dictInfo != null)
             {
-                JDict.JDictSkillInfo skillInfo = JData.GetSkillInfo(info2.m_strSkillID1);
+                JDict.JDictSkillInfo skillInfo = JData.GetSkillInfo(dictInfo.m_strSkillID1);
                 if (skillInfo != null)
                 {
-                    Texture texture = ContainerSys.UITexContainer.single.GetTex(skillInfo.GetStrIcon(info2.m_eAttribute));
+                    Texture texture = ContainerSys.UITexContainer.single.GetTex(skillInfo.GetStrIcon(dictInfo.m_eAttribute));
                     this.m_uiSkillIcon_1.mainTexture = texture;
                 }
-                skillInfo = JData.GetSkillInfo(info2.m_strSkillID2);
+                skillInfo = JData.GetSkillInfo(dictInfo.m_strSkillID2);
                 if (skillInfo != null)
                 {
-                    Texture texture2 = ContainerSys.UITexContainer.single.GetTex(skillInfo.GetStrIcon(info2.m_eAttribute));
+                    Texture texture2 = ContainerSys.UITexContainer.single.GetTex(skillInfo.GetStrIcon(dictInfo.m_eAttribute));
                     this.m_uiSkillIcon_2.mainTexture = texture2;
                 }
             }
@@ -213,14 +213,14 @@ public class FrameChallengePartySlot : Frame
     {
         if (this.m_frameSlot != null)
         {
-            EffectSys.EffGUICreator component = this.m_frameSlot.GetComponent<EffectSys.EffGUICreator>();
-            if (component)
+            EffectSys.EffGUICreator effCreator = this.m_frameSlot.GetComponent<EffectSys.EffGUICreator>();
+            if (effCreator)
             {
-                component.eff_name = eff_name;
+                effCreator.eff_name = eff_name;
                 // Toggling enabled off then on restarts the creator so the new effect plays even
                 // when it was already enabled.
-                component.enabled = false;
-                component.enabled = true;
+                effCreator.enabled = false;
+                effCreator.enabled = true;
             }
         }
     }

@@ -52,8 +52,8 @@ public class FrameCostumeSlot : Frame
         this.uiIcon.depth = nParentDepth + 2;
         this.uiName.depth = nParentDepth + 3;
         this.uiIsEquip.depth = nParentDepth + 6;
-        UISprite child = Any.GetChild<UISprite>(this.uiIsEquip.transform, "label");
-        child.depth = nParentDepth + 5;
+        UISprite uiEquipBack = Any.GetChild<UISprite>(this.uiIsEquip.transform, "label");
+        uiEquipBack.depth = nParentDepth + 5;
         // Selection marker stays above everything; the equipped label's backing sprite sits one
         // under its text.
         this.uiSelected.depth = nParentDepth + 10;
@@ -115,22 +115,22 @@ public class FrameCostumeSlot : Frame
         {
             this.uiSelected.gameObject.SetActive(false);
         }
-        bool flag = false;
+        bool bEquipped = false;
         this.uiMessage.vals[0] = this.m_sCostumeID;
         if (Info.jAccountInfo.m_listCostume.Contains(this.m_sCostumeID) || (this.m_sCostumeID == -1))
         {
             this.uiPrice.gameObject.SetActive(false);
             this.uiChange.gameObject.SetActive(true);
-            short num = -1;
+            short sEquippedID = -1;
             // Equipped costume is looked up for the selected unit; a unit with no entry counts as
             // -1, so the default entry shows as equipped.
-            if (!Info.jAccountInfo.m_dicCostumeEquip.TryGetValue(Info._selectedCosUnitUID, out num))
+            if (!Info.jAccountInfo.m_dicCostumeEquip.TryGetValue(Info._selectedCosUnitUID, out sEquippedID))
             {
-                num = -1;
+                sEquippedID = -1;
             }
-            if (num == this.m_sCostumeID)
+            if (sEquippedID == this.m_sCostumeID)
             {
-                flag = true;
+                bEquipped = true;
             }
             string[] strArray = new string[1];
             float[] numArray = new float[1];
@@ -149,7 +149,7 @@ public class FrameCostumeSlot : Frame
             this.uiBtnBuy.SetEventKey("costume_buy", strArray2, numArray2);
         }
         // The costume already worn disables the button and shows the equipped label.
-        if (flag)
+        if (bEquipped)
         {
             this.uiBtnBuy.ButtonEnable(false);
             this.uiIsEquip.gameObject.SetActive(true);

@@ -28,19 +28,19 @@ public class TowerListItem : Frame
 			this.m_uiFloor.text = infoTower.m_sFloor.ToString();
 			this.m_uiFloorWord.text = Strings.GetSTR("UI0722");
 		}
-		string text = "iconmondefault";
+		string strIcon = "iconmondefault";
 		JDict.JDictMonsterInfo monster = JData.GetMonster(infoTower.m_sBossID);
 		if (monster != null)
 		{
-			text = monster.m_strIcon;
+			strIcon = monster.m_strIcon;
 		}
-		this.m_uiBossFace.mainTexture = ContainerSys.UITexContainer.single.GetTex(text);
+		this.m_uiBossFace.mainTexture = ContainerSys.UITexContainer.single.GetTex(strIcon);
 		// Floors up to the current one are playable with a full-colour boss face; higher floors
 		// are disabled and the face is drawn black.
 		if (infoTower.m_sFloor <= Info.m_sCurTowerFloor)
 		{
-			UISprite component = base.GetComponent<UISprite>();
-			component.spriteName = "Button_normal";
+			UISprite uiBackground = base.GetComponent<UISprite>();
+			uiBackground.spriteName = "Button_normal";
 			this.m_uiBtnStart.enabled = true;
 			this.m_uiBossFace.color = new Color(1f, 1f, 1f, 1f);
 		}
@@ -51,10 +51,10 @@ public class TowerListItem : Frame
 		}
 		if (infoTower.m_sFloor == 100)
 		{
-			Transform transform = base.transform.FindChild("Arrow");
-			if (transform)
+			Transform trArrow = base.transform.FindChild("Arrow");
+			if (trArrow)
 			{
-				transform.gameObject.SetActive(false);
+				trArrow.gameObject.SetActive(false);
 			}
 		}
 		this.m_uiReward.show_frame = false;
@@ -65,13 +65,13 @@ public class TowerListItem : Frame
 		// The reward key is true for floors not yet cleared (the current one and above) and false
 		// for floors below it; when a floor has no entry for its key, the reward widgets keep
 		// their old contents.
-		bool flag = false;
+		bool bBelowCurFloor = false;
 		if (infoTower.m_sFloor < Info.m_sCurTowerFloor)
 		{
-			flag = true;
+			bBelowCurFloor = true;
 		}
 		JDict.JDictTowerRewardInfo jdictTowerRewardInfo;
-		if (infoTower.m_dictTowerRewardInfo.TryGetValue(!flag, out jdictTowerRewardInfo))
+		if (infoTower.m_dictTowerRewardInfo.TryGetValue(!bBelowCurFloor, out jdictTowerRewardInfo))
 		{
 			this.m_uiReward.SetMaterial(jdictTowerRewardInfo.m_eRewardType, 0);
 			this.m_uiRewardLabel.text = Strings.GetSTR(jdictTowerRewardInfo.m_strRewardName);
