@@ -196,14 +196,14 @@ public class ExternalFBMgr : MonoBehaviour
         }
 
         // FB 로긴 타입 수정
-        WeldatoLoginSystem.Obj.m_nLastLoginType = 2;
+        WeldatoLoginSystem.Obj.m_nLastLoginType = WeldatoLoginSystem.LOGIN_TYPE_FACEBOOK;
 
         // 성공시
         call_like = false;
 
         if (game_login == true)
         {
-            JNetSys.JNetClient.Obj.AccountLogin_REQ(FB.UserId, string.Empty, FB.UserId, 2);
+            JNetSys.JNetClient.Obj.AccountLogin_REQ(FB.UserId, string.Empty, FB.UserId, WeldatoLoginSystem.LOGIN_TYPE_FACEBOOK);
             game_login = false;
         }
         else

@@ -46,9 +46,9 @@ public class PopupChallengeResult : GUIPage
 	/// <summary>
 	/// All four arrays are fixed at five slots, and every loop below assumes that count.
 	/// </summary>
-	EnemyInfo[] m_uiEnemyPartySlot = new EnemyInfo[5];
+	EnemyInfo[] m_uiEnemyPartySlot = new EnemyInfo[(int)JClass.EDunBattle.eSLOT_MAX];
 	FrameChallengePartySlot[] m_uiMyPartySlot = new FrameChallengePartySlot[5];
-	float[] m_saveEnemyHP = new float[5];
+	float[] m_saveEnemyHP = new float[(int)JClass.EDunBattle.eSLOT_MAX];
 	float[] m_saveMyPartyHP = new float[5];
 
 	// Use this for initialization
@@ -172,7 +172,7 @@ public class PopupChallengeResult : GUIPage
 				float rate = Mathf.Min( 1.0f, timeElapsed );
 				// Walks all five enemy slots every frame, including empty ones, so those slots
 				// need valid HP and Death references.
-				while( m_nIdxToPartySlot<5 ) 
+				while( m_nIdxToPartySlot<(int)JClass.EDunBattle.eSLOT_MAX ) 
 				{
 					// The saved value is a fraction of max HP. For example, 0.3 remaining gives
 					// 0.7 damage, and at rate 0.5 the gauge shows 0.65.
