@@ -283,18 +283,18 @@ public class PopupUnitEvolution : GUIPage
 
 		// 성장소재
 		// 재료 스톤 정보
-		JDict.JAttrStone as1 = new JDict.JAttrStone(dictUnit.m_eAttribute);
-		m_uiStoneType.spriteName = as1.spriteName;
+		JDict.JAttrStone attrStone = new JDict.JAttrStone(dictUnit.m_eAttribute);
+		m_uiStoneType.spriteName = attrStone.spriteName;
 
 		// 지금 갖고 있는 수
-		int cnt1 = Info.GetStoneCnt(dictUnit.m_eAttribute);
+		int nStoneHave = Info.GetStoneCnt(dictUnit.m_eAttribute);
 		// 필요한 수
-		int cnt2 = JData.Unit.GetUseStoneCountByUnitGrade(dictUnit.m_byGrade);
-		if (cnt2 > 0)
+		int nStoneNeed = JData.Unit.GetUseStoneCountByUnitGrade(dictUnit.m_byGrade);
+		if (nStoneNeed > 0)
 		{
 			// Example: owning 2 of 5 shows a red "2 / 5 (UI0231 2)", and owning 7 shows a green "5
 			// / 5 (UI0231 7)". A required count of 0 or less shows UI0719 instead.
-			m_uiStoneInfo.text = as1.text + " " + (cnt1 < cnt2 ? "[ff0000]" : "[00ff00]") + Mathf.Min(cnt1, cnt2) + " / " + cnt2 + "   (" + Strings.GetSTR("UI0231") + " " + cnt1 + ")";
+			m_uiStoneInfo.text = attrStone.text + " " + (nStoneHave < nStoneNeed ? "[ff0000]" : "[00ff00]") + Mathf.Min(nStoneHave, nStoneNeed) + " / " + nStoneNeed + "   (" + Strings.GetSTR("UI0231") + " " + nStoneHave + ")";
 		}
 		else
 		{

@@ -47,17 +47,17 @@ public class SeveralSweepListItem : Frame
 		m_uiNumber.text = Strings.GetSTR("UI0909", (nNum+1).ToString());
 		m_jDropInfo = jInfo;
 
-		int aggr = jInfo.m_listUnitInfo.Count + jInfo.m_listItemInfo.Count
+		int nRewardCount = jInfo.m_listUnitInfo.Count + jInfo.m_listItemInfo.Count
 			+ jInfo.m_listDropMoney.Count + jInfo.m_listEvlStone.Count;
 		// Fewer rewards are centred by shifting slots: one reward moves slot 0 by 90, and two move
 		// slot 1 by 60.
-		if(aggr == 1)
+		if(nRewardCount == 1)
 		{
 			Vector3 pos = m_trReward[0].localPosition; 
 			pos.x += 90f;
 			m_trReward[0].localPosition = pos;
 		}
-		else if(aggr == 2)
+		else if(nRewardCount == 2)
 		{
 			Vector3 pos = m_trReward[1].localPosition; 
 			pos.x += 60f;
