@@ -125,7 +125,7 @@ public class FrameCosUnitSlot : Frame
                 }
                 else
                 {
-                    this.uiMessage.vals[1] = (float) this.m_nUnitUID;
+                    this.uiMessage.vals[1] = this.m_nUnitUID;
                     this.SetUnitID((short) info.m_sUnitID);
                 }
             }
