@@ -139,23 +139,23 @@ public class PageChallenge : GUIPage
 			m_twAlphaUnitInven = m_trUnitInvenList.GetComponent<TweenAlpha>();
 			m_uiUnitInvenCnt = Any.GetChild<UILabel>(m_trUnitInvenList, "StateLabel");
 			m_uiToggleSkillLabel = Any.GetChild<UILabel>(m_trUnitInvenList.FindChild("BtnSkillInfo"), "Label");
-			Transform transform2 = m_trUnitInvenList.FindChild("UIDragScrollView");
-			if (transform2 != null)
+			Transform trDragScrollView = m_trUnitInvenList.FindChild("UIDragScrollView");
+			if (trDragScrollView != null)
 			{
-				m_uiUnitInven = Any.GetChild<UIScrollView>(transform2, "UIScrollView");
+				m_uiUnitInven = Any.GetChild<UIScrollView>(trDragScrollView, "UIScrollView");
 				m_uiUnitInven.numMaintainActivate = 12;
-				UIPanel component = m_uiUnitInven.GetComponent<UIPanel>();
+				UIPanel uiPanel = m_uiUnitInven.GetComponent<UIPanel>();
 				// Centre of the top-left slot inside the scroll panel. For a 700 x 900 panel this
 				// is (-262.5, 337.5).
-				m_vecSquareOne = new Vector3(-1f * component.width / 2f + m_fUnitSlotWidth / 2f, component.height / 2f - m_fUnitSlotHeight / 2f, 0f);
+				m_vecSquareOne = new Vector3(-1f * uiPanel.width / 2f + m_fUnitSlotWidth / 2f, uiPanel.height / 2f - m_fUnitSlotHeight / 2f, 0f);
 			}
 			m_objInvenEmpty = m_trUnitInvenList.FindChild("empty").gameObject;
 		}
 		transform = base.transform.FindChild("PartyList");
 		if (transform != null)
 		{
-			GameObject original = ContainerSys.GUIContainer.single.GetGUI("ChallengeUnitLineUp");
-			m_unitLineUp = GUIMgr.single.Create(original).GetComponent<ChallengeUnitLineUp>();
+			GameObject prefab = ContainerSys.GUIContainer.single.GetGUI("ChallengeUnitLineUp");
+			m_unitLineUp = GUIMgr.single.Create(prefab).GetComponent<ChallengeUnitLineUp>();
 	
 			m_unitLineUp.transform.parent = transform;
 			m_unitLineUp.transform.localScale = Vector3.one;
@@ -163,10 +163,10 @@ public class PageChallenge : GUIPage
 			m_unitLineUp.gameObject.SetActive(false);
 			m_uiLeaderEffect = Any.GetChild<UILabel>(transform.FindChild("leader"), "effect");
 			m_uiLeaderCondition = Any.GetChild<UILabel>(transform.FindChild("leader"), "condition");
-			Transform transform3 = transform.FindChild("leader");
-			if (transform3 != null)
+			Transform trLeader = transform.FindChild("leader");
+			if (trLeader != null)
 			{
-				m_objBtnLeader = transform3.FindChild("BtnSetLeader").gameObject;
+				m_objBtnLeader = trLeader.FindChild("BtnSetLeader").gameObject;
 				m_objBtnLeader.SetActive(false);
 			}
 		}
@@ -254,31 +254,31 @@ public class PageChallenge : GUIPage
 	private void RefreshProgressStage(int nStage)
 	{
 		m_objProgressInfo.SetActive(true);
-		int num = 0;
+		int nStageCnt = 0;
 		foreach (KeyValuePair<short, JDict.JDictDungeonInfo> item in JData.Dungeon.m_dicDungeon)
 		{
 			if (item.Value.m_eDunType == JDict.EDunType.eDunChallenge)
 			{
-				num++;
+				nStageCnt++;
 			}
 		}
 		for (int i = 0; i < m_uiProgressStage.Length; i++)
 		{
-			m_uiProgressStage[i].text = (nStage + 1) + " / " + num;
+			m_uiProgressStage[i].text = (nStage + 1) + " / " + nStageCnt;
 		}
 		// Fraction of the way to the boss. Stage 2 of 5 gives 2 / 4 = 0.5. The arrow then moves
 		// right by that fraction of the combined horizontal distance of the arrow and boss
 		// markers. With arrow x = -200 and boss x = 200, it moves by 400 * 0.5 = 200.
-		float num2 = (float)nStage / (float)(num - 1);
+		float fProgress = (float)nStage / (float)(nStageCnt - 1);
 		// The arrow's current position is read back and shifted. The result therefore depends on
 		// where the arrow already sits when this runs.
-		Vector3 localPosition = m_trCurProgressPos.localPosition;
-		Vector3 localPosition2 = m_trBossProgressPos.localPosition;
-		float num3 = Mathf.Abs(localPosition.x) + Mathf.Abs(localPosition2.x);
-		num3 *= num2;
-		localPosition.x += num3;
-		m_trCurProgressPos.localPosition = localPosition;
-		m_uiCurProgressGauge.fillAmount = num2;
+		Vector3 vecArrowPos = m_trCurProgressPos.localPosition;
+		Vector3 vecBossPos = m_trBossProgressPos.localPosition;
+		float fMoveX = Mathf.Abs(vecArrowPos.x) + Mathf.Abs(vecBossPos.x);
+		fMoveX *= fProgress;
+		vecArrowPos.x += fMoveX;
+		m_trCurProgressPos.localPosition = vecArrowPos;
+		m_uiCurProgressGauge.fillAmount = fProgress;
 		// The level is stored zero-based, so a stored 0 is displayed as "Lv. 1".
 		m_uiCurLv.text = "Lv. " + (Info.jAccountInfo.m_byDunChallLv + 1);
 	}
@@ -286,54 +286,54 @@ public class PageChallenge : GUIPage
 	private void RefreshChallengeList()
 	{
 		m_uiStageList.SetDragAmount(0f, 0f, false);
-		float num = 0f;
-		float num2 = 0f;
+		float fCardPitch = 0f;
+		float fCardHeight = 0f;
 		List<GameObject> list = new List<GameObject>();
-		int num3 = 0;
+		int nIndex = 0;
 		foreach (KeyValuePair<short, JClass.JChallengeMonInfo> item in m_dictMonInfo)
 		{
-			GameObject original = ContainerSys.GUIContainer.single.GetGUI("ChallengeModeListItem");
-			GameObject gameObject = GUIMgr.single.Create(original);
-			gameObject.name = "{index:" + num3 + "}";
-			gameObject.transform.parent = m_uiStageList.transform;
-			gameObject.AddComponent<UIDragScrollView>().scrollView = m_uiStageList;
-			list.Add(gameObject);
-			ChallengeModeListItem component = gameObject.GetComponent<ChallengeModeListItem>();
-			if (component != null)
+			GameObject prefab = ContainerSys.GUIContainer.single.GetGUI("ChallengeModeListItem");
+			GameObject goCard = GUIMgr.single.Create(prefab);
+			goCard.name = "{index:" + nIndex + "}";
+			goCard.transform.parent = m_uiStageList.transform;
+			goCard.AddComponent<UIDragScrollView>().scrollView = m_uiStageList;
+			list.Add(goCard);
+			ChallengeModeListItem listItem = goCard.GetComponent<ChallengeModeListItem>();
+			if (listItem != null)
 			{
-				component.SetData(num3, item.Value);
+				listItem.SetData(nIndex, item.Value);
 			}
-			if (num3 == 0)
+			if (nIndex == 0)
 			{
-				Transform transform = gameObject.transform.FindChild("background");
-				if (transform != null)
+				Transform trBackground = goCard.transform.FindChild("background");
+				if (trBackground != null)
 				{
-					UISprite component2 = transform.GetComponent<UISprite>();
-					if (component2 != null)
+					UISprite spBackground = trBackground.GetComponent<UISprite>();
+					if (spBackground != null)
 					{
 						// The card pitch is taken from the first card's background width plus an
 						// 18-unit gap. If no background sprite is found, the pitch stays 0 and all
 						// cards stack at one x.
-						num = component2.localSize.x + 18f;
+						fCardPitch = spBackground.localSize.x + 18f;
 					}
 				}
 			}
-			num3++;
+			nIndex++;
 		}
 		m_nMaxStage = list.Count - 1;
-		// Horizontal offset that centres a card in the clip region, with a 10-unit nudge. num5 is
+		// Horizontal offset that centres a card in the clip region, with a 10-unit nudge. fOffsetY is
 		// computed but not applied to the card positions.
-		float num4 = m_scrollPanel.baseClipRegion.x + (m_scrollPanel.baseClipRegion.z - num) * 0.5f + 10f;
-		float num5 = m_scrollPanel.baseClipRegion.y + (m_scrollPanel.baseClipRegion.w - num2) * 0.5f;
+		float fOffsetX = m_scrollPanel.baseClipRegion.x + (m_scrollPanel.baseClipRegion.z - fCardPitch) * 0.5f + 10f;
+		float fOffsetY = m_scrollPanel.baseClipRegion.y + (m_scrollPanel.baseClipRegion.w - fCardHeight) * 0.5f;
 		for (int i = 0; i < list.Count; i++)
 		{
-			Transform transform2 = list[i].transform;
-			Vector3 zero = Vector3.zero;
-			zero.x += (0f - num4) + (float)i * num;
-			transform2.localPosition = zero;
+			Transform trCard = list[i].transform;
+			Vector3 vecPos = Vector3.zero;
+			vecPos.x += (0f - fOffsetX) + (float)i * fCardPitch;
+			trCard.localPosition = vecPos;
 			// Only the start stage's card is active. MoveScroll switches cards one at a time
 			// instead of scrolling.
-			transform2.gameObject.SetActive(CheckStartActive(i));
+			trCard.gameObject.SetActive(CheckStartActive(i));
 		}
 		m_uiStageList.ResetPosition();
 	}
@@ -379,74 +379,74 @@ public class PageChallenge : GUIPage
 			return;
 		}
 		SortUnitInvenList(list);
-		int num = 0;
-		IEnumerator enumerator2 = list.GetEnumerator();
-		enumerator2.Reset();
+		int nSlot = 0;
+		IEnumerator enumSorted = list.GetEnumerator();
+		enumSorted.Reset();
 		// Slots are created lazily and reused on later refreshes. The loop runs to the inventory
 		// maximum, but it stops early at JData.Statics.m_byUnitMaxExtendSlot. Slots past the end
 		// of the unit list are set to UID -1.
-		while (num < m_nMaxSlotCount)
+		while (nSlot < m_nMaxSlotCount)
 		{
-			if (num == (int)JData.Statics.m_byUnitMaxExtendSlot)
+			if (nSlot == (int)JData.Statics.m_byUnitMaxExtendSlot)
 			{
 				break;
 			}
-			if (m_listUnitInvenSlot.Count <= num)
+			if (m_listUnitInvenSlot.Count <= nSlot)
 			{
 				// Grid layout of m_nAlighAmount (4) columns, filled row by row from the top-left
 				// slot. Index 5 falls in row 1, column 1, which gives x = corner.x + 175 and y =
 				// corner.y - 225.
-				int num2 = num / m_nAlighAmount;
-				int num3 = num - num2 * m_nAlighAmount;
-				float num4 = m_vecSquareOne.x + m_fUnitSlotWidth * (float)num3;
-				float num5 = m_vecSquareOne.y - m_fUnitSlotHeight * (float)num2;
-				GameObject original = ContainerSys.GUIContainer.single.GetGUI("FrameChallengePartySlot");
-				GameObject gameObject = GUIMgr.single.Create(original);
-				gameObject.name = "{index:" + num + "}";
-				gameObject.transform.parent = m_uiUnitInven.transform;
-				gameObject.transform.localPosition = new Vector3(num4, num5, 0f);
-				gameObject.AddComponent<UIDragScrollView>().scrollView = m_uiUnitInven;
-				m_listUnitInvenObj.Add(gameObject);
-				m_listUnitInvenSlot.Add(gameObject.GetComponent<FrameChallengePartySlot>());
-				m_listUnitInvenSlot[num].Init(num, -1L);
+				int nRow = nSlot / m_nAlighAmount;
+				int nCol = nSlot - nRow * m_nAlighAmount;
+				float fPosX = m_vecSquareOne.x + m_fUnitSlotWidth * (float)nCol;
+				float fPosY = m_vecSquareOne.y - m_fUnitSlotHeight * (float)nRow;
+				GameObject prefab = ContainerSys.GUIContainer.single.GetGUI("FrameChallengePartySlot");
+				GameObject goSlot = GUIMgr.single.Create(prefab);
+				goSlot.name = "{index:" + nSlot + "}";
+				goSlot.transform.parent = m_uiUnitInven.transform;
+				goSlot.transform.localPosition = new Vector3(fPosX, fPosY, 0f);
+				goSlot.AddComponent<UIDragScrollView>().scrollView = m_uiUnitInven;
+				m_listUnitInvenObj.Add(goSlot);
+				m_listUnitInvenSlot.Add(goSlot.GetComponent<FrameChallengePartySlot>());
+				m_listUnitInvenSlot[nSlot].Init(nSlot, -1L);
 			}
-			long num6 = -1L;
-			if (enumerator2.MoveNext())
+			long nUnitUID = -1L;
+			if (enumSorted.MoveNext())
 			{
-				KeyValuePair<JClass.JUnitInfo, JDict.JDictUnitInfo> keyValuePair = (KeyValuePair<JClass.JUnitInfo, JDict.JDictUnitInfo>)enumerator2.Current;
-				num6 = keyValuePair.Key.m_nUnitUID;
+				KeyValuePair<JClass.JUnitInfo, JDict.JDictUnitInfo> keyValuePair = (KeyValuePair<JClass.JUnitInfo, JDict.JDictUnitInfo>)enumSorted.Current;
+				nUnitUID = keyValuePair.Key.m_nUnitUID;
 			}
-			m_listUnitInvenSlot[num].SetUnit(num6);
-			JClass.JChallengeUnitInfo value2;
+			m_listUnitInvenSlot[nSlot].SetUnit(nUnitUID);
+			JClass.JChallengeUnitInfo challUnitInfo;
 			// Units with no challenge record show full HP and no skill charge. Units with a record
 			// show current HP divided by their computed max HP.
-			if (Info.m_dictChallengeUnitInfo.TryGetValue(num6, out value2))
+			if (Info.m_dictChallengeUnitInfo.TryGetValue(nUnitUID, out challUnitInfo))
 			{
-				float num7 = value2.m_nCurHP;
-				KeyValuePair<JClass.JUnitInfo, JDict.JDictUnitInfo> keyValuePair2 = (KeyValuePair<JClass.JUnitInfo, JDict.JDictUnitInfo>)enumerator2.Current;
-				int num8 = Info.CalcUnitMaxHP(keyValuePair2.Key, keyValuePair2.Value);
-				m_listUnitInvenSlot[num].SetHP(num7 / (float)num8, true);
-				m_listUnitInvenSlot[num].SetSkillCharge(value2.m_bySkillCharge1, value2.m_bySkillCharge2);
+				float fCurHP = challUnitInfo.m_nCurHP;
+				KeyValuePair<JClass.JUnitInfo, JDict.JDictUnitInfo> keyValuePair2 = (KeyValuePair<JClass.JUnitInfo, JDict.JDictUnitInfo>)enumSorted.Current;
+				int nMaxHP = Info.CalcUnitMaxHP(keyValuePair2.Key, keyValuePair2.Value);
+				m_listUnitInvenSlot[nSlot].SetHP(fCurHP / (float)nMaxHP, true);
+				m_listUnitInvenSlot[nSlot].SetSkillCharge(challUnitInfo.m_bySkillCharge1, challUnitInfo.m_bySkillCharge2);
 			}
 			else
 			{
-				m_listUnitInvenSlot[num].SetHP(1f, true);
-				m_listUnitInvenSlot[num].SetSkillCharge(0, 0);
+				m_listUnitInvenSlot[nSlot].SetHP(1f, true);
+				m_listUnitInvenSlot[nSlot].SetSkillCharge(0, 0);
 			}
 			// Maps a unit UID to its slot index so that RefreshInvenSlot can update a single slot.
 			// The mapping is overwritten whenever a unit moves to another slot after re-sorting.
-			if (num6 != -1)
+			if (nUnitUID != -1)
 			{
-				if (!m_dicIndexKey.ContainsKey(num6))
+				if (!m_dicIndexKey.ContainsKey(nUnitUID))
 				{
-					m_dicIndexKey.Add(num6, num);
+					m_dicIndexKey.Add(nUnitUID, nSlot);
 				}
 				else
 				{
-					m_dicIndexKey[num6] = num;
+					m_dicIndexKey[nUnitUID] = nSlot;
 				}
 			}
-			num++;
+			nSlot++;
 		}
 		RefreshToggleSkillLabel();
 	}
@@ -455,14 +455,14 @@ public class PageChallenge : GUIPage
 	{
 		m_nMaxSlotCount = JData.MAX_UNIT_INVEN;
 		string text = Strings.GetSTR("UI0916");
-		string text2 = "[0088ff]";
+		string strColor = "[0088ff]";
 		// The count turns red when the account's total unit count, not the filtered count, reaches
 		// the inventory maximum.
 		if (Info.jAccountInfo.m_dictUnit.Count >= m_nMaxSlotCount)
 		{
-			text2 = "[ff0000]";
+			strColor = "[ff0000]";
 		}
-		text = text + "\n" + text2 + " (" + nCnt + "/" + JData.MAX_UNIT_INVEN + ")";
+		text = text + "\n" + strColor + " (" + nCnt + "/" + JData.MAX_UNIT_INVEN + ")";
 		m_uiUnitInvenCnt.text = text;
 	}
 
@@ -490,17 +490,17 @@ public class PageChallenge : GUIPage
 
 	private void RefreshBtns(int nStage)
 	{
-		short num = FindDunID(nStage);
-		if (num == -1)
+		short sDunID = FindDunID(nStage);
+		if (sDunID == -1)
 		{
 			return;
 		}
-		if (!m_dictMonInfo.ContainsKey(num))
+		if (!m_dictMonInfo.ContainsKey(sDunID))
 		{
 			return;
 		}
-		bool bReward = m_dictMonInfo[num].m_bReward;
-		bool bFinish = m_dictMonInfo[num].m_bFinish;
+		bool bReward = m_dictMonInfo[sDunID].m_bReward;
+		bool bFinish = m_dictMonInfo[sDunID].m_bFinish;
 		// A reward can be claimed only once the stage is finished and the reward has not yet been
 		// taken. Start stays enabled only while the stage is unfinished.
 		m_uiRewardBtn.ButtonEnable(!bReward && bFinish);
@@ -524,8 +524,8 @@ public class PageChallenge : GUIPage
 	/// </summary>
 	public bool IsFilter(JClass.JUnitInfo jInfo, JDict.JDictUnitInfo jDict)
 	{
-		int num = JData.UnitGetLevel(jDict.m_byGrade, (int)jInfo.m_nUnitExp);
-		if (num < m_limitLv)
+		int nLevel = JData.UnitGetLevel(jDict.m_byGrade, (int)jInfo.m_nUnitExp);
+		if (nLevel < m_limitLv)
 		{
 			return false;
 		}
@@ -577,13 +577,13 @@ public class PageChallenge : GUIPage
 				return 1;
 			}
 		
-			bool flag = Info.IsCurLineupUnit(key.m_nUnitUID);
-			bool flag2 = Info.IsCurLineupUnit(key2.m_nUnitUID);
-			if (flag && !flag2)
+			bool bLineupX = Info.IsCurLineupUnit(key.m_nUnitUID);
+			bool bLineupY = Info.IsCurLineupUnit(key2.m_nUnitUID);
+			if (bLineupX && !bLineupY)
 			{
 				return -1;
 			}
-			if (!flag && flag2)
+			if (!bLineupX && bLineupY)
 			{
 				return 1;
 			}
@@ -638,28 +638,28 @@ public class PageChallenge : GUIPage
 		{
 			return;
 		}
-		int num = 0;
+		int nStage = 0;
 		if (bLeft)
 		{
-			num = m_nMoveStage - 1;
-			if (num < 0)
+			nStage = m_nMoveStage - 1;
+			if (nStage < 0)
 			{
 				return;
 			}
 		}
 		else
 		{
-			num = m_nMoveStage + 1;
-			if (num > m_nMaxStage)
+			nStage = m_nMoveStage + 1;
+			if (nStage > m_nMaxStage)
 			{
 				return;
 			}
 		}
-		RefreshRewardBtnEventInfo(num);
-		RefreshBtns(num);
+		RefreshRewardBtnEventInfo(nStage);
+		RefreshBtns(nStage);
 		// Child index equals stage index, because cards are parented in enumeration order. The new
 		// card is shown before the old one is hidden, and m_nMoveStage is updated last.
-		Transform child = m_uiStageList.transform.GetChild(num);
+		Transform child = m_uiStageList.transform.GetChild(nStage);
 		if ((bool)child)
 		{
 			child.gameObject.SetActive(true);
@@ -669,7 +669,7 @@ public class PageChallenge : GUIPage
 		{
 			child.gameObject.SetActive(false);
 		}
-		m_nMoveStage = num;
+		m_nMoveStage = nStage;
 		m_uiStageList.ResetPosition();
 	}
 
@@ -726,12 +726,12 @@ public class PageChallenge : GUIPage
 
 	private void RefreshInvenSlot(long nUnitUID)
 	{
-		int value = -1;
-		if (!m_dicIndexKey.TryGetValue(nUnitUID, out value))
+		int nIndex = -1;
+		if (!m_dicIndexKey.TryGetValue(nUnitUID, out nIndex))
 		{
 			return;
 		}
-		m_listUnitInvenSlot[value].SetUnit(nUnitUID);
+		m_listUnitInvenSlot[nIndex].SetUnit(nUnitUID);
 	}
 
 	public void OnUnitDequeACK(byte bytePartyIdx, byte bytePosFrom, long nUnitUIDFrom, byte bytePosTo, long nUnitUIDTo)
@@ -741,46 +741,46 @@ public class PageChallenge : GUIPage
 		bool bLeader = false;
 		// When a party has no entry yet, an empty one is created. The first unit placed in it is
 		// marked as leader.
-		Dictionary<long, JClass.JUnitDequeInfo> value = new Dictionary<long, JClass.JUnitDequeInfo>();
-		if (!Info.jAccountInfo.m_dictDequeUnit.TryGetValue(bytePartyIdx, out value))
+		Dictionary<long, JClass.JUnitDequeInfo> dictParty = new Dictionary<long, JClass.JUnitDequeInfo>();
+		if (!Info.jAccountInfo.m_dictDequeUnit.TryGetValue(bytePartyIdx, out dictParty))
 		{
 			bLeader = true;
 			Info.jAccountInfo.m_dictDequeUnit.Add(bytePartyIdx, new Dictionary<long, JClass.JUnitDequeInfo>());
-			value = Info.jAccountInfo.m_dictDequeUnit[bytePartyIdx];
+			dictParty = Info.jAccountInfo.m_dictDequeUnit[bytePartyIdx];
 		}
-		JClass.JUnitDequeInfo value2 = null;
+		JClass.JUnitDequeInfo jDeque = null;
 		// If the target unit is already in the party, this is a swap: only the two positions are
 		// exchanged. Otherwise the "from" unit is removed and the new unit takes its place,
 		// inheriting the removed unit's leader flag.
-		if (value.TryGetValue(nUnitUIDTo, out value2))
+		if (dictParty.TryGetValue(nUnitUIDTo, out jDeque))
 		{
-			value2.m_byUnitPosition = bytePosTo;
+			jDeque.m_byUnitPosition = bytePosTo;
 			m_unitLineUp.PlayLinuUpEffect(bytePosTo, "clickenter");
-			value2 = null;
-			if (value.TryGetValue(nUnitUIDFrom, out value2))
+			jDeque = null;
+			if (dictParty.TryGetValue(nUnitUIDFrom, out jDeque))
 			{
-				value2.m_byUnitPosition = bytePosFrom;
+				jDeque.m_byUnitPosition = bytePosFrom;
 				m_unitLineUp.PlayLinuUpEffect(bytePosFrom, "clickenter");
 			}
 		}
 		else
 		{
-			value2 = null;
-			if (value.TryGetValue(nUnitUIDFrom, out value2))
+			jDeque = null;
+			if (dictParty.TryGetValue(nUnitUIDFrom, out jDeque))
 			{
-				bLeader = value2.m_bLeader;
-				value.Remove(nUnitUIDFrom);
+				bLeader = jDeque.m_bLeader;
+				dictParty.Remove(nUnitUIDFrom);
 			}
 			JClass.JUnitInfo info = new JClass.JUnitInfo();
 			// The new unit is added only if it exists in the account. If it does not, the removed
 			// unit is simply gone from the party.
 			if (Info.UnitGetInfo(nUnitUIDTo, out info))
 			{
-				value2 = new JClass.JUnitDequeInfo();
-				value2.m_nUnitUID = nUnitUIDTo;
-				value2.m_byUnitPosition = bytePosTo;
-				value2.m_bLeader = bLeader;
-				value.Add(nUnitUIDTo, value2);
+				jDeque = new JClass.JUnitDequeInfo();
+				jDeque.m_nUnitUID = nUnitUIDTo;
+				jDeque.m_byUnitPosition = bytePosTo;
+				jDeque.m_bLeader = bLeader;
+				dictParty.Add(nUnitUIDTo, jDeque);
 				m_unitLineUp.PlayLinuUpEffect(bytePosTo, "clickenter");
 			}
 		}
@@ -790,8 +790,8 @@ public class PageChallenge : GUIPage
 		ChangeState(FramePartySlot.EState.eNormal);
 		// Positions are checked in this fixed order, and only the first occupied one is examined.
 		// A confirmation message appears if that unit's class is not 0.
-		byte[] array = new byte[9] { 2, 5, 8, 1, 4, 7, 0, 3, 6 };
-		for (int i = 0; i < array.Length; i++)
+		byte[] arPosOrder = new byte[9] { 2, 5, 8, 1, 4, 7, 0, 3, 6 };
+		for (int i = 0; i < arPosOrder.Length; i++)
 		{
 			bool bFound = false;
 			Dictionary<long, JClass.JUnitDequeInfo> dictDeque;
@@ -800,7 +800,7 @@ public class PageChallenge : GUIPage
 				foreach (KeyValuePair<long, JClass.JUnitDequeInfo> item in dictDeque)
 				{
 					JClass.JUnitDequeInfo dequeInfo = item.Value;
-					if (dequeInfo.m_byUnitPosition != array[i])
+					if (dequeInfo.m_byUnitPosition != arPosOrder[i])
 					{
 						continue;
 					}
@@ -828,10 +828,10 @@ public class PageChallenge : GUIPage
 	{
 		ContainerSys.SoundContainer.single.Play("dequip");
 
-		Dictionary<long, JClass.JUnitDequeInfo> value = new Dictionary<long, JClass.JUnitDequeInfo>();
-		if (Info.jAccountInfo.m_dictDequeUnit.TryGetValue(byPartyIdx, out value))
+		Dictionary<long, JClass.JUnitDequeInfo> dictDeque = new Dictionary<long, JClass.JUnitDequeInfo>();
+		if (Info.jAccountInfo.m_dictDequeUnit.TryGetValue(byPartyIdx, out dictDeque))
 		{
-			value.Remove(nUnitUID);
+			dictDeque.Remove(nUnitUID);
 		}
 		RefreshLineUpInfo();
 		ChangeState(FramePartySlot.EState.eNormal);
@@ -843,19 +843,19 @@ public class PageChallenge : GUIPage
 		{
 			return;
 		}
-		long num = -1L;
+		long nUnitUID = -1L;
 		FramePartySlot framePartySlot = null;
 		if (m_unitLineUp.GetChallengePartySlot(byDequePos) != null)
 		{
 			framePartySlot = m_unitLineUp.GetChallengePartySlot(byDequePos).GetPartySlot();
-			num = framePartySlot.GetUnitUID();
+			nUnitUID = framePartySlot.GetUnitUID();
 		}
 		if (m_unitLineUp.GetState(byDequePos) == FramePartySlot.EState.eNormal)
 		{
-			if (framePartySlot != null && num != -1)
+			if (framePartySlot != null && nUnitUID != -1)
 			{
 				Info._selectedUnit = framePartySlot;
-				Info.nSaveSelectedUnitUID = num;
+				Info.nSaveSelectedUnitUID = nUnitUID;
 				SceneSys.JPage.obj.OpenPopup("PopupUnitInfo");
 			}
 		}
@@ -864,15 +864,15 @@ public class PageChallenge : GUIPage
 			// Placing a unit is refused when the lineup already has 5 units, the target slot is
 			// empty, and the selected unit is not already in the lineup. Moves and replacements
 			// within a full lineup are still sent.
-			if ((Info.UnitLineupCnt() >= 5) && (num == -1) && (!Info.IsCurLineupUnit(Info.nSaveSelectedUnitUID)))
+			if ((Info.UnitLineupCnt() >= 5) && (nUnitUID == -1) && (!Info.IsCurLineupUnit(Info.nSaveSelectedUnitUID)))
 			{
 				return;
 			}
 			JNetSys.JNetClient.Obj.UnitDequeInsert_REQ(Info._selectedUnitUID, Info.m_byteSelectedParty, byDequePos);
 		}
-		else if (m_unitLineUp.GetState(byDequePos) == FramePartySlot.EState.eChangeLeader && num != -1)
+		else if (m_unitLineUp.GetState(byDequePos) == FramePartySlot.EState.eChangeLeader && nUnitUID != -1)
 		{
-			JNetSys.JNetClient.Obj.UnitDequeLeaderUpdate_REQ(num, Info.m_byteSelectedParty);
+			JNetSys.JNetClient.Obj.UnitDequeLeaderUpdate_REQ(nUnitUID, Info.m_byteSelectedParty);
 		}
 	}
 
@@ -939,15 +939,15 @@ public class PageChallenge : GUIPage
 	public short FindDunID(int nStage)
 	{
 		short result = -1;
-		int num = 0;
+		int nIndex = 0;
 		foreach (KeyValuePair<short, JClass.JChallengeMonInfo> item in m_dictMonInfo)
 		{
-			if (num == nStage)
+			if (nIndex == nStage)
 			{
 				result = item.Key;
 				break;
 			}
-			num++;
+			nIndex++;
 		}
 		return result;
 	}
@@ -980,22 +980,22 @@ public class PageChallenge : GUIPage
 
 	public bool IsGetReward(short sDunID)
 	{
-		bool flag = false;
+		bool bReward = false;
 		if (m_dictMonInfo.ContainsKey(sDunID))
 		{
-			flag = m_dictMonInfo[sDunID].m_bReward;
+			bReward = m_dictMonInfo[sDunID].m_bReward;
 		}
-		return flag;
+		return bReward;
 	}
 
 	public bool IsFinishChallenge(short sDunID)
 	{
-		bool flag = false;
+		bool bFinish = false;
 		if (m_dictMonInfo.ContainsKey(sDunID))
 		{
-			flag = m_dictMonInfo[sDunID].m_bFinish;
+			bFinish = m_dictMonInfo[sDunID].m_bFinish;
 		}
-		return flag;
+		return bFinish;
 	}
 
 	public void SetStartBtnEnable(bool bEnable)
