@@ -365,8 +365,7 @@ public class PageChallenge : GUIPage
 			{
 				continue;
 			}
-			bool flag = IsFilter(jUnitInfo, unitInfo);
-			if (!flag)
+			if (!IsFilter(jUnitInfo, unitInfo))
 			{
 				continue;
 			}
@@ -425,7 +424,7 @@ public class PageChallenge : GUIPage
 				float fCurHP = challUnitInfo.m_nCurHP;
 				KeyValuePair<JClass.JUnitInfo, JDict.JDictUnitInfo> keyValuePair2 = (KeyValuePair<JClass.JUnitInfo, JDict.JDictUnitInfo>)enumSorted.Current;
 				int nMaxHP = Info.CalcUnitMaxHP(keyValuePair2.Key, keyValuePair2.Value);
-				m_listUnitInvenSlot[nSlot].SetHP(fCurHP / (float)nMaxHP, true);
+				m_listUnitInvenSlot[nSlot].SetHP(fCurHP / nMaxHP, true);
 				m_listUnitInvenSlot[nSlot].SetSkillCharge(challUnitInfo.m_bySkillCharge1, challUnitInfo.m_bySkillCharge2);
 			}
 			else
@@ -472,8 +471,7 @@ public class PageChallenge : GUIPage
 		{
 			return;
 		}
-		string text = (!m_bShowSkill) ? Strings.GetSTR("UI0948") : Strings.GetSTR("UI0949");
-		m_uiToggleSkillLabel.text = text;
+		m_uiToggleSkillLabel.text = (!m_bShowSkill) ? Strings.GetSTR("UI0948") : Strings.GetSTR("UI0949");
 	}
 
 	private void RefreshRewardBtnEventInfo(int nStage)
@@ -482,9 +480,8 @@ public class PageChallenge : GUIPage
 		{
 			return;
 		}
-		float[] array = new float[1];
-		array[0] = nStage;
-		float[] args = array;
+		float[] args = new float[1];
+		args[0] = nStage;
 		m_uiRewardBtn.SetEventKey("get_reward", null, args);
 	}
 
@@ -505,11 +502,11 @@ public class PageChallenge : GUIPage
 		// taken. Start stays enabled only while the stage is unfinished.
 		m_uiRewardBtn.ButtonEnable(!bReward && bFinish);
 		m_uiStartBtn.ButtonEnable(!bFinish);
-		if ((bool)m_objPrevBtn)
+		if (m_objPrevBtn)
 		{
 			m_objPrevBtn.SetActive(nStage > 0);
 		}
-		if ((bool)m_objNextBtn)
+		if (m_objNextBtn)
 		{
 			// Normally the player cannot page past the start stage. With m_bNextChallenge set, the
 			// player can page one stage further, which matches the start stage being one lower in
@@ -660,12 +657,12 @@ public class PageChallenge : GUIPage
 		// Child index equals stage index, because cards are parented in enumeration order. The new
 		// card is shown before the old one is hidden, and m_nMoveStage is updated last.
 		Transform child = m_uiStageList.transform.GetChild(nStage);
-		if ((bool)child)
+		if (child)
 		{
 			child.gameObject.SetActive(true);
 		}
 		child = m_uiStageList.transform.GetChild(m_nMoveStage);
-		if ((bool)child)
+		if (child)
 		{
 			child.gameObject.SetActive(false);
 		}
