@@ -41,15 +41,15 @@ public class UIDropDownList : Frame
 		{
 			this.mItems[0].SetValue(-1, str);
 		}
-		int num = 1;
+		int nIdx = 1;
 		IDictionaryEnumerator enumerator = this.dicValue.GetEnumerator();
 		enumerator.Reset();
-		while (enumerator.MoveNext() && num < this.mItems.Count)
+		while (enumerator.MoveNext() && nIdx < this.mItems.Count)
 		{
-			this.mItems[num].SetValue((int)enumerator.Key, (string)enumerator.Value);
+			this.mItems[nIdx].SetValue((int)enumerator.Key, (string)enumerator.Value);
 			// Entries are hidden after each refresh, so picking one closes the list.
-			this.mItems[num].gameObject.SetActive(false);
-			num++;
+			this.mItems[nIdx].gameObject.SetActive(false);
+			nIdx++;
 		}
 	}
 
@@ -63,11 +63,11 @@ public class UIDropDownList : Frame
 
 	private void AddItem()
 	{
-		GameObject gameObject = GUIMgr.single.Create(ContainerSys.GUIContainer.single.GetGUI("UIDropDownItem"));
-		gameObject.transform.parent = base.transform;
-		UIDropDownItem component = gameObject.GetComponent<UIDropDownItem>();
-		component.init(this.mItems.Count, base.transform);
-		this.mItems.Add(component);
+		GameObject goItem = GUIMgr.single.Create(ContainerSys.GUIContainer.single.GetGUI("UIDropDownItem"));
+		goItem.transform.parent = base.transform;
+		UIDropDownItem dropItem = goItem.GetComponent<UIDropDownItem>();
+		dropItem.init(this.mItems.Count, base.transform);
+		this.mItems.Add(dropItem);
 		this.Refresh();
 	}
 

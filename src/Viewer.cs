@@ -12,11 +12,11 @@ public class Viewer : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		back = Any.GetChild<Background>(transform, "Background");
-		GameObject	setb = GameObject.Find("World");
-		if (setb)
+		GameObject	goWorld = GameObject.Find("World");
+		if (goWorld)
 		{
-			WorldSys.World	world = setb.GetComponent<WorldSys.World>();
-			back.transform.parent = setb.transform;
+			WorldSys.World	world = goWorld.GetComponent<WorldSys.World>();
+			back.transform.parent = goWorld.transform;
 			world.background = back;
 			// Once the scenery is handed to the world, this viewer removes itself.
 			Destroy(gameObject);

@@ -252,9 +252,9 @@ public class WeldatoLoginSystem : MonoBehaviour, WeldatoSolution.PrimaryBannerCa
         // as the last login type.
         if (nType == LOGIN_TYPE_WELDATO)
         {
-            EventSys.EventKey ebppen = new EventSys.EventKey();
-            ebppen.key = "open_login_panel";
-            ebppen.Run(null);
+            EventSys.EventKey evtOpenLogin = new EventSys.EventKey();
+            evtOpenLogin.key = "open_login_panel";
+            evtOpenLogin.Run(null);
         }
 
         m_nLastLoginType = nType;
