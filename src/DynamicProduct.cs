@@ -266,30 +266,30 @@ public class DynamicProduct : Frame
         // Draw order: frame at the widget depth, icon one above it, text two above.
         ow.depth = widget.depth + 1;
 
-        UIWidget inter;
+        UIWidget uiIcon;
         if (use_sprite)
         {
             UISprite oi = obj.GetComponent<UISprite>();
             oi.spriteName = image;
-            inter = oi;
+            uiIcon = oi;
         }
         else
         {
             UITexture oi = obj.GetComponent<UITexture>();
             oi.mainTexture = ContainerSys.UITexContainer.single.GetTex(image);
-            inter = oi;
+            uiIcon = oi;
         }
-        inter.transform.localRotation = Quaternion.AngleAxis(rot, Vector3.forward);
+        uiIcon.transform.localRotation = Quaternion.AngleAxis(rot, Vector3.forward);
 
         if(change_size > -1)
         {
-            inter.width = change_size + change;
-            inter.height = change_size + change;
+            uiIcon.width = change_size + change;
+            uiIcon.height = change_size + change;
         }
         else
         {
-            inter.width = dmX;
-            inter.height = dmY;
+            uiIcon.width = dmX;
+            uiIcon.height = dmY;
         }
     }
 
@@ -363,7 +363,7 @@ public class DynamicProduct : Frame
 
     /// <summary>
     /// Grade text is prefix+min, plus prefix+max only when max is above min, then the suffix. For
-    /// example (2,5) builds info1 "2" info1 "5" info2.
+    /// example (2,5) builds strGradePrefix "2" strGradePrefix "5" strSuffix.
     /// </summary>
     private void _set_desc_detail(string desc, int minGrade, int maxGrade, int amount)
     {
@@ -371,12 +371,12 @@ public class DynamicProduct : Frame
 
         if (show_desc)
         {
-            string info1 = Strings.GetSTR("UI0792");
-            string info2 = Strings.GetSTR(desc);
-            desc = info1 + minGrade.ToString();
+            string strGradePrefix = Strings.GetSTR("UI0792");
+            string strSuffix = Strings.GetSTR(desc);
+            desc = strGradePrefix + minGrade.ToString();
             if (maxGrade > minGrade)
-                desc += (info1 + maxGrade.ToString());
-            desc += info2;
+                desc += (strGradePrefix + maxGrade.ToString());
+            desc += strSuffix;
 
             GameObject preb1 = ContainerSys.GUIContainer.single.GetGUI("productdesc");
             GameObject obj1 = (GameObject)Instantiate(preb1);
