@@ -483,7 +483,7 @@ public class JData
                     {
                     }
                     else
-                        desc += Strings.GetSTR("UI0149", ((int)(float)effect.m_fTimeLength).ToString()) + " ";
+                        desc += Strings.GetSTR("UI0149", ((int)effect.m_fTimeLength).ToString()) + " ";
                     // The plural wording is used when the event has more than one target entry.
                     desc += Strings.GetSTR(aniEvent.listTarget.Count > 1 ? "UI0151" : "UI0150") + "\n";
                     foreach (JDict.JDictEffective jEffective in effect.listEffectiveness)

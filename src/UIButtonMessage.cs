@@ -135,14 +135,14 @@ public class UIButtonMessage : MonoBehaviour
         }
 
         UIButtonColor BC = GetComponent<UIButtonColor>();
-        if ((bool)BC)
+        if (BC)
         {
             // Keeps UIButtonColor from repainting the widget back to its old default colour.
             BC.defaultColor = _color_half;
             BC.enabled = enable;
         }
 
-        if ((bool)collider)
+        if (collider)
             collider.enabled = enable;
 
         // Reapplied after the other components change, so the widget colour is the last one set.
