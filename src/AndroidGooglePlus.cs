@@ -94,7 +94,7 @@ public class AndroidGooglePlus : MonoBehaviour
         if (Info.jAccountInfo != null && Info.jAccountInfo.m_nAccountUID != -1 && !Info.change_scene_usa)
             return;
 
-        WeldatoLoginSystem.Obj.m_nLastLoginType = 3;
+        WeldatoLoginSystem.Obj.m_nLastLoginType = WeldatoLoginSystem.LOGIN_TYPE_GOOGLE;
 
         if(bSuccess && GooglePlayManager.instance.player != null)
         {

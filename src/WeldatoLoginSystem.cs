@@ -35,7 +35,7 @@ public class WeldatoLoginSystem : MonoBehaviour, WeldatoSolution.PrimaryBannerCa
     public static bool DEBUG = false;
     public static string VERIOSN = "1.0.1";
 
-    public int m_nLastLoginType = 0;
+    public int m_nLastLoginType = LOGIN_TYPE_NONE;
     // singleton
     public static WeldatoLoginSystem Obj
     {
