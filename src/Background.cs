@@ -45,12 +45,12 @@ public class Background : MonoBehaviour {
 			if (transQueue[(int)i] == null)
 				continue;
 			float		prev_pos = 0;
-			int			num = 0;
+			int			nTile = 0;
 			
 			// Tiles are children named "0", "1", ...; the scan stops at the first missing index.
 			while (true)
 			{
-				Transform	trans = transQueue[(int)i].FindChild(num.ToString());
+				Transform	trans = transQueue[(int)i].FindChild(nTile.ToString());
 				if (trans == null)
 					break;
 				trans.renderer.receiveShadows = Any.IsHighShadow();
@@ -59,9 +59,9 @@ public class Background : MonoBehaviour {
 					setQueue[(int)i].x = trans.position.x;
 				if (trans.position.x > setQueue[(int)i].y)
 					setQueue[(int)i].y = trans.position.x;
-				if (num == 0)
+				if (nTile == 0)
 					prev_pos = trans.position.x;
-				else if (num == 1)
+				else if (nTile == 1)
 					setQueue[(int)i].z = trans.position.x - prev_pos;
 				
 				switch (i)
@@ -101,7 +101,7 @@ public class Background : MonoBehaviour {
 						break;
 				}
 				listQueue[(int)i].Add(trans);
-				++num;
+				++nTile;
 			}
 		}
 	}

@@ -65,8 +65,8 @@ public class FrameCharSlot : Frame
                 // Position counts down from the unit's index among non-external friendlies: index
                 // 0 gives 4, x = 4*310-620 = 620; index 4 gives x = -620. A unit missing from the
                 // list gets index -1, x = 930.
-                int num = 4 - list.IndexOf(this.unit);
-                base.transform.localPosition = new Vector3((float) ((num * 310) - 620), -320f, 0f);
+                int nPos = 4 - list.IndexOf(this.unit);
+                base.transform.localPosition = new Vector3((float) ((nPos * 310) - 620), -320f, 0f);
                 this.uiActSkillBtn1.SetSkillSlot(1, this.unit);
                 this.uiActSkillBtn2.SetSkillSlot(2, this.unit);
             }
@@ -106,24 +106,24 @@ public class FrameCharSlot : Frame
                     base.StartCoroutine(this.uiHPGauge.StartColorEvent(new Color(0.5f, 0f, 0f, 0.5f), new Color(0f, 0.5f, 0f, 0.5f), 0.5f, UIPlane.FadeAlg.Inc));
                 }
             }
-            bool flag = true;
+            bool bEnableSkill = true;
             // Any positive value in buff slot 14 turns off both skill buttons' colliders.
             if (this.unit.buffVal[14] > 0f)
             {
-                flag = false;
+                bEnableSkill = false;
             }
             // Colliders change only when the state flips, not every frame.
-            if (this.enabled_skill != flag)
+            if (this.enabled_skill != bEnableSkill)
             {
-                this.enabled_skill = flag;
+                this.enabled_skill = bEnableSkill;
                 this.uiActSkillBtn1.collider.enabled = this.enabled_skill;
                 this.uiActSkillBtn2.collider.enabled = this.enabled_skill;
             }
-            float num = this.unit.GetHPRate();
+            float fRate = this.unit.GetHPRate();
             // The gauge is pushed only on change, avoiding a redraw each frame.
-            if (this.rateHP != num)
+            if (this.rateHP != fRate)
             {
-                this.rateHP = num;
+                this.rateHP = fRate;
                 this.uiHPGauge.SetFillAmount(this.rateHP);
             }
         }

@@ -57,14 +57,14 @@ public class FrameChat : Frame
 
     public void Refresh(Info.ChatFrom from, float height)
     {
-        bool flag = from == Info.ChatFrom.Echo;
-        this.uiBallon.spriteName = !flag ? "TalkLeft" : "TalkRight";
+        bool bEcho = from == Info.ChatFrom.Echo;
+        this.uiBallon.spriteName = !bEcho ? "TalkLeft" : "TalkRight";
         // colChat is indexed by the ChatFrom value, so it needs an entry for every sender kind.
         Color color = Info.colChat[(int) from];
         this.uiBallon.color = color;
         this.uiTime.color = color;
         this.uiTimeBallon.color = color;
-        if (flag)
+        if (bEcho)
         {
             this.uiLabel.pivot = UIWidget.Pivot.BottomRight;
             this.uiBallon.leftAnchor.absolute = -16;
@@ -93,7 +93,7 @@ public class FrameChat : Frame
             this.uiPosTime.rightAnchor.absolute = 40;
         }
         // Right bubbles sit at x 580, left at -590; height stacks lines vertically.
-        base.transform.localPosition = new Vector3((float) (!flag ? -590 : 580), height, 0f);
+        base.transform.localPosition = new Vector3((float) (!bEcho ? -590 : 580), height, 0f);
         this.uiTime.transform.localPosition = Vector3.zero;
     }
 }

@@ -186,7 +186,7 @@ public class ItemInvenList : Frame
 			if(n == m_nSlotCount && n < JData.Statics.m_byUnitMaxExtendSlot)
 				bIsAddBtn = true;
 
-			GameObject gameObject = null;
+			GameObject goSlot = null;
 
 			// Slots are created only the first time and reused on later refreshes. The positions
 			// come from the index: with 4 per row, n = 6 gives row 1, column 2.
@@ -198,23 +198,23 @@ public class ItemInvenList : Frame
 				float y = m_squareOne.y - (m_fItemHeight * nH);
 
 				if(bIsAddBtn)
-					gameObject = GUIMgr.single.Create(ContainerSys.GUIContainer.single.GetGUI("FrameAddItemSlot"));
+					goSlot = GUIMgr.single.Create(ContainerSys.GUIContainer.single.GetGUI("FrameAddItemSlot"));
 				else
-					gameObject = GUIMgr.single.Create(ContainerSys.GUIContainer.single.GetGUI("FrameItemSlot"));
+					goSlot = GUIMgr.single.Create(ContainerSys.GUIContainer.single.GetGUI("FrameItemSlot"));
 
-				gameObject.name = "{index:" + n.ToString() + "}";
-				gameObject.transform.parent = m_uiItemInven.transform;
-				gameObject.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
-				gameObject.transform.localPosition = new Vector3(x, y, 0);
-				gameObject.AddComponent<UIDragScrollView>().scrollView = m_uiItemInven;
+				goSlot.name = "{index:" + n.ToString() + "}";
+				goSlot.transform.parent = m_uiItemInven.transform;
+				goSlot.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+				goSlot.transform.localPosition = new Vector3(x, y, 0);
+				goSlot.AddComponent<UIDragScrollView>().scrollView = m_uiItemInven;
 
-				m_listItemInven.Add(gameObject);
+				m_listItemInven.Add(goSlot);
 
 				// The add button has no FrameItemSlot, so it is never added to mListItemSlot. That
 				// keeps the slot list indexes matching the item indexes.
 				if(bIsAddBtn) break;
 
-				FrameItemSlot itemSlot = gameObject.GetComponent<FrameItemSlot>();
+				FrameItemSlot itemSlot = goSlot.GetComponent<FrameItemSlot>();
 				itemSlot.m_bIsInven = true;
 				mListItemSlot.Add(itemSlot);
 				mListItemSlot[n].Init(n, -1, -1);

@@ -71,7 +71,7 @@ public class TypingChar : MonoBehaviour
 			return;
 		}
 		this.timeLastTyping = Time.realtimeSinceStartup;
-		bool flag = false;
+		bool bInTag = false;
 		// An NGUI tag from '[' to ']' is added in one step, and spaces and newlines are added
 		// along with the next character, so each tick adds one visible character.
 		while (this.idxChar < this.text.Length)
@@ -79,7 +79,7 @@ public class TypingChar : MonoBehaviour
 			char c = this.text[this.idxChar];
 			this._get_label().text += c.ToString();
 			this.idxChar++;
-			if (flag)
+			if (bInTag)
 			{
 				if (c == ']')
 				{
@@ -88,7 +88,7 @@ public class TypingChar : MonoBehaviour
 			}
 			else if (c == '[')
 			{
-				flag = true;
+				bInTag = true;
 			}
 			else if (c != '\n' && c != ' ')
 			{
