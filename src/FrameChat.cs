@@ -68,7 +68,7 @@ public class FrameChat : Frame
         {
             this.uiLabel.pivot = UIWidget.Pivot.BottomRight;
             this.uiBallon.leftAnchor.absolute = -16;
-            this.uiBallon.rightAnchor.absolute = 0x18;
+            this.uiBallon.rightAnchor.absolute = 24;
             this.uiBallon.bottomAnchor.absolute = -16;
             this.uiBallon.topAnchor.absolute = 10;
             this.uiTime.pivot = UIWidget.Pivot.Right;
@@ -83,9 +83,9 @@ public class FrameChat : Frame
         {
             this.uiLabel.pivot = UIWidget.Pivot.BottomLeft;
             this.uiBallon.leftAnchor.absolute = -24;
-            this.uiBallon.rightAnchor.absolute = 0x10;
+            this.uiBallon.rightAnchor.absolute = 16;
             this.uiBallon.bottomAnchor.absolute = -8;
-            this.uiBallon.topAnchor.absolute = 0x12;
+            this.uiBallon.topAnchor.absolute = 18;
             this.uiTime.pivot = UIWidget.Pivot.Left;
             this.uiPosTime.leftAnchor.relative = 1f;
             this.uiPosTime.rightAnchor.relative = 1f;

@@ -78,11 +78,11 @@ public class FrameKeyTooltip : Frame
 		uiDesc.text = "[ffffff]" + desc + "[-]";
 	}
 
-	private string MakeWord(byte param_1, byte param_2)
+	private string MakeWord(byte byBuyCount, byte byMaxBuy)
 	{
 		// A count equal to its daily cap is shown in red.
-		string strResult = param_1.ToString() + " / " + param_2.ToString();
-		if (param_1 == param_2)
+		string strResult = byBuyCount.ToString() + " / " + byMaxBuy.ToString();
+		if (byBuyCount == byMaxBuy)
 			strResult = "[ff0000]" + strResult + "[-]";
 
 		return strResult;
