@@ -553,75 +553,75 @@ public class PageChallenge : GUIPage
 		// equal.
 		listSort.Sort(delegate(KeyValuePair<JClass.JUnitInfo, JDict.JDictUnitInfo> x, KeyValuePair<JClass.JUnitInfo, JDict.JDictUnitInfo> y)
 		{
-			JClass.JUnitInfo key = x.Key;
-			JClass.JUnitInfo key2 = y.Key;
-			JDict.JDictUnitInfo value = x.Value;
-			JDict.JDictUnitInfo value2 = y.Value;
-			if (!value.m_bOnlyExp && value2.m_bOnlyExp)
+			JClass.JUnitInfo x_jUnit = x.Key;
+			JClass.JUnitInfo y_jUnit = y.Key;
+			JDict.JDictUnitInfo x_jDict = x.Value;
+			JDict.JDictUnitInfo y_jDict = y.Value;
+			if (!x_jDict.m_bOnlyExp && y_jDict.m_bOnlyExp)
 			{
 				return -1;
 			}
-			if (value.m_bOnlyExp && !value2.m_bOnlyExp)
+			if (x_jDict.m_bOnlyExp && !y_jDict.m_bOnlyExp)
 			{
 				return 1;
 			}
-			if (!value.m_bOnlyUpg && value2.m_bOnlyUpg)
+			if (!x_jDict.m_bOnlyUpg && y_jDict.m_bOnlyUpg)
 			{
 				return -1;
 			}
-			if (value.m_bOnlyUpg && !value2.m_bOnlyUpg)
-			{
-				return 1;
-			}
-		
-			bool bLineupX = Info.IsCurLineupUnit(key.m_nUnitUID);
-			bool bLineupY = Info.IsCurLineupUnit(key2.m_nUnitUID);
-			if (bLineupX && !bLineupY)
-			{
-				return -1;
-			}
-			if (!bLineupX && bLineupY)
+			if (x_jDict.m_bOnlyUpg && !y_jDict.m_bOnlyUpg)
 			{
 				return 1;
 			}
 		
-			if (value.m_byGrade > value2.m_byGrade)
+			bool x_lineup = Info.IsCurLineupUnit(x_jUnit.m_nUnitUID);
+			bool y_lineup = Info.IsCurLineupUnit(y_jUnit.m_nUnitUID);
+			if (x_lineup && !y_lineup)
 			{
 				return -1;
 			}
-			if (value.m_byGrade < value2.m_byGrade)
+			if (!x_lineup && y_lineup)
 			{
 				return 1;
 			}
-			if (key.m_byOverLimit > key2.m_byOverLimit)
+		
+			if (x_jDict.m_byGrade > y_jDict.m_byGrade)
 			{
 				return -1;
 			}
-			if (key.m_byOverLimit < key2.m_byOverLimit)
+			if (x_jDict.m_byGrade < y_jDict.m_byGrade)
 			{
 				return 1;
 			}
-			if (key.m_byUpgLv > key2.m_byUpgLv)
+			if (x_jUnit.m_byOverLimit > y_jUnit.m_byOverLimit)
 			{
 				return -1;
 			}
-			if (key.m_byUpgLv < key2.m_byUpgLv)
+			if (x_jUnit.m_byOverLimit < y_jUnit.m_byOverLimit)
 			{
 				return 1;
 			}
-			if (key.m_nUnitExp > key2.m_nUnitExp)
+			if (x_jUnit.m_byUpgLv > y_jUnit.m_byUpgLv)
 			{
 				return -1;
 			}
-			if (key.m_nUnitExp < key2.m_nUnitExp)
+			if (x_jUnit.m_byUpgLv < y_jUnit.m_byUpgLv)
 			{
 				return 1;
 			}
-			if (value.m_eAttribute > value2.m_eAttribute)
+			if (x_jUnit.m_nUnitExp > y_jUnit.m_nUnitExp)
 			{
 				return -1;
 			}
-			if (value.m_eAttribute < value2.m_eAttribute)
+			if (x_jUnit.m_nUnitExp < y_jUnit.m_nUnitExp)
+			{
+				return 1;
+			}
+			if (x_jDict.m_eAttribute > y_jDict.m_eAttribute)
+			{
+				return -1;
+			}
+			if (x_jDict.m_eAttribute < y_jDict.m_eAttribute)
 			{
 				return 1;
 			}
