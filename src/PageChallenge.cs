@@ -110,19 +110,19 @@ public class PageChallenge : GUIPage
 	private void Awake()
 	{
 		Info.pgChallenge = this;
-		Transform transform = base.transform.FindChild("DraggablePanel");
-		if (transform != null)
+		Transform trGroup = base.transform.FindChild("DraggablePanel");
+		if (trGroup != null)
 		{
-			m_uiProgressStage[0] = Any.GetChild<UILabel>(transform.FindChild("Title"), "Stage");
-			m_twAlpahStageInfo = transform.GetComponent<TweenAlpha>();
-			m_uiStageList = Any.GetChild<UIScrollView>(transform, "UIDraggablePanel");
+			m_uiProgressStage[0] = Any.GetChild<UILabel>(trGroup.FindChild("Title"), "Stage");
+			m_twAlpahStageInfo = trGroup.GetComponent<TweenAlpha>();
+			m_uiStageList = Any.GetChild<UIScrollView>(trGroup, "UIDraggablePanel");
 			m_uiStageList.numMaintainActivate = -1;
-			m_scrollPanel = Any.GetChild<UIPanel>(transform, "UIDraggablePanel");
-			m_uiRewardBtn = Any.GetChild<UIButtonMessage>(transform, "BtnReward");
-			m_uiStartBtn = Any.GetChild<UIButtonMessage>(transform, "BtnStart");
-			m_objPrevBtn = transform.FindChild("Title").FindChild("PrevStage").gameObject;
-			m_objNextBtn = transform.FindChild("Title").FindChild("NextStage").gameObject;
-			m_objProgressInfo = transform.FindChild("Progress").gameObject;
+			m_scrollPanel = Any.GetChild<UIPanel>(trGroup, "UIDraggablePanel");
+			m_uiRewardBtn = Any.GetChild<UIButtonMessage>(trGroup, "BtnReward");
+			m_uiStartBtn = Any.GetChild<UIButtonMessage>(trGroup, "BtnStart");
+			m_objPrevBtn = trGroup.FindChild("Title").FindChild("PrevStage").gameObject;
+			m_objNextBtn = trGroup.FindChild("Title").FindChild("NextStage").gameObject;
+			m_objProgressInfo = trGroup.FindChild("Progress").gameObject;
 			m_uiCurProgressGauge = Any.GetChild<UISprite>(m_objProgressInfo.transform, "Gauge");
 			m_trCurProgressPos = m_objProgressInfo.transform.FindChild("curArrow");
 			m_trBossProgressPos = m_objProgressInfo.transform.FindChild("Boss");
@@ -151,29 +151,29 @@ public class PageChallenge : GUIPage
 			}
 			m_objInvenEmpty = m_trUnitInvenList.FindChild("empty").gameObject;
 		}
-		transform = base.transform.FindChild("PartyList");
-		if (transform != null)
+		trGroup = base.transform.FindChild("PartyList");
+		if (trGroup != null)
 		{
 			GameObject prefab = ContainerSys.GUIContainer.single.GetGUI("ChallengeUnitLineUp");
 			m_unitLineUp = GUIMgr.single.Create(prefab).GetComponent<ChallengeUnitLineUp>();
 	
-			m_unitLineUp.transform.parent = transform;
+			m_unitLineUp.transform.parent = trGroup;
 			m_unitLineUp.transform.localScale = Vector3.one;
 			m_unitLineUp.transform.localPosition = Vector3.zero;
 			m_unitLineUp.gameObject.SetActive(false);
-			m_uiLeaderEffect = Any.GetChild<UILabel>(transform.FindChild("leader"), "effect");
-			m_uiLeaderCondition = Any.GetChild<UILabel>(transform.FindChild("leader"), "condition");
-			Transform trLeader = transform.FindChild("leader");
+			m_uiLeaderEffect = Any.GetChild<UILabel>(trGroup.FindChild("leader"), "effect");
+			m_uiLeaderCondition = Any.GetChild<UILabel>(trGroup.FindChild("leader"), "condition");
+			Transform trLeader = trGroup.FindChild("leader");
 			if (trLeader != null)
 			{
 				m_objBtnLeader = trLeader.FindChild("BtnSetLeader").gameObject;
 				m_objBtnLeader.SetActive(false);
 			}
 		}
-		transform = base.transform.FindChild("MenuTopLeft");
-		if (transform != null)
+		trGroup = base.transform.FindChild("MenuTopLeft");
+		if (trGroup != null)
 		{
-			m_uiProgressStage[1] = Any.GetChild<UILabel>(transform.FindChild("FrameProgress"), "Stage");
+			m_uiProgressStage[1] = Any.GetChild<UILabel>(trGroup.FindChild("FrameProgress"), "Stage");
 		}
 	}
 
