@@ -925,7 +925,7 @@ public class Info
 			return false;
 		}
 		
-		bool[]     pArrUnitUsed = new bool[9];	
+		bool[]     pArrUnitUsed = new bool[JConstant.MAX_POS_SIZE];	
 
         Dictionary<long, JUnitDequeInfo>.Enumerator	enumer = pDequeUnit.GetEnumerator();
         while( enumer.MoveNext() ) {
