@@ -57,18 +57,18 @@ public class FrameChat : Frame
 
     public void Refresh(Info.ChatFrom from, float height)
     {
-        bool flag = from == Info.ChatFrom.Echo;
-        this.uiBallon.spriteName = !flag ? "TalkLeft" : "TalkRight";
+        bool bEcho = from == Info.ChatFrom.Echo;
+        this.uiBallon.spriteName = !bEcho ? "TalkLeft" : "TalkRight";
         // colChat is indexed by the ChatFrom value, so it needs an entry for every sender kind.
         Color color = Info.colChat[(int) from];
         this.uiBallon.color = color;
         this.uiTime.color = color;
         this.uiTimeBallon.color = color;
-        if (flag)
+        if (bEcho)
         {
             this.uiLabel.pivot = UIWidget.Pivot.BottomRight;
             this.uiBallon.leftAnchor.absolute = -16;
-            this.uiBallon.rightAnchor.absolute = 0x18;
+            this.uiBallon.rightAnchor.absolute = 24;
             this.uiBallon.bottomAnchor.absolute = -16;
             this.uiBallon.topAnchor.absolute = 10;
             this.uiTime.pivot = UIWidget.Pivot.Right;
@@ -83,9 +83,9 @@ public class FrameChat : Frame
         {
             this.uiLabel.pivot = UIWidget.Pivot.BottomLeft;
             this.uiBallon.leftAnchor.absolute = -24;
-            this.uiBallon.rightAnchor.absolute = 0x10;
+            this.uiBallon.rightAnchor.absolute = 16;
             this.uiBallon.bottomAnchor.absolute = -8;
-            this.uiBallon.topAnchor.absolute = 0x12;
+            this.uiBallon.topAnchor.absolute = 18;
             this.uiTime.pivot = UIWidget.Pivot.Left;
             this.uiPosTime.leftAnchor.relative = 1f;
             this.uiPosTime.rightAnchor.relative = 1f;
@@ -93,7 +93,7 @@ public class FrameChat : Frame
             this.uiPosTime.rightAnchor.absolute = 40;
         }
         // Right bubbles sit at x 580, left at -590; height stacks lines vertically.
-        base.transform.localPosition = new Vector3((float) (!flag ? -590 : 580), height, 0f);
+        base.transform.localPosition = new Vector3((float) (!bEcho ? -590 : 580), height, 0f);
         this.uiTime.transform.localPosition = Vector3.zero;
     }
 }

@@ -35,7 +35,7 @@ public class WeldatoLoginSystem : MonoBehaviour, WeldatoSolution.PrimaryBannerCa
     public static bool DEBUG = false;
     public static string VERIOSN = "1.0.1";
 
-    public int m_nLastLoginType = 0;
+    public int m_nLastLoginType = LOGIN_TYPE_NONE;
     // singleton
     public static WeldatoLoginSystem Obj
     {
@@ -252,9 +252,9 @@ public class WeldatoLoginSystem : MonoBehaviour, WeldatoSolution.PrimaryBannerCa
         // as the last login type.
         if (nType == LOGIN_TYPE_WELDATO)
         {
-            EventSys.EventKey ebppen = new EventSys.EventKey();
-            ebppen.key = "open_login_panel";
-            ebppen.Run(null);
+            EventSys.EventKey evtOpenLogin = new EventSys.EventKey();
+            evtOpenLogin.key = "open_login_panel";
+            evtOpenLogin.Run(null);
         }
 
         m_nLastLoginType = nType;
