@@ -45,53 +45,53 @@ namespace ContainerSys
 			{
 				this.dicTex.Add(this.texPortrait[i].name.ToLower(), this.texPortrait[i]);
 			}
-			for (int j = 0; j < this.texSkillIcon.Length; j++)
+			for (int i = 0; i < this.texSkillIcon.Length; i++)
 			{
-				this.dicTex.Add(this.texSkillIcon[j].name.ToLower(), this.texSkillIcon[j]);
+				this.dicTex.Add(this.texSkillIcon[i].name.ToLower(), this.texSkillIcon[i]);
 			}
-			for (int k = 0; k < this.texItemIcon.Length; k++)
+			for (int i = 0; i < this.texItemIcon.Length; i++)
 			{
-				this.dicTex.Add(this.texItemIcon[k].name.ToLower(), this.texItemIcon[k]);
+				this.dicTex.Add(this.texItemIcon[i].name.ToLower(), this.texItemIcon[i]);
 			}
-			for (int l = 0; l < this.texAchieveIcon.Length; l++)
+			for (int i = 0; i < this.texAchieveIcon.Length; i++)
 			{
-				this.dicTex.Add(this.texAchieveIcon[l].name.ToLower(), this.texAchieveIcon[l]);
+				this.dicTex.Add(this.texAchieveIcon[i].name.ToLower(), this.texAchieveIcon[i]);
 			}
-			for (int m = 0; m < this.texEmotion.Length; m++)
+			for (int i = 0; i < this.texEmotion.Length; i++)
 			{
-				this.dicTex.Add(this.texEmotion[m].name.ToLower(), this.texEmotion[m]);
+				this.dicTex.Add(this.texEmotion[i].name.ToLower(), this.texEmotion[i]);
 			}
-			for (int n = 0; n < this.texBackground.Length; n++)
+			for (int i = 0; i < this.texBackground.Length; i++)
 			{
-				this.dicTex.Add(this.texBackground[n].name.ToLower(), this.texBackground[n]);
+				this.dicTex.Add(this.texBackground[i].name.ToLower(), this.texBackground[i]);
 			}
-			for (int num = 0; num < this.texStart.Length; num++)
+			for (int i = 0; i < this.texStart.Length; i++)
 			{
-				this.dicTex.Add(this.texStart[num].name.ToLower(), this.texStart[num]);
+				this.dicTex.Add(this.texStart[i].name.ToLower(), this.texStart[i]);
 			}
-			for (int num2 = 0; num2 < this.texMonster.Length; num2++)
+			for (int i = 0; i < this.texMonster.Length; i++)
 			{
-				this.dicTex.Add(this.texMonster[num2].name.ToLower(), this.texMonster[num2]);
+				this.dicTex.Add(this.texMonster[i].name.ToLower(), this.texMonster[i]);
 			}
-			for (int num3 = 0; num3 < this.texGUITalk.Length; num3++)
+			for (int i = 0; i < this.texGUITalk.Length; i++)
 			{
-				this.dicTex.Add(this.texGUITalk[num3].name.ToLower(), this.texGUITalk[num3]);
+				this.dicTex.Add(this.texGUITalk[i].name.ToLower(), this.texGUITalk[i]);
 			}
-			for (int num4 = 0; num4 < this.texPVP.Length; num4++)
+			for (int i = 0; i < this.texPVP.Length; i++)
 			{
-				this.dicTex.Add(this.texPVP[num4].name.ToLower(), this.texPVP[num4]);
+				this.dicTex.Add(this.texPVP[i].name.ToLower(), this.texPVP[i]);
 			}
-			for (int num5 = 0; num5 < this.texGuild.Length; num5++)
+			for (int i = 0; i < this.texGuild.Length; i++)
 			{
-				this.dicTex.Add(this.texGuild[num5].name.ToLower(), this.texGuild[num5]);
+				this.dicTex.Add(this.texGuild[i].name.ToLower(), this.texGuild[i]);
 			}
-			for (int num6 = 0; num6 < this.texEnergy.Length; num6++)
+			for (int i = 0; i < this.texEnergy.Length; i++)
 			{
-				this.dicTex.Add(this.texEnergy[num6].name.ToLower(), this.texEnergy[num6]);
+				this.dicTex.Add(this.texEnergy[i].name.ToLower(), this.texEnergy[i]);
 			}
-			for (int num7 = 0; num7 < this.texEtc.Length; num7++)
+			for (int i = 0; i < this.texEtc.Length; i++)
 			{
-				this.dicTex.Add(this.texEtc[num7].name.ToLower(), this.texEtc[num7]);
+				this.dicTex.Add(this.texEtc[i].name.ToLower(), this.texEtc[i]);
 			}
 		}
 

@@ -629,16 +629,16 @@ namespace EventSys
                 return;
             }
             
-            long steltSelSkyUid = Info._selectedUnitUID;
+            long selSkyUid = Info._selectedUnitUID;
             
-            if (Info.IsLineupUnit(steltSelSkyUid))
+            if (Info.IsLineupUnit(selSkyUid))
             {
                 JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0171"));
                 
                 return;
             }
             
-            if (steltSelSkyUid == Info.jAccountInfo.m_nRepresentUnitUID)
+            if (selSkyUid == Info.jAccountInfo.m_nRepresentUnitUID)
             {
                 JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0752"));
 
@@ -646,7 +646,7 @@ namespace EventSys
             }
 
             JUnitInfo jUnitInfo = new JUnitInfo();
-            if (Info.UnitGetInfo(steltSelSkyUid, out jUnitInfo))
+            if (Info.UnitGetInfo(selSkyUid, out jUnitInfo))
             {
                 JDictUnitInfo tbUnit = JData.GetUnitInfo(jUnitInfo.m_sUnitID);
                 if (tbUnit != null)
@@ -982,22 +982,22 @@ namespace EventSys
                 return;
             }
             
-            long steltSelSkyUid = Info._selectedUnitUID;
+            long selSkyUid = Info._selectedUnitUID;
             
-            if (Info.IsLineupUnit(steltSelSkyUid))
+            if (Info.IsLineupUnit(selSkyUid))
             {
                 JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0823"));
                 return;
             }
             
-            if (steltSelSkyUid == Info.jAccountInfo.m_nRepresentUnitUID)
+            if (selSkyUid == Info.jAccountInfo.m_nRepresentUnitUID)
             {
                 JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0824"));
                 return;
             }
 
             JUnitInfo jUnitInfo;
-            if (!Info.jAccountInfo.m_dictUnit.TryGetValue(steltSelSkyUid, out jUnitInfo))
+            if (!Info.jAccountInfo.m_dictUnit.TryGetValue(selSkyUid, out jUnitInfo))
             {
                 return;
             }

@@ -44,22 +44,22 @@ namespace JDict
 				jInfo.m_sRandomBoxID= Convert.ToInt16(dictService[i]["RandoxBoxID"]);
 
 				EReward eReward = EReward.eNONE;
-				short cReward = -1;
-				float cReate = 0.0f;
+				short sRewardType = -1;
+				float fRewardRate = 0.0f;
 				int nCount = 25;
 				// Up to 25 RewardType_/RewardRate_ pairs are read, stopping at the first type of
 				// -1.
 				for (int j = 1; j < nCount+1; ++j)
 				{
-					cReward = Convert.ToInt16(dictService[i]["RewardType_" + j]);
-					cReate	= Convert.ToSingle(dictService[i]["RewardRate_" + j]);
+					sRewardType = Convert.ToInt16(dictService[i]["RewardType_" + j]);
+					fRewardRate	= Convert.ToSingle(dictService[i]["RewardRate_" + j]);
 					
-					if(cReward == -1)
+					if(sRewardType == -1)
 						break;
 					
-					eReward = (EReward)cReward;
+					eReward = (EReward)sRewardType;
 					// Add throws if one box lists the same reward type twice.
-					jInfo.m_dictReward.Add(eReward, cReate);
+					jInfo.m_dictReward.Add(eReward, fRewardRate);
 				}
 				
 				++count;

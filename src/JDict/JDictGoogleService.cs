@@ -88,16 +88,16 @@ namespace JDict
 		public EGoogleAchieve GetAchieveType(EGoogleAchieveList eListType, int nVal)
 		{
 			EGoogleAchieve eType = EGoogleAchieve.eMAX;
-			int nTemp = 0;
+			int nBestGoalVal = 0;
 			foreach (KeyValuePair<EGoogleAchieve, JDictGoogleAchieveInfo> pair in m_dictGSInfo)
 			{
 				if (pair.Value.m_eListType != eListType) continue;
 				if (pair.Value.m_listGoalVal.Count == 0) continue;
 
-				if (nVal >= pair.Value.m_listGoalVal[0] && pair.Value.m_listGoalVal[0] > nTemp)
+				if (nVal >= pair.Value.m_listGoalVal[0] && pair.Value.m_listGoalVal[0] > nBestGoalVal)
 				{
 					eType = pair.Key;
-					nTemp = pair.Value.m_listGoalVal[0];
+					nBestGoalVal = pair.Value.m_listGoalVal[0];
 				}
 			}
 

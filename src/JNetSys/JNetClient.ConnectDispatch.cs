@@ -175,13 +175,13 @@ namespace JNetSys
 				listGroups.Add(kv.Key);
 
 			System.Random r = new System.Random();
-			int end = r.Next(listGroups.Count);
-			if (end < 0 || end >= listGroups.Count)	end = 0;
+			int nGroupIdx = r.Next(listGroups.Count);
+			if (nGroupIdx < 0 || nGroupIdx >= listGroups.Count)	nGroupIdx = 0;
 
-			int end2 = r.Next(Info._dictServers[listGroups[end]].Count);
-			if(end2 < 0 || end2 >= Info._dictServers[listGroups[end]].Count)	end2 = 0;
+			int nServerIdx = r.Next(Info._dictServers[listGroups[nGroupIdx]].Count);
+			if(nServerIdx < 0 || nServerIdx >= Info._dictServers[listGroups[nGroupIdx]].Count)	nServerIdx = 0;
 
-			Info.ServerInfo data = Info._dictServers[listGroups[end]][end2];
+			Info.ServerInfo data = Info._dictServers[listGroups[nGroupIdx]][nServerIdx];
 			UnityEngine.Debug.Log ("Connect with Bundlehelper settings. " + data.ip + ":" + data.port);
 			
 			// Parse accepts only a literal IP address. A host name throws FormatException.

@@ -539,9 +539,9 @@ namespace JNetSys
             {
                 // The daily dungeon clear count is kept locally and raised by one on every finish
                 // reply, win or loss, but only while Google Play Games is available.
-                int num = PlayerPrefs.GetInt("google_ach_daily_dun_clear", 0) + 1;
-                PlayerPrefs.SetInt("google_ach_daily_dun_clear", num);
-                JData.UpdateGoogleAchieve(JDict.EGoogleAchieveList.eDAILY_DUN_CLEAR, num);
+                int nValue = PlayerPrefs.GetInt("google_ach_daily_dun_clear", 0) + 1;
+                PlayerPrefs.SetInt("google_ach_daily_dun_clear", nValue);
+                JData.UpdateGoogleAchieve(JDict.EGoogleAchieveList.eDAILY_DUN_CLEAR, nValue);
             }
             return JError.eFRET_OK;
         }
@@ -559,16 +559,16 @@ namespace JNetSys
                 // returned, and clamps the result at zero so the running total never drops. For
                 // example, 5000 held and 3000 returned adds 2000 to the stored total. It must run
                 // before RefreshGold, which replaces the held amount.
-                int num = (int)Info.jAccountInfo.m_nGold - _spendGold;
-                if (num < 0)
+                int nSpent = (int)Info.jAccountInfo.m_nGold - _spendGold;
+                if (nSpent < 0)
                 {
-                    num = 0;
+                    nSpent = 0;
                 }
                 // The spend counter is kept only in local PlayerPrefs and grows by each computed
                 // delta. It is then sent as the new achievement progress.
-                int num2 = PlayerPrefs.GetInt("google_ach_spend_gold", 0) + num;
-                PlayerPrefs.SetInt("google_ach_spend_gold", num2);
-                JData.UpdateGoogleAchieve(JDict.EGoogleAchieveList.eSPEND_GOLD, num2);
+                int nValue = PlayerPrefs.GetInt("google_ach_spend_gold", 0) + nSpent;
+                PlayerPrefs.SetInt("google_ach_spend_gold", nValue);
+                JData.UpdateGoogleAchieve(JDict.EGoogleAchieveList.eSPEND_GOLD, nValue);
             }
 
             GUIMgr.single.RefreshGold(_spendGold);
@@ -762,14 +762,14 @@ namespace JNetSys
             {
                 // Same delta as guild creation: gold held before the refresh minus the returned
                 // value, clamped at zero, so it must come before RefreshGold.
-                int num = (int)Info.jAccountInfo.m_nGold - nSpendGold;
-                if (num < 0)
+                int nSpent = (int)Info.jAccountInfo.m_nGold - nSpendGold;
+                if (nSpent < 0)
                 {
-                    num = 0;
+                    nSpent = 0;
                 }
-                int num2 = PlayerPrefs.GetInt("google_ach_spend_gold", 0) + num;
-                PlayerPrefs.SetInt("google_ach_spend_gold", num2);
-                JData.UpdateGoogleAchieve(JDict.EGoogleAchieveList.eSPEND_GOLD, num2);
+                int nValue = PlayerPrefs.GetInt("google_ach_spend_gold", 0) + nSpent;
+                PlayerPrefs.SetInt("google_ach_spend_gold", nValue);
+                JData.UpdateGoogleAchieve(JDict.EGoogleAchieveList.eSPEND_GOLD, nValue);
             }
 
             GUIMgr.single.RefreshGold(nSpendGold);
@@ -949,14 +949,14 @@ namespace JNetSys
             {
                 // This uses the cubic count held before SetMoney overwrites it. For example, 300
                 // held and 250 returned records 50 spent; a negative delta is clamped to 0.
-                int num = (int)Info.jAccountInfo.m_nCubic - _nCubic;
-                if (num < 0)
+                int nSpent = (int)Info.jAccountInfo.m_nCubic - _nCubic;
+                if (nSpent < 0)
                 {
-                    num = 0;
+                    nSpent = 0;
                 }
-                int num2 = PlayerPrefs.GetInt("google_ach_spend_cubic", 0) + num;
-                PlayerPrefs.SetInt("google_ach_spend_cubic", num2);
-                JData.UpdateGoogleAchieve(JDict.EGoogleAchieveList.eSPEND_CUBIC, num2);
+                int nValue = PlayerPrefs.GetInt("google_ach_spend_cubic", 0) + nSpent;
+                PlayerPrefs.SetInt("google_ach_spend_cubic", nValue);
+                JData.UpdateGoogleAchieve(JDict.EGoogleAchieveList.eSPEND_CUBIC, nValue);
             }
 
             Info.SetMoney(EMoneyType.eCubic, _nCubic);
