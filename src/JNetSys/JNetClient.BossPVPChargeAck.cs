@@ -307,27 +307,25 @@ namespace JNetSys
             JClass.EMoneyType eType = JClass.EMoneyType.eMax;
             int nAmount = 0;
             byte byLevel = 0;
-            int res_one_amount = 0;
-            JClass.EMoneyType res_one_money = JClass.EMoneyType.eMax;
-            int res_two_amount = 0;
-            int res_two_money = 0;
+            int nBalance = 0;
+            JClass.EMoneyType eSecondType = JClass.EMoneyType.eMax;
+            int nSecondAmount = 0;
+            int nSecondBalance = 0;
             List<JClass.JUnitInfo> listUnitInfo = new List<JClass.JUnitInfo>();
             List<JClass.JItemInfo> listItemInfo = new List<JClass.JItemInfo>();
             List<JClass.JRewardEvlStone> listEvlStone = new List<JClass.JRewardEvlStone>();
 
             // This reply carries two reward slots. Each slot has a granted amount for the popup
-            // and a new balance for the account, so the names do not line up with their roles:
-            // res_one_amount is the new balance for eType, res_two_money is the new balance for
-            // res_one_money, and res_two_amount is the amount shown for res_one_money.
+            // and a new balance for the account.
             jEvt.Read()
                 .Get(ref sKeyAchieve)
                 .Get(ref byLevel)
                 .Get(ref eType)
                 .Get(ref nAmount)
-                .Get(ref res_one_amount)
-                .Get(ref res_one_money)
-                .Get(ref res_two_amount)
-                .Get(ref res_two_money)
+                .Get(ref nBalance)
+                .Get(ref eSecondType)
+                .Get(ref nSecondAmount)
+                .Get(ref nSecondBalance)
                 .Get(ref listUnitInfo)
                 .Get(ref listItemInfo)
                 .Get(ref listEvlStone);
@@ -360,7 +358,7 @@ namespace JNetSys
                 bShowPup = true;
                 // SetMoney receives the account's new balance, not the reward amount; nAmount is
                 // used only for display in the popup.
-                Info.SetMoney(eType, res_one_amount);
+                Info.SetMoney(eType, nBalance);
                 var pr = new PopupMultipleReward.AmountsMaterial();
                 pr.amount = nAmount;
                 pr.material = eType;
@@ -368,13 +366,13 @@ namespace JNetSys
             }
             // eMax is the "no second reward" marker; the local default is eMax, so a reply that
             // leaves this slot empty is skipped here.
-            if ((res_one_money < JClass.EMoneyType.eMax) && (res_one_money != JClass.EMoneyType.eRandomBox) && !JData.CheckMoneyTypeCoupon(res_one_money))
+            if ((eSecondType < JClass.EMoneyType.eMax) && (eSecondType != JClass.EMoneyType.eRandomBox) && !JData.CheckMoneyTypeCoupon(eSecondType))
             {
                 bShowPup = true;
-                Info.SetMoney(res_one_money, res_two_money);
+                Info.SetMoney(eSecondType, nSecondBalance);
                 var pr = new PopupMultipleReward.AmountsMaterial();
-                pr.amount = res_two_amount;
-                pr.material = res_one_money;
+                pr.amount = nSecondAmount;
+                pr.material = eSecondType;
                 listProduct.Add(pr);
             }
             

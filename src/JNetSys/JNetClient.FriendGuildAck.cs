@@ -550,16 +550,16 @@ namespace JNetSys
         protected JError OnGuildCreate_ACK(JEvent jEvt)
         {
             JGuildInfo _guildInfo = new JGuildInfo();
-            int         _spendGold = 0;
+            int         nCurGold = 0;
 
-            jEvt.Read().Get(ref _guildInfo).Get(ref _spendGold);
+            jEvt.Read().Get(ref _guildInfo).Get(ref nCurGold);
             if (AndroidGooglePlus.Obj.IsValid())
             {
                 // This counts the gold held before the refresh minus the value the server
                 // returned, and clamps the result at zero so the running total never drops. For
                 // example, 5000 held and 3000 returned adds 2000 to the stored total. It must run
                 // before RefreshGold, which replaces the held amount.
-                int nSpent = (int)Info.jAccountInfo.m_nGold - _spendGold;
+                int nSpent = (int)Info.jAccountInfo.m_nGold - nCurGold;
                 if (nSpent < 0)
                 {
                     nSpent = 0;
@@ -571,7 +571,7 @@ namespace JNetSys
                 JData.UpdateGoogleAchieve(JDict.EGoogleAchieveList.eSPEND_GOLD, nValue);
             }
 
-            GUIMgr.single.RefreshGold(_spendGold);
+            GUIMgr.single.RefreshGold(nCurGold);
 
             // Guild chat history is cleared before joining, so messages from an earlier guild do
             // not carry over.
@@ -756,13 +756,13 @@ namespace JNetSys
 
         protected JError OnGuildAllMessage_ACK(JEvent jEvt)
         {
-            int nSpendGold = 0;
-            jEvt.Read().Get(ref nSpendGold);
+            int nCurGold = 0;
+            jEvt.Read().Get(ref nCurGold);
             if (AndroidGooglePlus.Obj.IsValid())
             {
                 // Same delta as guild creation: gold held before the refresh minus the returned
                 // value, clamped at zero, so it must come before RefreshGold.
-                int nSpent = (int)Info.jAccountInfo.m_nGold - nSpendGold;
+                int nSpent = (int)Info.jAccountInfo.m_nGold - nCurGold;
                 if (nSpent < 0)
                 {
                     nSpent = 0;
@@ -772,7 +772,7 @@ namespace JNetSys
                 JData.UpdateGoogleAchieve(JDict.EGoogleAchieveList.eSPEND_GOLD, nValue);
             }
 
-            GUIMgr.single.RefreshGold(nSpendGold);
+            GUIMgr.single.RefreshGold(nCurGold);
             SceneSys.JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0547"));
             return JError.eFRET_OK;
         }
