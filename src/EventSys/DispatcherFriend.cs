@@ -424,7 +424,7 @@ namespace EventSys
                 Debug.LogError("Invalid page. Cannot found RecommendUser UI!");
             }
 
-            int iMaxLength = (int)8;
+            int iMaxLength = 8;
             //NF_201507027 - 추천인 닉네임 12자 까지 가능하도록 변경
             iMaxLength = 12;
 

@@ -542,13 +542,13 @@ namespace EventSys
             }
 
             //효과
-            float fEffectiveness = (float)0;
+            float fEffectiveness = 0;
             JDict.JDictBuffEffectInfo dictBuffEffectInfo = JData.GetEffectInfo(szBuff);
             if (null != dictBuffEffectInfo)
             {
                 // Only the first effect entry is shown, as a percentage. Example: 0.15 becomes 15.
                 // Without effect info it shows 0.
-                fEffectiveness = (float)dictBuffEffectInfo.listEffectiveness[0].m_fValue * 100;
+                fEffectiveness = dictBuffEffectInfo.listEffectiveness[0].m_fValue * 100;
             }
 
             //구매 확인
@@ -585,11 +585,11 @@ namespace EventSys
             //효과
             string szBuff = Info.jAccountInfo.m_jGuildInfo.m_strGuildBuffID;
 
-            float fEffectiveness = (float)0;
+            float fEffectiveness = 0;
             JDict.JDictBuffEffectInfo dictBuffEffectInfo = JData.GetEffectInfo(szBuff);
             if (null != dictBuffEffectInfo)
             {
-                fEffectiveness = (float)dictBuffEffectInfo.listEffectiveness[0].m_fValue * 100;
+                fEffectiveness = dictBuffEffectInfo.listEffectiveness[0].m_fValue * 100;
             }
 
             //해제 확인

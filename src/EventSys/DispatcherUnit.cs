@@ -25,48 +25,48 @@ namespace EventSys
 		
 		void _init()
 		{
-            EventKey.RegisterRunable("unit_change_party", (CallEvent)EventUnitChangeParty);
-            EventKey.RegisterRunable("unit_change_leader", (CallEvent)EventUnitChangeLeader);
+            EventKey.RegisterRunable("unit_change_party", EventUnitChangeParty);
+            EventKey.RegisterRunable("unit_change_leader", EventUnitChangeLeader);
 
-            EventKey.RegisterRunable("unit_slot_clicked", (CallEvent)EventUnitSlotClicked);
+            EventKey.RegisterRunable("unit_slot_clicked", EventUnitSlotClicked);
 
-            EventKey.RegisterRunable("unit_levelup", (CallEvent)EventUnitLevelup);
-            EventKey.RegisterRunable("unit_upgrade", (CallEvent)EventUnitUpgrade);
-            EventKey.RegisterRunable("unit_evolution", (CallEvent)EventUnitEvolution);
-            EventKey.RegisterRunable("unit_overlimit", (CallEvent)EventUnitOverLimit);
-            EventKey.RegisterRunable("unit_sell", (CallEvent)EventUnitSell);
-            EventKey.RegisterRunable("unit_sell_confirm", (CallEvent)EventUnitSellConfirm);
+            EventKey.RegisterRunable("unit_levelup", EventUnitLevelup);
+            EventKey.RegisterRunable("unit_upgrade", EventUnitUpgrade);
+            EventKey.RegisterRunable("unit_evolution", EventUnitEvolution);
+            EventKey.RegisterRunable("unit_overlimit", EventUnitOverLimit);
+            EventKey.RegisterRunable("unit_sell", EventUnitSell);
+            EventKey.RegisterRunable("unit_sell_confirm", EventUnitSellConfirm);
 
-            EventKey.RegisterRunable("change_party_idx", (CallEvent)EventChangePartyIdx);
+            EventKey.RegisterRunable("change_party_idx", EventChangePartyIdx);
 
-            EventKey.RegisterRunable("msgbox_first_maxlv", (CallEvent)EventMsgBoxFirstMaxLv);
+            EventKey.RegisterRunable("msgbox_first_maxlv", EventMsgBoxFirstMaxLv);
 
-            EventKey.RegisterRunable("unit_page_close", (CallEvent)EventUnitPageClose);
+            EventKey.RegisterRunable("unit_page_close", EventUnitPageClose);
 
-            EventKey.RegisterRunable("popup_add_unit_slot", (CallEvent)EventPopupAddUnitSlot);
-            EventKey.RegisterRunable("confirm_add_unit_slot", (CallEvent)EventConfirmAddUnitSlot);
+            EventKey.RegisterRunable("popup_add_unit_slot", EventPopupAddUnitSlot);
+            EventKey.RegisterRunable("confirm_add_unit_slot", EventConfirmAddUnitSlot);
 
-			EventKey.RegisterRunable("unit_levelup_confirm", (CallEvent)EventUnitLevelupConfirm);
-			EventKey.RegisterRunable("unit_upgrade_confirm", (CallEvent)EventUnitUpgradeConfirm);
-            EventKey.RegisterRunable("unit_evolution_confirm", (CallEvent)EventUnitEvolutionConfirm);
-            EventKey.RegisterRunable("unit_overlimit_confirm", (CallEvent)EventUnitOverLimitConfirm);
+			EventKey.RegisterRunable("unit_levelup_confirm", EventUnitLevelupConfirm);
+			EventKey.RegisterRunable("unit_upgrade_confirm", EventUnitUpgradeConfirm);
+            EventKey.RegisterRunable("unit_evolution_confirm", EventUnitEvolutionConfirm);
+            EventKey.RegisterRunable("unit_overlimit_confirm", EventUnitOverLimitConfirm);
 
-            EventKey.RegisterRunable("unit_change_sort", (CallEvent)EventUnitChangeSort);
+            EventKey.RegisterRunable("unit_change_sort", EventUnitChangeSort);
 
-            EventKey.RegisterRunable("change_represent_state", (CallEvent)EventChangeRepresentState);
-            EventKey.RegisterRunable("change_represent_unit_confirm", (CallEvent)EventChangeRepresentUnitConfirm);
+            EventKey.RegisterRunable("change_represent_state", EventChangeRepresentState);
+            EventKey.RegisterRunable("change_represent_unit_confirm", EventChangeRepresentUnitConfirm);
 
-			EventKey.RegisterRunable("unit_sell_by_grade_open", (CallEvent)EventUnitSellByGradeOpen);
-			EventKey.RegisterRunable("unit_sell_by_grade", (CallEvent)EventUnitSellByGrade);
-            EventKey.RegisterRunable("unit_sell_by_grade_confirm", (CallEvent)EventUnitSellByGradeConfirm);
+			EventKey.RegisterRunable("unit_sell_by_grade_open", EventUnitSellByGradeOpen);
+			EventKey.RegisterRunable("unit_sell_by_grade", EventUnitSellByGrade);
+            EventKey.RegisterRunable("unit_sell_by_grade_confirm", EventUnitSellByGradeConfirm);
 
-            EventKey.RegisterRunable("unit_reincarnation", (CallEvent)EventUnitReincarnation);
-            EventKey.RegisterRunable("unit_reincarnation_confirm", (CallEvent)EventUnitReincarnationConfirm);
+            EventKey.RegisterRunable("unit_reincarnation", EventUnitReincarnation);
+            EventKey.RegisterRunable("unit_reincarnation_confirm", EventUnitReincarnationConfirm);
 
-            EventKey.RegisterRunable("unit_decompose", (CallEvent)EventUnitDecompose);
-            EventKey.RegisterRunable("unit_decompose_confirm", (CallEvent)EventUnitDecomposeConfirm);
+            EventKey.RegisterRunable("unit_decompose", EventUnitDecompose);
+            EventKey.RegisterRunable("unit_decompose_confirm", EventUnitDecomposeConfirm);
             
-            EventKey.RegisterRunable("unit_change_party_cancel", (CallEvent)EventUnitChangePartyCancel);
+            EventKey.RegisterRunable("unit_change_party_cancel", EventUnitChangePartyCancel);
 		}
 
         protected override void Start()

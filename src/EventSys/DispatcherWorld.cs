@@ -440,7 +440,7 @@ namespace EventSys
                     JDict.JDictBuffEffectInfo Effect_Info = JData.GetEffectInfo(str_gid);
 
                     if (Effect_Info != null)
-                        fPercent = ((float)Effect_Info.listEffectiveness[(0)].m_fValue) * 100.0f;
+                        fPercent = Effect_Info.listEffectiveness[0].m_fValue * 100.0f;
 
                     string sName, sFullName;
                     sName = Strings.GetSTR(JData.Guild.GetGuildBuffName(str_gid));

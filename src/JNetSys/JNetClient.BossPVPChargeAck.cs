@@ -7,7 +7,7 @@ namespace JNetSys
     {
         protected JEvtSys.JError OnBossStart_ACK(JEvtSys.JEvent jEvt)
         {
-            long llBossUID = (int)-1;
+            long llBossUID = -1;
             short sKeyBoss = 0;
             short sBossDunID = -1;
             Dictionary<byte, JClass.JBossDamageInfo> dicDummy = new Dictionary<byte, JClass.JBossDamageInfo>();
@@ -502,12 +502,12 @@ namespace JNetSys
         }
 
         protected JEvtSys.JError OnPVPReady_ACK(JEvtSys.JEvent jEvt) {
-            short sKeyPVP = (short)0;
+            short sKeyPVP = 0;
             string strEnemyNick = "-";
             int nEnemyUnitID = -1;
             long nEnemyUnitUID = -1;
             short sCostumeOther = -1;
-            short nEnemyPVPPoint = (short)0;
+            short nEnemyPVPPoint = 0;
             jEvt.Read()
                 .Get(ref sKeyPVP)
                 .Get(ref strEnemyNick)

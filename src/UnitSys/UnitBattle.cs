@@ -1297,7 +1297,7 @@ namespace UnitSys
 				int level = UnitGetLevel(infoDicUnit.m_byGrade, (int) infoUnit.m_nUnitExp);
 				atk = Unit.GetUnitAtkPow((short) infoUnit.m_sUnitID, (byte) infoUnit.m_byUpgLv, (byte) level);
 				hpMax = Unit.GetUnitHP((short) infoUnit.m_sUnitID, (byte) infoUnit.m_byUpgLv, (byte) level);
-				rateNorCool = 60f/(float) infoDicUnit.m_fAtkSpeed;
+				rateNorCool = 60f/infoDicUnit.m_fAtkSpeed;
 				criProb = infoDicUnit.m_fCriRate;
 				criPwr = infoDicUnit.m_fCriPower;
 				if (friendly)

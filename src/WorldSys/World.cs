@@ -292,11 +292,11 @@ namespace WorldSys
 			m_arLeaderSkillAdjust = new AdjustLeaderSkill[4 + Info.m_listExternCollegeUnit.Count];
 			JUnitInfo leader;
 			if (Info.UnitGetInfo(Info.GetLeaderUID(Info.m_byteSelectedParty), out leader) && leader != null)
-				m_arLeaderSkillAdjust[0] = new AdjustLeaderSkill(JData.GetLeaderSkillInfo((short)leader.m_sLeaderSkillID));
+				m_arLeaderSkillAdjust[0] = new AdjustLeaderSkill(JData.GetLeaderSkillInfo(leader.m_sLeaderSkillID));
 			foreach (JCollegueInfo col in Info.m_listPVECollegueList)
 			{
 				if (col.m_nAccountUID == Info._selectPVEFriendAccountUID)
-					m_arLeaderSkillAdjust[1] = new AdjustLeaderSkill(JData.GetLeaderSkillInfo((short)col.m_sLeaderSkillID));
+					m_arLeaderSkillAdjust[1] = new AdjustLeaderSkill(JData.GetLeaderSkillInfo(col.m_sLeaderSkillID));
 			}
 		}
 
@@ -310,7 +310,7 @@ namespace WorldSys
 			JDictBuffEffectInfo effect = JData.GetEffectInfo(id);
 			if (effect == null || effect.listEffectiveness.Count == 0)
 				return;
-			m_arGuildBuffAdjust = new AdjustGuildBuff(effect.listEffectiveness[0].m_nType, (float)effect.listEffectiveness[0].m_fValue);
+			m_arGuildBuffAdjust = new AdjustGuildBuff(effect.listEffectiveness[0].m_nType, effect.listEffectiveness[0].m_fValue);
 		}
 
 		/// <summary>
@@ -1154,10 +1154,10 @@ namespace WorldSys
 		{
 			if (unit == null || effect == null || !_alive(unit))
 				return;
-			float length = (float)effect.m_fTimeLength;
+			float length = effect.m_fTimeLength;
 			foreach (JDictEffective e in effect.listEffectiveness)
 				if (e.m_nType == (int)Stat.eBuff.DurationUP)
-					length += (float)e.m_fValue;
+					length += e.m_fValue;
 			foreach (JDictEffective e in effect.listEffectiveness)
 			{
 				if (e.m_nType == (int)Stat.eBuff.DurationUP)
@@ -1169,7 +1169,7 @@ namespace WorldSys
 							_remove_buff(b);
 					continue;
 				}
-				float value = (float)e.m_fValue;
+				float value = e.m_fValue;
 				if (e.m_nType == (int)Stat.eBuff.HPG)
 					value *= (float)unit.hpMax;
 				if (length > 0f)
