@@ -141,7 +141,7 @@ namespace JDict
 
 				// Levels 0 to 5 are read except eDUNME, so the sheet needs RewardBoxID, AtkRate,
 				// HPRate, Gold, Exp and Cost columns for every other level.
-				for (byte eDunLv = 0; eDunLv < 6; ++eDunLv)
+				for (byte eDunLv = 0; eDunLv < (byte)EDunLv.eMAX; ++eDunLv)
 				{
 					if (eDunLv == (byte)EDunLv.eDUNME) continue;
 
@@ -410,7 +410,7 @@ namespace JDict
 
 				// Challenge levels 0 to 6 are all read, with the same column naming as normal
 				// levels.
-				for (byte eDunChallLv = 0; eDunChallLv < 7; ++eDunChallLv)
+				for (byte eDunChallLv = 0; eDunChallLv < (byte)EDunChallengeLv.eMAX; ++eDunChallLv)
 				{
 					JDictDunLvInfo jDunLvInfo = new JDictDunLvInfo();
 					jDunLvInfo.m_eDunChallLv = (EDunChallengeLv)eDunChallLv;

@@ -588,7 +588,7 @@ namespace SceneSys
                             if (col.enabled == false)
                                 col.enabled = true;
 
-                            if ( isSweepTutorial && ( listTargets[i].name == "BtnStart" ) && ( (int)Info.m_eCurDunType == 0) && (Info.dungeonSweepableCnt <= 0) )
+                            if ( isSweepTutorial && ( listTargets[i].name == "BtnStart" ) && ( Info.m_eCurDunType == EDunType.eDunAdv) && (Info.dungeonSweepableCnt <= 0) )
                             {
                                 continue;
                             }

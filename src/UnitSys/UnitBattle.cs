@@ -782,7 +782,7 @@ namespace UnitSys
 			// 90% HP.
 			if ((info.m_iSkillID >= 91 && info.m_iSkillID <= 93) || (info.m_iSkillID >= 97 && info.m_iSkillID <= 102)
 				|| (infoDicUnit != null && infoDicUnit.m_eClass == EUnitClass.eNM && info.m_fAtkPower <= 0f)) {
-				for (int i = 0; i < 9; i++) {
+				for (int i = 0; i < JConstant.MAX_POS_SIZE; i++) {
 					UnitBattle find = world.GetActiveUnit(i, friendly);
 					if (find == null)
 						continue;
@@ -922,7 +922,7 @@ namespace UnitSys
 
 				case Stat.AutoTargeting.HighAtker:
 					float maxAtk = 0;
-					for (int i = 0; i < 9; i++)
+					for (int i = 0; i < JConstant.MAX_POS_SIZE; i++)
 					{
 						UnitBattle unit = world.GetActiveUnit(i, left);
 						if (unit == null || unit.state == State.Zombie || unit.state == State.Die)
@@ -939,7 +939,7 @@ namespace UnitSys
 				
 				case Stat.AutoTargeting.LowHP:
 					float rate = float.MaxValue;
-					for (int i = 0; i < 9; i++)
+					for (int i = 0; i < JConstant.MAX_POS_SIZE; i++)
 					{
 						UnitBattle unit = world.GetActiveUnit(i, left);
 						if (unit == null || unit.state == State.Zombie || unit.state == State.Die)
@@ -958,7 +958,7 @@ namespace UnitSys
 					break;
 				
 				case Stat.AutoTargeting.Healer:
-					for (int i = 0; i < 9; i++)
+					for (int i = 0; i < JConstant.MAX_POS_SIZE; i++)
 					{
 						UnitBattle unit = world.GetActiveUnit(i, left);
 						if (unit == null || unit.state == State.Zombie || unit.state == State.Die)
@@ -1060,7 +1060,7 @@ namespace UnitSys
 				
 				// With no target cell (for example All), all 9 active slots are scanned instead of
 				// the skill's pattern.
-				int maxT = 9;
+				int maxT = JConstant.MAX_POS_SIZE;
 				int xCenter = 0, zCenter = 0;
 				if (target > -1) {
 					maxT = evt.listTarget.Count;

@@ -672,7 +672,7 @@ namespace WorldSys
 		/// </summary>
 		public int FindSimpleTarget(bool left)
 		{
-			for (int i = 0; i < 9; i++)
+			for (int i = 0; i < JConstant.MAX_POS_SIZE; i++)
 				if (_alive(GetActiveUnit(i, left)))
 					return i;
 			return -1;
