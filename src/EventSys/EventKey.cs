@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 using static Stat;
 
 
@@ -117,7 +118,7 @@ namespace EventSys
 
                 if (name == "time")
                 {
-                    time = float.Parse(elt.Attributes[i].Value);
+                    time = float.Parse(elt.Attributes[i].Value, CultureInfo.InvariantCulture);
                     continue;
                 }
 
@@ -155,7 +156,7 @@ namespace EventSys
                 }
                 if (name.IndexOf("val") == 0)
                 {
-                    values[index] = float.Parse(elt.Attributes[i].Value);
+                    values[index] = float.Parse(elt.Attributes[i].Value, CultureInfo.InvariantCulture);
                     continue;
                 }
             }
@@ -174,7 +175,7 @@ namespace EventSys
 
         public void ReadFilter_Scale(string value)
         {
-            minScale = float.Parse(value);
+            minScale = float.Parse(value, CultureInfo.InvariantCulture);
         }
 
         public void ReadFilter_Attr( string value )

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UtilSys;
 
 namespace JDict
@@ -42,7 +43,7 @@ namespace JDict
 				jInfo.m_byMaxRank		= Convert.ToByte(line["MaxRank"]);
 				jInfo.m_bPercent		= line["Percent"] == "O";
 				jInfo.m_nRewardCubic	= Convert.ToInt32(line["RewardCubic"]);
-				jInfo.m_fAdvGoldRate	= Convert.ToSingle(line["AdvGoldRate"]);
+				jInfo.m_fAdvGoldRate	= Convert.ToSingle(line["AdvGoldRate"], CultureInfo.InvariantCulture);
 				jInfo.m_strIconName		= line["Icon"];
 				m_dictGuildInfo.Add(jInfo.m_byGradeType, jInfo);
 			}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using JClass;
 
 namespace JDict
@@ -45,17 +46,17 @@ namespace JDict
 				monsterInfo.m_cMonType		= Convert.ToChar(dictMonster[i]["MonType"]);
 				monsterInfo.m_strName		= Strings.GetSTR(dictMonster[i]["Name"]);
 				monsterInfo.m_nMaxHP		= Convert.ToInt32(dictMonster[i]["HP"]);
-				monsterInfo.m_fAtkPow		= Convert.ToSingle(dictMonster[i]["Atk"]);
-				monsterInfo.m_fAtkSpeed		= Convert.ToSingle(dictMonster[i]["AtkSpeed"]);
-				monsterInfo.m_fCriRate		= Convert.ToSingle(dictMonster[i]["CritRate"]);
-				monsterInfo.m_fCriPower		= Convert.ToSingle(dictMonster[i]["CritPow"]);
+				monsterInfo.m_fAtkPow		= Convert.ToSingle(dictMonster[i]["Atk"], CultureInfo.InvariantCulture);
+				monsterInfo.m_fAtkSpeed		= Convert.ToSingle(dictMonster[i]["AtkSpeed"], CultureInfo.InvariantCulture);
+				monsterInfo.m_fCriRate		= Convert.ToSingle(dictMonster[i]["CritRate"], CultureInfo.InvariantCulture);
+				monsterInfo.m_fCriPower		= Convert.ToSingle(dictMonster[i]["CritPow"], CultureInfo.InvariantCulture);
 				monsterInfo.m_strAttribute	= dictMonster[i]["Attribute"];
 				monsterInfo.m_strBoneType	= dictMonster[i]["BoneType"];
 				monsterInfo.m_strEffect		= dictMonster[i]["Effect"];
 				monsterInfo.fillWidth		= Int32.Parse(dictMonster[i]["Horizon"]);
 				monsterInfo.fillVertical	= Int32.Parse(dictMonster[i]["Vertical"]);
-				monsterInfo.m_fScale		= float.Parse(dictMonster[i]["Scale"]);
-				monsterInfo.m_fHeight 		= Convert.ToSingle(dictMonster[i]["Height"]);
+				monsterInfo.m_fScale		= float.Parse(dictMonster[i]["Scale"], CultureInfo.InvariantCulture);
+				monsterInfo.m_fHeight 		= Convert.ToSingle(dictMonster[i]["Height"], CultureInfo.InvariantCulture);
 				
 				// Only SkillID0 up to SkillID(NumSkill-1) are read; with NumSkill 3, columns
 				// SkillID0, SkillID1 and SkillID2 are consulted.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using JClass;
 
 namespace JDict
@@ -57,8 +58,8 @@ namespace JDict
 				info.m_byGrade			= Convert.ToByte(dict["Grade"]);
 				info.m_strGradeName		= Strings.GetSTR(dict["GradeName"]);
 				info.m_sMinPoint		= Convert.ToInt16(dict["MinPoint"]);
-				info.m_fWinGoldRate		= Convert.ToSingle(dict["WinGoldRate"]);
-				info.m_fLoseGoldRate	= Convert.ToSingle(dict["LoseGoldRate"]);
+				info.m_fWinGoldRate		= Convert.ToSingle(dict["WinGoldRate"], CultureInfo.InvariantCulture);
+				info.m_fLoseGoldRate	= Convert.ToSingle(dict["LoseGoldRate"], CultureInfo.InvariantCulture);
 				info.m_sWinPoint		= Convert.ToInt16(dict["WinPoint"]);
 				info.m_sLosePoint		= Convert.ToInt16(dict["LosePoint"]);
 				info.m_sAIWinPoint		= Convert.ToInt16(dict["AIWinPoint"]);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using JClass;
 
 namespace JDict
@@ -52,7 +53,7 @@ namespace JDict
 				for (int j = 1; j < nCount+1; ++j)
 				{
 					sRewardType = Convert.ToInt16(dictService[i]["RewardType_" + j]);
-					fRewardRate	= Convert.ToSingle(dictService[i]["RewardRate_" + j]);
+					fRewardRate	= Convert.ToSingle(dictService[i]["RewardRate_" + j], CultureInfo.InvariantCulture);
 					
 					if(sRewardType == -1)
 						break;

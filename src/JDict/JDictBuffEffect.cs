@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UtilSys;
 
 namespace JDict
@@ -41,7 +42,7 @@ namespace JDict
             {
                 JDictBuffEffectInfo buffEffect = new JDictBuffEffectInfo();
                 buffEffect.m_strID = row["ID"];
-                buffEffect.m_fTimeLength = float.Parse(row["Time"]);
+                buffEffect.m_fTimeLength = float.Parse(row["Time"], CultureInfo.InvariantCulture);
                 buffEffect.m_strEffectName = row["Effect"];
 
 
@@ -52,7 +53,7 @@ namespace JDict
                     JDictEffective effective = new JDictEffective();
                     effective.m_nType = int.Parse(row["Type"+i]);
                     if (effective.m_nType < 0) break;
-                    effective.m_fValue = float.Parse(row["Value"+i]);
+                    effective.m_fValue = float.Parse(row["Value"+i], CultureInfo.InvariantCulture);
 
                     buffEffect.listEffectiveness.Add(effective);
                 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UtilSys;
 
 namespace JDict
@@ -159,8 +160,8 @@ namespace JDict
 						jDunLvInfo.m_listRewardBoxID.Add(sRewardBoxId);
 					}
 
-					jDunLvInfo.m_fAtkRate = Convert.ToSingle(line["AtkRate_" + eDunLv]);
-					jDunLvInfo.m_fHPRate = Convert.ToSingle(line["HPRate_" + eDunLv]);
+					jDunLvInfo.m_fAtkRate = Convert.ToSingle(line["AtkRate_" + eDunLv], CultureInfo.InvariantCulture);
+					jDunLvInfo.m_fHPRate = Convert.ToSingle(line["HPRate_" + eDunLv], CultureInfo.InvariantCulture);
 
 					jDunLvInfo.m_nGold = Convert.ToInt32(line["Gold_" + eDunLv]);
 					jDunLvInfo.m_nExp = Convert.ToInt32(line["Exp_" + eDunLv]);
@@ -332,8 +333,8 @@ namespace JDict
 
 				jInfo.m_strMonGroup = line["MonGroup"];
 
-				jInfo.m_fAtkRate = Convert.ToSingle(line["AtkRate"]);
-				jInfo.m_fHPRate = Convert.ToSingle(line["HPRate"]);
+				jInfo.m_fAtkRate = Convert.ToSingle(line["AtkRate"], CultureInfo.InvariantCulture);
+				jInfo.m_fHPRate = Convert.ToSingle(line["HPRate"], CultureInfo.InvariantCulture);
 
 				JDictTowerRewardInfo jRewardInfo = new JDictTowerRewardInfo();
 				jRewardInfo.m_strRewardName = line["RewardName"];
@@ -424,8 +425,8 @@ namespace JDict
 						jDunLvInfo.m_listRewardBoxID.Add(sRewardBoxId);
 					}
 
-					jDunLvInfo.m_fAtkRate = Convert.ToSingle(line["AtkRate_" + eDunChallLv]);
-					jDunLvInfo.m_fHPRate = Convert.ToSingle(line["HPRate_" + eDunChallLv]);
+					jDunLvInfo.m_fAtkRate = Convert.ToSingle(line["AtkRate_" + eDunChallLv], CultureInfo.InvariantCulture);
+					jDunLvInfo.m_fHPRate = Convert.ToSingle(line["HPRate_" + eDunChallLv], CultureInfo.InvariantCulture);
 
 					jDunLvInfo.m_nGold = Convert.ToInt32(line["Gold_" + eDunChallLv]);
 					jDunLvInfo.m_nExp = Convert.ToInt32(line["Exp_" + eDunChallLv]);

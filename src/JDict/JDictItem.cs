@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UtilSys;
 
 namespace JDict
@@ -61,9 +62,9 @@ namespace JDict
 				jInfo.m_eType				= (EEquipType)Convert.ToByte(line["Type"]);
 				jInfo.m_bOnlyUpg			= line["OnlyUpg"] == "O";
 				jInfo.m_jEffect1.m_nType	= Convert.ToInt32(line["EffType1"]);
-				jInfo.m_jEffect1.m_fValue	= Convert.ToSingle(line["EffValue1"]);
+				jInfo.m_jEffect1.m_fValue	= Convert.ToSingle(line["EffValue1"], CultureInfo.InvariantCulture);
 				jInfo.m_jEffect2.m_nType	= Convert.ToInt32(line["EffType2"]);
-				jInfo.m_jEffect2.m_fValue	= Convert.ToSingle(line["EffValue2"]);
+				jInfo.m_jEffect2.m_fValue	= Convert.ToSingle(line["EffValue2"], CultureInfo.InvariantCulture);
 
 				if (jInfo.m_eType >= EEquipType.eMAX)
 				{
@@ -79,7 +80,7 @@ namespace JDict
 				JDictItemGradeInfo jInfo = new JDictItemGradeInfo();
 				jInfo.m_byGrade				= Convert.ToByte(line["Grade"]);
 				jInfo.m_byOverLimitCount	= Convert.ToByte(line["OverLimitCount"]);
-				jInfo.m_fUpgRate			= Convert.ToSingle(line["UpgRate"]);
+				jInfo.m_fUpgRate			= Convert.ToSingle(line["UpgRate"], CultureInfo.InvariantCulture);
 				jInfo.m_nStoneCount			= Convert.ToInt32(line["StoneCount"]);
 
 				m_dicItemGradeInfo.Add(jInfo.m_byGrade, jInfo);

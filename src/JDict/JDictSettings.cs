@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UtilSys;
 using JClass;
 
@@ -156,12 +157,12 @@ namespace JDict
                         // means columns RED_0 through RED_2, and so on for each colour.
                         for (int ndunGrade = 0; ndunGrade < (int)EDunLv.eMax; ++ndunGrade)
                         {
-                            attrBonus.m_fBonusRate[ndunGrade, (int)EUnitAttr.eRed] = float.Parse(dicRowData["RED_" + ndunGrade.ToString()]);
-                            attrBonus.m_fBonusRate[ndunGrade, (int)EUnitAttr.eBlue] = float.Parse(dicRowData["BLUE_" + ndunGrade.ToString()]);
-                            attrBonus.m_fBonusRate[ndunGrade, (int)EUnitAttr.eGreen] = float.Parse(dicRowData["GREEN_" + ndunGrade.ToString()]);
-                            attrBonus.m_fBonusRate[ndunGrade, (int)EUnitAttr.eWhite] = float.Parse(dicRowData["WHITE_" + ndunGrade.ToString()]);
-                            attrBonus.m_fBonusRate[ndunGrade, (int)EUnitAttr.eBlack] = float.Parse(dicRowData["BLACK_" + ndunGrade.ToString()]);
-                            attrBonus.m_fBonusRate[ndunGrade, (int)EUnitAttr.eNone] = float.Parse(dicRowData["NONE_" + ndunGrade.ToString()]);
+                            attrBonus.m_fBonusRate[ndunGrade, (int)EUnitAttr.eRed] = float.Parse(dicRowData["RED_" + ndunGrade.ToString()], CultureInfo.InvariantCulture);
+                            attrBonus.m_fBonusRate[ndunGrade, (int)EUnitAttr.eBlue] = float.Parse(dicRowData["BLUE_" + ndunGrade.ToString()], CultureInfo.InvariantCulture);
+                            attrBonus.m_fBonusRate[ndunGrade, (int)EUnitAttr.eGreen] = float.Parse(dicRowData["GREEN_" + ndunGrade.ToString()], CultureInfo.InvariantCulture);
+                            attrBonus.m_fBonusRate[ndunGrade, (int)EUnitAttr.eWhite] = float.Parse(dicRowData["WHITE_" + ndunGrade.ToString()], CultureInfo.InvariantCulture);
+                            attrBonus.m_fBonusRate[ndunGrade, (int)EUnitAttr.eBlack] = float.Parse(dicRowData["BLACK_" + ndunGrade.ToString()], CultureInfo.InvariantCulture);
+                            attrBonus.m_fBonusRate[ndunGrade, (int)EUnitAttr.eNone] = float.Parse(dicRowData["NONE_" + ndunGrade.ToString()], CultureInfo.InvariantCulture);
                         }
 
                         // One row per attribute per side. A second row with the same Attribute on
@@ -236,7 +237,7 @@ namespace JDict
 
                 m_jDictStaticInfo.m_byGuildRaidJoinMaxUser = System.Convert.ToByte(dicRowData["GuildRaidJoinMaxUser"]);
                 m_jDictStaticInfo.m_sGuildRaidBossAtkUpTimeSection = System.Convert.ToInt16(dicRowData["GuildRaidBossAtkUpTimeSection"]);
-                m_jDictStaticInfo.m_fGuildRaidBossAtkUpRate = System.Convert.ToSingle(dicRowData["GuildRaidBossAtkUpRate"]);
+                m_jDictStaticInfo.m_fGuildRaidBossAtkUpRate = System.Convert.ToSingle(dicRowData["GuildRaidBossAtkUpRate"], CultureInfo.InvariantCulture);
 
                 m_jDictStaticInfo.m_byRecommendMaxCount = System.Convert.ToByte(dicRowData["RecommendMaxCount"]);
                 m_jDictStaticInfo.m_nRecommendCubic = System.Convert.ToInt32(dicRowData["RecommendCubic"]);
@@ -253,7 +254,7 @@ namespace JDict
 
                 m_jDictStaticInfo.m_byWorldBossJoinMaxUser = System.Convert.ToByte(dicRowData["WorldBossJoinMaxUser"]);
                 m_jDictStaticInfo.m_sWorldBossAtkUpTimeSection = System.Convert.ToInt16(dicRowData["WorldBossAtkUpTimeSection"]);
-                m_jDictStaticInfo.m_fWorldBossAtkUpRate = System.Convert.ToSingle(dicRowData["WorldBossAtkUpRate"]);
+                m_jDictStaticInfo.m_fWorldBossAtkUpRate = System.Convert.ToSingle(dicRowData["WorldBossAtkUpRate"], CultureInfo.InvariantCulture);
 
                 m_jDictStaticInfo.m_byDayTowerCount = System.Convert.ToByte(dicRowData["DayTowerCount"]);
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UtilSys;
 
 namespace JDict
@@ -57,7 +58,7 @@ namespace JDict
 				tempStruct.m_bShowList				= data["ShowShop"] == "O" ? true : false;
 				tempStruct.m_eShopType				= (JClass.EShopType)Convert.ToByte(data["ShopType"]);
 				tempStruct.m_eRequireType			= (JClass.EMoneyType)Convert.ToByte(data["RequireType"]);
-				tempStruct.m_fRequirePrice			= Convert.ToSingle(data["RequirePrice"]);
+				tempStruct.m_fRequirePrice			= Convert.ToSingle(data["RequirePrice"], CultureInfo.InvariantCulture);
 				// The integer price is the float price converted with rounding, so 1.5 becomes 2
 				// and 2.5 becomes 2 (banker's rounding).
 				tempStruct.m_nRequirePrice			= Convert.ToInt32(tempStruct.m_fRequirePrice);

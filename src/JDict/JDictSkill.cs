@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UtilSys;
 
 namespace JDict
@@ -106,8 +107,8 @@ namespace JDict
 					// A non-numeric SkillID leaves the integer ID at 0, since TryParse writes 0 on
 					// failure.
 					int.TryParse(jInfo.m_strSkillID, out jInfo.m_iSkillID);
-					jInfo.m_fCoolTime = Convert.ToSingle(data["Cooltime"]);
-					jInfo.m_fAtkPower = Convert.ToSingle(data["AtkPower"]);
+					jInfo.m_fCoolTime = Convert.ToSingle(data["Cooltime"], CultureInfo.InvariantCulture);
+					jInfo.m_fAtkPower = Convert.ToSingle(data["AtkPower"], CultureInfo.InvariantCulture);
 					jInfo.m_strSkillName = Strings.GetSTR(data["Skillname"]);
 					jInfo.m_strBuffID = data["BuffID"];
 

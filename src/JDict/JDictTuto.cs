@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UtilSys;
 
 namespace JDict
@@ -123,7 +124,7 @@ namespace JDict
 					jInfo.m_unHistoryID				= (ulong)Math.Pow(2, sGroupID);
 					jInfo.m_eCheckType				= (ETutoCheck)Convert.ToInt32(data["CheckType"]);
 					jInfo.m_strCheckVal				= data["CheckVal"];
-					float fReqTaskID = Convert.ToSingle(data["ReqTaskID"]);
+					float fReqTaskID = Convert.ToSingle(data["ReqTaskID"], CultureInfo.InvariantCulture);
 					// A required task of 0 means no prerequisite; otherwise it is the flag
 					// 2^ReqTaskID, e.g. 5 gives 32.
 					jInfo.m_unReqHistoryID			= fReqTaskID == 0 ? 0 : (ulong)Math.Pow(2, fReqTaskID);
@@ -146,7 +147,7 @@ namespace JDict
 				switch((ETutoType)byTypeKey)
 				{
 				case ETutoType.eCurtainClick:
-					jInfo.AddCurtainClick(sSortIdx, data["ObjectName"], Convert.ToSingle(data["ClickX"]), Convert.ToSingle(data["ClickY"]));
+					jInfo.AddCurtainClick(sSortIdx, data["ObjectName"], Convert.ToSingle(data["ClickX"], CultureInfo.InvariantCulture), Convert.ToSingle(data["ClickY"], CultureInfo.InvariantCulture));
 					break;
 				case ETutoType.eHelpInfo:
 					jInfo.AddHelpInfo(sSortIdx, Convert.ToInt16(data["HelpTipID"]), data["HelpTextureName"]);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UtilSys;
 
 namespace JDict
@@ -122,14 +123,14 @@ namespace JDict
 				jInfo.m_nHPLv			= Convert.ToInt32(line["HPLv"]);
 				jInfo.m_nAtk			= Convert.ToInt32(line["Atk"]);
 				jInfo.m_nAtkLv			= Convert.ToInt32(line["AtkLv"]);
-				jInfo.m_fAtkSpeed		= Convert.ToSingle(line["AtkSpeed"]);
-				jInfo.m_fCriRate		= Convert.ToSingle(line["CritRate"]);
-				jInfo.m_fCriPower		= Convert.ToSingle(line["CritPow"]);
+				jInfo.m_fAtkSpeed		= Convert.ToSingle(line["AtkSpeed"], CultureInfo.InvariantCulture);
+				jInfo.m_fCriRate		= Convert.ToSingle(line["CritRate"], CultureInfo.InvariantCulture);
+				jInfo.m_fCriPower		= Convert.ToSingle(line["CritPow"], CultureInfo.InvariantCulture);
 				jInfo.m_strBoneType		= line["BoneType"];
 				jInfo.m_strEffect		= line["Effect"];
 				jInfo.fillWidth			= Convert.ToInt32(line["Horizon"]);
 				jInfo.fillVertical		= Convert.ToInt32(line["Vertical"]);
-				jInfo.m_fHeight			= Convert.ToSingle(line["Height"]);
+				jInfo.m_fHeight			= Convert.ToSingle(line["Height"], CultureInfo.InvariantCulture);
 				jInfo.m_strAtkNorAni	= line["AtkNorAni"].ToLower();
 				jInfo.m_strAtkNorEvent	= line["AtkNorEvent"].ToLower();
 				jInfo.m_strSkillID1		= line["SkillID1"];
@@ -179,11 +180,11 @@ namespace JDict
 				jInfo.m_byMaxLv				= Convert.ToByte(line["MaxLv"]);
 				jInfo.m_byOverLimitCount	= Convert.ToByte(line["OverLimitCount"]);
 				jInfo.m_nUpgGold			= Convert.ToInt32(line["UpgGold"]);
-				jInfo.m_fUpgRate			= Convert.ToSingle(line["UpgRate"]);
+				jInfo.m_fUpgRate			= Convert.ToSingle(line["UpgRate"], CultureInfo.InvariantCulture);
 				jInfo.m_nStoneCount			= Convert.ToInt32(line["StoneCount"]);
 				jInfo.m_nSellGold			= Convert.ToInt32(line["SellGold"]);
 				for (int i = 0; i < jInfo.m_fUpgProb.Length; ++i)
-					jInfo.m_fUpgProb[i]		= Convert.ToSingle(line["Prob_" + (i + 1)]);
+					jInfo.m_fUpgProb[i]		= Convert.ToSingle(line["Prob_" + (i + 1)], CultureInfo.InvariantCulture);
 
 				m_dictUnitGrade.Add(jInfo.m_byGrade, jInfo);
 			}
@@ -199,7 +200,7 @@ namespace JDict
 				jInfo.m_sLeaderSkillID			= Convert.ToInt16(line["LeaderSkillID"]);
 				jInfo.m_byteLeaderCondition		= Convert.ToByte(line["Condition"]);
 				jInfo.m_jEffective.m_nType		= Convert.ToInt32(line["Type"]);
-				jInfo.m_jEffective.m_fValue		= Convert.ToSingle(line["Value"]);
+				jInfo.m_jEffective.m_fValue		= Convert.ToSingle(line["Value"], CultureInfo.InvariantCulture);
 
 				m_dictUnitLeaderSkill.Add(jInfo.m_sLeaderSkillID, jInfo);
 			}

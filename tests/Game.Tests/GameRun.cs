@@ -20,6 +20,8 @@ sealed class GameRun : IDisposable
 	readonly string m_dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 	int m_nGamePort, m_nChatPort, m_nHttpPort;
 	public string serverLog = "";
+	/// <summary>Settings of the players that Play() starts, e.g. "LC_ALL=de_DE.UTF-8" for a device's locale.</summary>
+	public string[] playerSettings = new string[0];
 
 	/// <summary>Player commands that take a NEW account from the title screen to Home with its page on top,
 	/// as a user does: the login panel, join (ToHomeMail / ToHomePass), the newbie tutorial battle with its
@@ -96,7 +98,7 @@ sealed class GameRun : IDisposable
 		string strFile = Path.Combine(m_dataDir, "commands.txt");
 		File.WriteAllLines(strFile, commands);
 		File.AppendAllText(strFile, "quit\n");
-		Process player = Start("UnityPlayer.dll", strFile);
+		Process player = Start("UnityPlayer.dll", strFile, playerSettings);
 		string strOut = player.StandardOutput.ReadToEndAsync().Result;
 		if (!player.WaitForExit(300000))
 			player.Kill(true);

@@ -34,6 +34,8 @@ public class TutorialTests
 	{
 		using (GameRun run = new GameRun())
 		{
+			// on a device whose locale writes decimals with a comma: the data's decimal points still read as such
+			run.playerSettings = new[] { "LC_ALL=de_DE.UTF-8" };
 			string strOut = run.Play(s_toHome);
 			Assert.Contains("desc  \"A skill is charged! Tap it to use it.\"", strOut);
 			Assert.Contains("PopupClickCurtain  [page *]", strOut);
