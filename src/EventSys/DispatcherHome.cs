@@ -436,12 +436,14 @@ namespace EventSys
 
 		private void EventTryLogOut(Transform transUnit, EventKey key)
 		{
-			// Logout only clears saved login data and the Naver session; the app restart happens
-			// on confirm_logout.
+			// Logout clears saved login data and the Naver session; the app restart happens on
+			// confirm_logout, which Naver's logout callback raises and any other login raises here.
 			PlayerPrefs.DeleteKey("LastLoginType");
 			PlayerPrefs.DeleteKey("check_review");
 			if ( IsNaverLogin() )
 				AndroidNaver.GetInstance().Logout();
+			else
+				JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0710"), "confirm_logout");
 
 		}
 

@@ -35,6 +35,13 @@ public class HomeTests
 			Assert.Contains("Count  \"0 / 100\"", strOut.Substring(nScreen));
 			Assert.Contains("label  \"The request failed.\"", strOut.Substring(strOut.LastIndexOf("> screen")));
 			Assert.Equal("11000", Gold(strOut.Substring(strOut.LastIndexOf("> screen"))));
+
+			// a logout from a login other than Naver's says so, then restarts the app at the title, which no longer logs in by itself
+			strOut = run.Play("click BtnTitle", "escape", "key try_logout", "screen", "click btnClose", "click BtnTitle", "screen");
+			Assert.Contains("label  \"You were signed out.\"\n        btnClose  [key confirm_logout]", strOut);
+			Assert.Contains("== app restart", strOut);
+			Assert.StartsWith("== screen: Login", strOut.Substring(strOut.LastIndexOf("== screen")));
+			Assert.Single(strOut.Split("[SEND]eAccountLogin_REQ").Skip(1));
 		}
 	}
 
