@@ -313,8 +313,11 @@ public class PopupChallengeResult : GUIPage
 				break;
 			}
 			JDict.JDictMonsterInfo monsterInfo = JData.GetMonster( sMonID );
-			if( monsterInfo == null )
+			if( monsterInfo == null ) {
+				// An empty slot takes no damage, so its gauge stays full and shows no death.
+				m_saveEnemyHP[i] = 1.0f;
 				continue;
+			}
 			strIcon = monsterInfo.m_strIcon;
 
 			if( m_uiEnemyPartySlot[i].m_uiFace!=null )
